@@ -1,0 +1,74 @@
+using UnityEngine;
+
+namespace Battle_Royale
+{
+  /// <summary>
+  /// Screen-space prompt that follows a vehicle and starts entry when pressed.
+  /// </summary>
+  public class UIGetIn : BaseUI
+  {
+    [SerializeField]
+    private ButtonAdvanced btnGetIn;
+    private IVehicle _vehicle;
+
+    public override int PreSpawn => 1;
+
+    protected override void OnSpawn()
+    {
+      this.btnGetIn.OnDown += new ButtonHandler(this.OnInputGetIn);
+      this.Deactivate();
+    }
+
+    private void OnInputGetIn(ButtonAdvanced tmp)
+    {
+      // Needs a live local character, a vehicle with no driver, and the brake manager's
+      // permission.
+      if (!(Boot.NetGame.SelfPlayer != null) || !(Boot.NetGame.SelfPlayer.Character != null) || (this._vehicle == null || this._vehicle.HasChar) || !Boot.BrakeManager.CanStartHack())
+        return;
+      Boot.BrakeManager.Start(this._vehicle);
+    }
+
+    protected override void OnDespawn()
+    {
+      if (this._vehicle != null)
+      {
+        this._vehicle.InVehicle -= new System.EventHandler(this.OnInCar);
+        this._vehicle.OutVehicle -= new System.EventHandler(this.OnOutCar);
+      }
+      this._vehicle = (IVehicle) null;
+      this.btnGetIn.OnDown -= new ButtonHandler(this.OnInputGetIn);
+    }
+
+    public void SetVehicle(IVehicle vehicle)
+    {
+      // Removing the handlers first keeps them from being added twice when the same vehicle is set
+      // again.
+      if (vehicle != null)
+      {
+        vehicle.InVehicle -= new System.EventHandler(this.OnInCar);
+        vehicle.OutVehicle -= new System.EventHandler(this.OnOutCar);
+      }
+      this._vehicle = vehicle;
+      if (this._vehicle == null)
+        return;
+      this._vehicle.InVehicle += new System.EventHandler(this.OnInCar);
+      this._vehicle.OutVehicle += new System.EventHandler(this.OnOutCar);
+    }
+
+    /// <summary>
+    /// The input is unsubscribed while the player is inside the vehicle and subscribed again when
+    /// the player leaves.
+    /// </summary>
+    public void OnInCar(object sender, System.EventArgs e) => this.btnGetIn.OnDown -= new ButtonHandler(this.OnInputGetIn);
+
+    public void OnOutCar(object sender, System.EventArgs e) => this.btnGetIn.OnDown += new ButtonHandler(this.OnInputGetIn);
+
+    private void Update()
+    {
+      if (this._vehicle == null)
+        return;
+      // WorldToScreenPoint gives pixel coordinates, which match a screen-space overlay canvas.
+      this.transform.position = Boot.CamMain.Cam.WorldToScreenPoint(this._vehicle.UIPos.position);
+    }
+  }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Object that lives across scene loads and runs coroutines for classes that are not
+/// MonoBehaviours.
+/// </summary>
+public class CoroutineHandler : MonoBehaviour {
+
+	void Awake()
+	{
+		GameObject.DontDestroyOnLoad(gameObject);
+	}
+
+	public void StartProxyCoroutine(IEnumerator ie)
+	{
+		this.StartCoroutine(ie);
+	}
+
+	public void Close()
+	{
+		Destroy(this.gameObject);
+	}
+}

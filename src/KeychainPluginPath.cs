@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no fields; only the asset's existence matters.
+/// </summary>
+public class KeychainPluginPath : ScriptableObject
+{	
+}
