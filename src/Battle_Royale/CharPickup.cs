@@ -458,7 +458,7 @@ namespace Battle_Royale
                 var tmpOut = true;
                 if (item.Data.Count != 0)
                 {
-                    BaseDrop.NetWorldItemDataBase(item.Data.ItemsDataToRaw(), out tmpOut);
+                    BaseDrop.NetWorldItemDataBase(DataUtils.ItemsDataToRaw(item.Data), out tmpOut);
                 }
 
                 if (tmpOut)

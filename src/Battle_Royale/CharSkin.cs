@@ -379,7 +379,7 @@ namespace Battle_Royale
         /// <summary>
         /// Not gated by death, so SetDeath can use it to stop firing.
         /// </summary>
-        public void SetFire(bool val, bool auto)
+        public void SetFire(bool val, bool auto = false)
         {
             animatorView.SetBool(AnimHash.Shoot_b, val);
             animatorView.SetBool(AnimHash.FullAuto_b, auto);

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Battle_Royale
 {
-	public class MapItemSpawner : MonoBehaviour 
+	public class MapItemSpawner : UnityEngine.MonoBehaviour 
 	{
 		[SerializeField] private MapItemSpawnerSettings spawnerSettings;
 

@@ -1,4 +1,3 @@
-using Boot;
 using System.Collections.Generic;
 using UnityEngine;
 

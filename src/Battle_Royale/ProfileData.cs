@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
-using Localization;
+using static Battle_Royale.Localization;
 
 namespace Battle_Royale
 { 

@@ -42,7 +42,7 @@ namespace Battle_Royale
         }
 
 
-        public void ShowQuestion(string caption, int price, Action yesCallback, Action noCallback)
+        public void ShowQuestion(string caption, int price, Action yesCallback, Action noCallback = null)
         {
             title.text = caption;
             priceText.text = price.ToString();

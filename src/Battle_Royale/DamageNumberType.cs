@@ -1,0 +1,16 @@
+namespace Battle_Royale
+{
+	/// <summary>
+	/// Style of a floating damage number.
+	/// </summary>
+	public enum DamageNumberType
+	{
+		Unknown,
+		Default,
+		Damage,
+		Simple,
+		Headshot,
+		Armor,
+		ArmorBreakDamage
+	}
+}

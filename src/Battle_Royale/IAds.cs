@@ -1,0 +1,15 @@
+using System;
+
+namespace Battle_Royale
+{
+	/// <summary>
+	/// An ad service.
+	/// </summary>
+	public interface IAds
+	{
+		void ShowNoSkip(Action callback);
+		void ShowRewarded(Action complete, Action cancel);
+		bool IsReady();
+		void HideBanner();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Battle_Royale
+{
+	/// <summary>
+	/// Something the camera can follow.
+	/// </summary>
+	public interface ICameraHolder
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Battle_Royale
+{
+	/// <summary>
+	/// Aim assist of a character.
+	/// </summary>
+	public interface ICharacterAutoAim
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Battle_Royale
+{
+	/// <summary>
+	/// The aiming reticle.
+	/// </summary>
+	public interface IReticleScale
+	{
+	}
+}

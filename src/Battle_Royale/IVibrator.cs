@@ -1,0 +1,10 @@
+namespace Battle_Royale
+{
+	/// <summary>
+	/// Vibration of the device.
+	/// </summary>
+	public interface IVibrator
+	{
+		void Vibrate(long milliseconds);
+	}
+}

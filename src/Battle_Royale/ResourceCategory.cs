@@ -1,0 +1,10 @@
+namespace Battle_Royale
+{
+	/// <summary>
+	/// Cache bucket of ResourcesManager.
+	/// </summary>
+	public enum ResourceCategory
+	{
+		WeaponSkinMaterial
+	}
+}

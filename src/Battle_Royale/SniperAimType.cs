@@ -1,0 +1,15 @@
+namespace Battle_Royale
+{
+	/// <summary>
+	/// Scope overlay kind.
+	/// </summary>
+	public enum SniperAimType
+	{
+		Collimator,
+		Acog,
+		Awp,
+		Osv,
+		Orsis,
+		Svd
+	}
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+namespace Battle_Royale
+{
+	/// <summary>
+	/// The main menu: play, skip the lobby scene, shop, settings, upgrades, radio, restore
+	/// purchases, leaderboard, achievements, daily reward, and the player's nick.
+	/// </summary>
+	public class UIMain : BaseUI
+	{
+		[SerializeField] private ButtonAdvanced btnPlay;
+		[SerializeField] private ButtonAdvanced btnSkip;
+		[SerializeField] private ButtonAdvanced btnShop;
+		[SerializeField] private ButtonAdvanced btnSettings;
+		[SerializeField] private ButtonAdvanced btnUpgrade;
+		[SerializeField] private ButtonAdvanced btnBuyRadio;
+		public ButtonAdvanced btnRestorePurchasing;
+		[SerializeField] private ButtonAdvanced btnLeaderBoard;
+		[SerializeField] private ButtonAdvanced btnAchievements;
+		[SerializeField] private ButtonAdvanced btnDaily;
+
+		public ButtonAdvanced BtnPlay { get { return btnPlay; } }
+		public ButtonAdvanced BtnSkip { get { return btnSkip; } }
+		public ButtonAdvanced BtnShop { get { return btnShop; } }
+		public ButtonAdvanced BtnSettings { get { return btnSettings; } }
+		public ButtonAdvanced BtnUpgrade { get { return btnUpgrade; } }
+		public ButtonAdvanced BtnBuyRadio { get { return btnBuyRadio; } }
+		public ButtonAdvanced BtnRestorePurchasing { get { return btnRestorePurchasing; } }
+		public ButtonAdvanced BtnLeaderBoard { get { return btnLeaderBoard; } }
+		public ButtonAdvanced BtnAchievements { get { return btnAchievements; } }
+		public ButtonAdvanced BtnDaily { get { return btnDaily; } }
+
+		public void SetOffline(bool offline)
+		{
+			// TODO(issue 4)
+		}
+
+		public void SetSkip(bool skip)
+		{
+			// TODO(issue 4)
+		}
+
+		public void SetNick(string nick)
+		{
+			// TODO(issue 4)
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace Battle_Royale
+{
+	/// <summary>
+	/// Busy overlay that retries until a condition holds, then runs the success action.
+	/// </summary>
+	public class UIOperationLoader : BaseUI
+	{
+		public class UIOperationLoaderSettings
+		{
+			public Func<bool> nextTryActionCondition;
+			public Action succesAction;
+			public float nextTryTime;
+		}
+
+		public void StartTrier(UIOperationLoaderSettings settings)
+		{
+			// TODO(issue 4)
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Battle_Royale
+{
+	/// <summary>
+	/// Vehicle class, the key of the break-in and upgrade data.
+	/// </summary>
+	public enum VehicleType
+	{
+	}
+}

@@ -1,0 +1,14 @@
+namespace CustomEvents
+{
+    /// <summary>
+    /// Delivery mode of EventDispatcher.Send.
+    /// </summary>
+    public enum SendingTargets
+    {
+        Local,
+        ToAll,
+        ToOthers,
+        ToMaster,
+        ToSpecific
+    }
+}

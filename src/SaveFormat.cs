@@ -1,0 +1,9 @@
+/// <summary>
+/// File format of SaveMaster.
+/// </summary>
+public enum SaveFormat
+{
+    Binary,
+    XML,
+    JSON
+}

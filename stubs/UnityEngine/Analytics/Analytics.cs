@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.Analytics.Analytics (Unity Analytics): events are only logged.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Analytics
+{
+	public enum AnalyticsResult
+	{
+		Ok
+	}
+
+	public static class Analytics
+	{
+		public static AnalyticsResult CustomEvent(string customEventName)
+		{
+			Debug.Log("Analytics: " + customEventName);
+			return AnalyticsResult.Ok;
+		}
+
+		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+		{
+			Debug.Log("Analytics: " + customEventName + " " + string.Join(", ", eventData.Select(p => p.Key + "=" + p.Value)));
+			return AnalyticsResult.Ok;
+		}
+
+		public static AnalyticsResult FlushEvents()
+		{
+			Debug.Log("Analytics: flush");
+			return AnalyticsResult.Ok;
+		}
+	}
+}
