@@ -7,6 +7,8 @@ namespace Battle_Royale
 	/// </summary>
 	public abstract class AbstractTargetFollower : MonoBehaviour
 	{
-		// TODO(issue 3)
+		protected Transform m_Target; // the target object to follow
+
+		protected abstract void FollowTarget(float deltaTime);
 	}
 }

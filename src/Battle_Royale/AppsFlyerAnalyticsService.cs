@@ -1,13 +1,15 @@
+using UnityEngine;
+
 namespace Battle_Royale
 {
 	/// <summary>
-	/// The AppsFlyer analytics service.
+	/// The AppsFlyer analytics service (logged here).
 	/// </summary>
 	public class AppsFlyerAnalyticsService : BaseObj, IAnalyticsService
 	{
 		public void Flush()
 		{
-			// TODO(issue 3)
+			Debug.Log("AppsFlyer: flush");
 		}
 	}
 }

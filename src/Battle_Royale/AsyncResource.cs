@@ -7,9 +7,29 @@ namespace Battle_Royale
 	/// </summary>
 	public class AsyncResource<T> where T : UnityEngine.Object
 	{
+		private T asset;
+		private bool isLoaded;
+		private Action<T> onLoaded;
+
 		public void Subscribe(Action<T> onLoaded)
 		{
-			// TODO(issue 3)
+			if (isLoaded)
+			{
+				onLoaded(asset);
+				return;
+			}
+			this.onLoaded += onLoaded;
+		}
+
+		internal void SetLoaded(T asset)
+		{
+			this.asset = asset;
+			isLoaded = true;
+			if (onLoaded != null)
+			{
+				onLoaded(asset);
+			}
+			onLoaded = null;
 		}
 	}
 }

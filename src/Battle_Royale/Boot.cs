@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Battle_Royale
@@ -11,7 +13,7 @@ namespace Battle_Royale
 	{
 		public static Boot Instance { get; private set; }
 		public static Transform Transform { get; private set; }
-		public static bool NotOk { get; private set; }
+		public static bool NotOk { get { return !Instance; } }
 
 		public static int LayerPlayer { get; private set; }
 		public static int LayersAllButPlayer { get; private set; }
@@ -49,13 +51,99 @@ namespace Battle_Royale
 		public static IGroupIDCreator IDCreator { get; private set; }
 		public static Stager Stager { get; private set; }
 
+		[SerializeField] private StartDesc starter;
+		[SerializeField] private CameraConfig cameraCharConfig;
+		[SerializeField] private CameraConfig cameraFPConfig;
+		[SerializeField] private CameraConfig cameraFPMeleeConfig;
+		[SerializeField] private CameraConfig cameraHeliConfig;
+		[SerializeField] private CameraConfig cameraCarConfig;
+
+		private readonly Dictionary<Type, BaseObj> created = new Dictionary<Type, BaseObj>();
+		private readonly Dictionary<string, TypedPool> typedPools = new Dictionary<string, TypedPool>();
+		private readonly Dictionary<string, GameObjectPool> pools = new Dictionary<string, GameObjectPool>();
+
+		private void Awake()
+		{
+			Instance = this;
+			Transform = transform;
+			gameObject.AddComponent<CustomEvents.EventDispatcher>();
+
+			// The player makes the start object bare; the settings are those of Boot's prefab.
+			Boot settings = Resources.Load<Boot>("Boot");
+			Starter = settings.starter;
+			CameraCharConfig = settings.cameraCharConfig;
+			CameraFPConfig = settings.cameraFPConfig;
+			CameraFPMeleeConfig = settings.cameraFPMeleeConfig;
+			CameraHeliConfig = settings.cameraHeliConfig;
+			CameraCarConfig = settings.cameraCarConfig;
+
+			LayerPlayer = LayerMask.GetMask("Player");
+			LayersAllButPlayer = ~LayerPlayer;
+		}
+
+		private void Start()
+		{
+			PhotonNetwork.PrefabPool = Create<PhotonPrefabPool>();
+			ResourcesManager = new ResourcesManager();
+
+			Data = Create<Data>();
+			Data.Init();
+
+			Localization = new Localization();
+
+			CommonCamera = Instantiate(Resources.Load<CommonCamera>("CommonCamera"));
+			CommonCamera.name = "CommonCamera";
+			CamMain = CommonCamera.GetComponentInChildren<CameraMain>();
+
+			AdsManager = new UnityAds();
+			Purchaser = new Purchaser();
+			PlayFabClient = new PlayFabClient();
+			LeaderboardManager = new LeaderboardManager();
+			BrakeManager = new BrakeManager();
+
+			UIRoot = Create<UIRoot>();
+			UIRoot.Init();
+
+			QualityManager = Create<QualityManager>();
+			NetGame = Create<NetGame>();
+			Analytics = new Analytics();
+
+			Achievements = new AchievementsController();
+			Achievements.Init();
+
+			switch (Application.platform)
+			{
+				case RuntimePlatform.Android:
+					Vibrator = new AndroidVibrator();
+					break;
+				case RuntimePlatform.IPhonePlayer:
+					Vibrator = new IOSVibrator();
+					break;
+				default:
+					Vibrator = new OtherPlatformsVibrator();
+					break;
+			}
+
+			Game = Create<Game>();
+
+			// Every screen fills its texts now, in the language kept in the profile.
+			Localization.InitLang(Data.Profile.lang);
+			PlayFabClient.Login(Data.Profile);
+
+			Game.StartGame();
+		}
+
 		/// <summary>
 		/// Creates one object (not pooled) from the prefab named after the type, spawned, and
 		/// found by Get afterwards.
 		/// </summary>
 		public static T Create<T>(Transform parent = null) where T : BaseObj
 		{
-			return default(T); // TODO(issue 3)
+			T obj = Instantiate(Resources.Load<T>(typeof(T).Name), parent, false);
+			obj.name = typeof(T).Name;
+			Instance.created[typeof(T)] = obj;
+			obj.Spawn();
+			return obj;
 		}
 
 		/// <summary>
@@ -63,87 +151,163 @@ namespace Battle_Royale
 		/// </summary>
 		public static T Get<T>(Transform parent = null) where T : BaseObj
 		{
-			return default(T); // TODO(issue 3)
+			BaseObj obj;
+			if (Instance.created.TryGetValue(typeof(T), out obj) && obj)
+			{
+				return (T)obj;
+			}
+			return Create<T>(parent);
 		}
 
 		public static T Spawn<T>(Transform parent = null) where T : BaseObj
 		{
-			return default(T); // TODO(issue 3)
+			return (T)Instance.GetTypedPool(typeof(T), typeof(T).Name).Spawn(parent);
 		}
 
 		public static T Spawn<T>(string path) where T : BaseObj
 		{
-			return default(T); // TODO(issue 3)
+			return (T)Instance.GetTypedPool(typeof(T), path).Spawn(null);
 		}
 
 		public static void PreSpawn<T>() where T : BaseObj
 		{
-			// TODO(issue 3)
+			PreSpawn<T>(typeof(T).Name);
 		}
 
 		public static void PreSpawn<T>(string path) where T : BaseObj
 		{
-			// TODO(issue 3)
+			TypedPool pool = Instance.GetTypedPool(typeof(T), path);
+			pool.PreSpawn(Resources.Load<T>(path).PreSpawn);
 		}
 
+		/// <summary>
+		/// The GameObject pools are keyed by the prefab's name, and their copies carry that name.
+		/// </summary>
 		public static GameObject Spawn(GameObject prefab)
 		{
-			return null; // TODO(issue 3)
+			return Spawn(null, prefab);
 		}
 
 		public static GameObject Spawn(Transform parent, GameObject prefab)
 		{
-			return null; // TODO(issue 3)
+			return Instance.GetPool(prefab).Spawn(parent);
 		}
 
 		public static GameObject Spawn(string name)
 		{
-			return null; // TODO(issue 3)
+			GameObjectPool pool;
+			if (Instance.pools.TryGetValue(name, out pool))
+			{
+				return pool.Spawn(null);
+			}
+			return Spawn(Resources.Load<GameObject>(name));
 		}
 
 		public static void PreSpawn(GameObject prefab)
 		{
-			// TODO(issue 3)
+			Instance.GetPool(prefab);
 		}
 
 		public static void Despawn(GameObject obj)
 		{
-			// TODO(issue 3)
+			Instance.pools[obj.name].Despawn(obj);
 		}
 
 		public static bool CanDespawn(GameObject obj)
 		{
-			return false; // TODO(issue 3)
+			GameObjectPool pool;
+			return Instance.pools.TryGetValue(obj.name, out pool) && pool.CanDespawn(obj);
 		}
 
 		public TypedPool GetTypedPool(Type type, string name)
 		{
-			return null; // TODO(issue 3)
+			string key = type.FullName + "|" + name;
+			TypedPool pool;
+			if (!typedPools.TryGetValue(key, out pool))
+			{
+				pool = new TypedPool((BaseObj)Resources.Load(name, type));
+				typedPools.Add(key, pool);
+			}
+			return pool;
 		}
 
 		public bool IsInizializedPool(string name)
 		{
-			return false; // TODO(issue 3)
+			return pools.ContainsKey(name);
+		}
+
+		private GameObjectPool GetPool(GameObject prefab)
+		{
+			GameObjectPool pool;
+			if (!pools.TryGetValue(prefab.name, out pool))
+			{
+				pool = new GameObject("Pool " + prefab.name).AddComponent<GameObjectPool>();
+				pool.transform.SetParent(transform, false);
+				pool.Init(prefab, prefab.name);
+				pools.Add(prefab.name, pool);
+			}
+			return pool;
 		}
 
 		public static Coroutine WaitTime(float seconds, Action callback)
 		{
-			return null; // TODO(issue 3)
+			return Instance.StartCoroutine(WaitTimeRoutine(seconds, callback));
 		}
 
 		public static Coroutine WaitFrames(int frames, Action callback)
 		{
-			return null; // TODO(issue 3)
+			return Instance.StartCoroutine(WaitFramesRoutine(frames, callback));
+		}
+
+		private static IEnumerator WaitTimeRoutine(float seconds, Action callback)
+		{
+			yield return new WaitForSeconds(seconds);
+			callback();
+		}
+
+		private static IEnumerator WaitFramesRoutine(int frames, Action callback)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				yield return null;
+			}
+			callback();
 		}
 
 		public static void CameraSetTarget(Transform target, ICameraConfig config)
 		{
-			// TODO(issue 3)
+			if (CommonCamera != null)
+			{
+				CommonCamera.SetTarget(target, config);
+			}
 		}
 
+		/// <summary>
+		/// Loads the lobby map in place of the current map; the camera looks from the map's slot.
+		/// </summary>
 		public static void LoadMapMenu(Action<MapMenu> onLoaded)
 		{
-			// TODO(issue 3)
+			UnloadMap();
+
+			MapMenu = Instantiate(Resources.Load<MapMenu>("Map_Lobby"));
+			MapMenu.name = "Map_Lobby";
+			Map = MapMenu;
+			MapMenu.Load();
+			CameraSetTarget(MapMenu.CamSlot, null);
+
+			onLoaded(MapMenu);
+		}
+
+		private static void UnloadMap()
+		{
+			if (Map != null)
+			{
+				Map.Unload();
+				Destroy(Map.gameObject);
+			}
+			Map = null;
+			MapMenu = null;
+			MapBattle = null;
 		}
 
 		public static void LoadMapBattle(Action<MapBattle> onLoaded)

@@ -9,16 +9,34 @@ namespace Battle_Royale
 	{
 		[SerializeField] private Camera cam;
 
+		private float defaultFov;
+		private float fov;
+		private float fovSpeed;
+
 		public Camera Cam { get { return cam; } }
 
+		private void Awake()
+		{
+			defaultFov = fov = cam.fieldOfView;
+		}
+
+		private void Update()
+		{
+			cam.fieldOfView = Mathf.Lerp(cam.fieldOfView, fov, fovSpeed * Time.deltaTime);
+		}
+
+		/// <summary>
+		/// The field of view moves to fov, by the share speed * deltaTime of the rest each frame.
+		/// </summary>
 		public void SetFovSmoothly(float fov, float speed)
 		{
-			// TODO(issue 3)
+			this.fov = fov;
+			fovSpeed = speed;
 		}
 
 		public void ResetFovSmoothly(float speed)
 		{
-			// TODO(issue 3)
+			SetFovSmoothly(defaultFov, speed);
 		}
 	}
 }

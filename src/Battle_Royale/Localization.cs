@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Battle_Royale
@@ -30,19 +32,43 @@ namespace Battle_Royale
 
 		public event LocalizationHandler OnLanguageChanged;
 
+		private Dictionary<string, string> texts = new Dictionary<string, string>();
+
+		/// <summary>
+		/// An unknown key, or any key before the first language is set, gives the key itself.
+		/// </summary>
 		public string Get(string key)
 		{
-			return key; // TODO(issue 3)
+			string text;
+			if (texts.TryGetValue(key, out text))
+			{
+				return text;
+			}
+			return key;
 		}
 
+		/// <summary>
+		/// Russian for Russian, English for any other system language.
+		/// </summary>
 		public void InitLang(SystemLanguage language)
 		{
-			// TODO(issue 5)
+			InitLang(language == SystemLanguage.Russian ? PseudoLanguage.Russian : PseudoLanguage.English);
 		}
 
+		/// <summary>
+		/// Loads the language's table (Resources/Localization/&lt;language&gt;), keeps the choice in
+		/// the profile and lets every text refresh.
+		/// </summary>
 		public void InitLang(PseudoLanguage language)
 		{
-			// TODO(issue 5)
+			var table = Resources.Load<TextAsset>("Localization/" + language);
+			texts = JsonConvert.DeserializeObject<Dictionary<string, string>>(table.text);
+			Boot.Data.SetLanguage(language);
+
+			if (OnLanguageChanged != null)
+			{
+				OnLanguageChanged();
+			}
 		}
 	}
 }

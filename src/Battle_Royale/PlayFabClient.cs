@@ -1,3 +1,8 @@
+using System.Collections.Generic;
+using PlayFab;
+using PlayFab.ClientModels;
+using UnityEngine;
+
 namespace Battle_Royale
 {
 	/// <summary>
@@ -5,14 +10,34 @@ namespace Battle_Royale
 	/// </summary>
 	public class PlayFabClient
 	{
+		/// <summary>
+		/// Logs in with the profile's guid (the account is made on the first login) and hands the
+		/// user data to Data.
+		/// </summary>
+		public void Login(Profile profile)
+		{
+			var request = new LoginWithCustomIDRequest { CustomId = profile.guid.ToString(), CreateAccount = true };
+			PlayFabClientAPI.LoginWithCustomID(request, result =>
+			{
+				PlayFabClientAPI.GetUserData(new GetUserDataRequest(), data => Boot.Data.PlayFabGetDataCallBack(data.Data), OnError);
+			}, OnError);
+		}
+
 		public void SetUserData(Profile profile)
 		{
-			// TODO(issue 3)
+			var request = new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "Profile", profile.ToJson() } } };
+			PlayFabClientAPI.UpdateUserData(request, result => { }, OnError);
 		}
 
 		public void SetNick(string nick, string extra)
 		{
-			// TODO(issue 3)
+			var request = new UpdateUserTitleDisplayNameRequest { DisplayName = nick + extra };
+			PlayFabClientAPI.UpdateUserTitleDisplayName(request, result => { }, OnError);
+		}
+
+		private void OnError(PlayFabError error)
+		{
+			Debug.LogWarning("PlayFab: " + error.GenerateErrorReport());
 		}
 	}
 }

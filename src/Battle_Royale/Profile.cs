@@ -375,7 +375,6 @@ public class Profile:SaveController
 
     /// <summary>
     /// This reuses one ProfileData instance and shares list and dictionary references with it.
-    /// Grenade counts are not copied out, although ToProfile reads them back.
     /// </summary>
     public ProfileData ToProfileData()
     {
@@ -398,6 +397,10 @@ public class Profile:SaveController
         // Daily data is kept in ProfileData as JSON text.
         data.daily = JsonUtility.ToJson(daily);
         data.dailyChristmas = JsonUtility.ToJson(dailyChristmas);
+        data.grenadeCount = grenadeCount;
+        data.smokeGrenadeCount = smokeGrenadeCount;
+        data.flashGrenadeCount = flashGrenadeCount;
+        data.molotovCount = molotovCount;
         return data;
     }
 

@@ -51,6 +51,7 @@ namespace Battle_Royale
 		private BaseObj CreateCopy()
 		{
 			BaseObj obj = Object.Instantiate(prefab);
+			obj.name = prefab.name;
 			obj.gameObject.SetActive(false);
 			obj.Despawned += OnDespawned;
 			return obj;

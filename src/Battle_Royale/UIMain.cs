@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Battle_Royale
 {
@@ -18,6 +19,7 @@ namespace Battle_Royale
 		[SerializeField] private ButtonAdvanced btnLeaderBoard;
 		[SerializeField] private ButtonAdvanced btnAchievements;
 		[SerializeField] private ButtonAdvanced btnDaily;
+		[SerializeField] private Text nick;
 
 		public ButtonAdvanced BtnPlay { get { return btnPlay; } }
 		public ButtonAdvanced BtnSkip { get { return btnSkip; } }
@@ -30,19 +32,32 @@ namespace Battle_Royale
 		public ButtonAdvanced BtnAchievements { get { return btnAchievements; } }
 		public ButtonAdvanced BtnDaily { get { return btnDaily; } }
 
-		public void SetOffline(bool offline)
+		protected override void OnSpawn()
 		{
-			// TODO(issue 4)
+			base.OnSpawn();
+			Boot.Data.OnNickChanged += () => SetNick(Boot.Data.Profile.nick);
+			SetNick(Boot.Data.Profile.nick);
 		}
 
+		/// <summary>
+		/// No match can be played while offline.
+		/// </summary>
+		public void SetOffline(bool offline)
+		{
+			btnPlay.interactable = !offline;
+		}
+
+		/// <summary>
+		/// The skip button shows only during the lobby scene before a match.
+		/// </summary>
 		public void SetSkip(bool skip)
 		{
-			// TODO(issue 4)
+			btnSkip.gameObject.SetActive(skip);
 		}
 
 		public void SetNick(string nick)
 		{
-			// TODO(issue 4)
+			this.nick.text = nick;
 		}
 	}
 }

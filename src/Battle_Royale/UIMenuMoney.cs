@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Battle_Royale
 {
@@ -9,9 +10,30 @@ namespace Battle_Royale
 	{
 		[SerializeField] private ButtonAdvanced buttonOpenShop;
 		[SerializeField] private ButtonAdvanced buttonShop;
+		[SerializeField] private Text money;
+		[SerializeField] private Text radios;
 
 		public ButtonAdvanced ButtonOpenShop { get { return buttonOpenShop; } }
 		public ButtonAdvanced ButtonShop { get { return buttonShop; } }
+
+		protected override void OnSpawn()
+		{
+			base.OnSpawn();
+			Boot.Data.OnMoneyChanged += UpdateMoney;
+			Boot.Data.OnRadiosChanged += UpdateRadios;
+			UpdateMoney();
+			UpdateRadios();
+		}
+
+		private void UpdateMoney()
+		{
+			money.text = Boot.Data.Profile.money.ToString();
+		}
+
+		private void UpdateRadios()
+		{
+			radios.text = Boot.Data.Profile.radios.ToString();
+		}
 
 		public void DisableAdsOff()
 		{

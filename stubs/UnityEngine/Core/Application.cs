@@ -31,7 +31,7 @@ namespace UnityEngine
 		public static string persistentDataPath { get { if (s_PersistentDataPath == null) Reset(null); return s_PersistentDataPath; } }
 		public static string dataPath => AppContext.BaseDirectory;
 		public static string version => EngineHost.Version;
-		public static RuntimePlatform platform => RuntimePlatform.Android;
+		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 		public static bool isMobilePlatform => true;
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
 		public static int targetFrameRate { get; set; } = -1;

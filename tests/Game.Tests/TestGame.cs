@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Battle_Royale;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Starts the game as the host does (the start object with Boot in a data folder) and drives it by clicks and
+	// frames. One game at a time: a new start first quits the one before, as the app would.
+	public static class TestGame
+	{
+		public static string NewFolder() => Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+		public static void Start(string folder)
+		{
+			Quit();
+			EngineHost.EchoLog = false;
+			EngineHost.Reset(folder);
+			new GameObject("Boot").AddComponent<Boot>();
+			Frames(30);
+		}
+
+		public static string Screen => UIHost.PrintScreen();
+
+		public static void Frames(int n) => EngineHost.RunFrames(n);
+
+		public static void Click(string pathOrName)
+		{
+			Assert.True(UIHost.Click(pathOrName), "no active, interactable " + pathOrName);
+			Frames(10);
+		}
+
+		public static IEnumerable<string> Errors => EngineHost.Log.Where(l => l.StartsWith("Error: ") || l.StartsWith("Exception: "));
+
+		// An app that quits destroys its objects (OnDestroy runs) and leaves no static state behind.
+		static void Quit()
+		{
+			foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+				UnityEngine.Object.DestroyImmediate(root.gameObject);
+			foreach (PropertyInfo p in typeof(Boot).GetProperties(BindingFlags.Public | BindingFlags.Static).Where(p => p.CanWrite))
+				p.SetValue(null, null);
+			typeof(Settings).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		}
+	}
+}
