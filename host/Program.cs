@@ -1,9 +1,11 @@
 // The Unity player's part: makes the start object holding Boot in a data folder, runs frames, and passes typed
 // input to the UI. Commands, one a line: frames N, click <path or name>, drag <path or name> <dx> <dy> [steps],
-// key <KeyCode>, hold <KeyCode>, release <KeyCode>, screen, log, quit. The screen is printed after each command.
+// type <name> <text>, key <KeyCode>, hold <KeyCode>, release <KeyCode>, screen, log, quit. The screen is printed after
+// each command.
 using System;
 using System.Globalization;
 using UnityEngine;
+using UnityEngine.UI;
 
 static class Program
 {
@@ -14,6 +16,8 @@ static class Program
 		int at = Array.IndexOf(args, "--data");
 		EngineHost.Reset(at >= 0 && at + 1 < args.Length ? args[at + 1] : null);
 		new GameObject("Boot").AddComponent<Battle_Royale.Boot>();
+		// Unity writes the preferences when the app quits.
+		AppDomain.CurrentDomain.ProcessExit += (sender, e) => PlayerPrefs.Save();
 		// The first screen has settled when ten more frames leave it as it was.
 		string screen = null;
 		for (int n = 0; n < MaxStartFrames && screen != UIHost.PrintScreen(); n += CommandFrames)
@@ -46,6 +50,12 @@ static class Program
 					case "drag":
 						UIHost.Drag(w[1], new Vector2(Number(w[2]), Number(w[3])), w.Length > 4 ? int.Parse(w[4]) : 1);
 						break;
+					case "type":
+						InputField input = Array.Find(UnityEngine.Object.FindObjectsOfType<InputField>(), f => f.name == w[1] && f.isActiveAndEnabled && f.interactable);
+						if (input == null)
+							throw new ArgumentException();
+						input.text = string.Join(' ', w, 2, w.Length - 2);
+						break;
 					case "key":
 						UIHost.TapKey(Key(w[1]));
 						break;
@@ -68,7 +78,7 @@ static class Program
 			}
 			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
 			{
-				Console.WriteLine("commands: frames N | click <path or name> | drag <path or name> <dx> <dy> [steps] | key|hold|release <KeyCode> | screen | log | quit");
+				Console.WriteLine("commands: frames N | click <path or name> | drag <path or name> <dx> <dy> [steps] | type <name> <text> | key|hold|release <KeyCode> | screen | log | quit");
 				continue;
 			}
 			EngineHost.RunFrames(frames);

@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using UnityEngine;
+
 namespace Battle_Royale
 {
 	/// <summary>
@@ -5,6 +9,9 @@ namespace Battle_Royale
 	/// </summary>
 	public class BrakeManager : IBrakerManager
 	{
+		// The game's data (Resources/BrakeData): by vehicle type, then by upgrade level 0..5.
+		private readonly List<List<BrakeData>> brakeData = JsonConvert.DeserializeObject<List<List<BrakeData>>>(Resources.Load<TextAsset>("BrakeData").text);
+
 		public bool CanStartHack()
 		{
 			return false; // TODO(issue 8)
@@ -22,7 +29,7 @@ namespace Battle_Royale
 
 		public BrakeData GetBrakeData(VehicleType type, int level)
 		{
-			return null; // TODO(issue 4)
+			return brakeData[(int)type][level];
 		}
 	}
 }

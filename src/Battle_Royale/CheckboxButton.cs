@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Battle_Royale
 {
 	/// <summary>
@@ -5,9 +7,11 @@ namespace Battle_Royale
 	/// </summary>
 	public class CheckboxButton : ButtonAdvanced
 	{
+		[SerializeField] private GameObject checkedView;
+
 		public void SetChecked(bool value)
 		{
-			// TODO(issue 4)
+			checkedView.SetActive(value);
 		}
 	}
 }

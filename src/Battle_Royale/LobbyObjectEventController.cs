@@ -8,14 +8,22 @@ namespace Battle_Royale
 	/// </summary>
 	public class LobbyObjectEventController : MonoBehaviour
 	{
+		[SerializeField] private Animator animator;
+
+		private Animator mainPerson;
+		private Action onEnd;
+
 		public void SetMain_Person(GameObject skinView)
 		{
-			// TODO(issue 4)
+			mainPerson = skinView.GetComponent<Animator>();
 		}
 
+		/// <summary>
+		/// A new character in the scene drops an action still waiting for the scene's end.
+		/// </summary>
 		public void Init()
 		{
-			// TODO(issue 4)
+			onEnd = null;
 		}
 
 		/// <summary>
@@ -23,7 +31,20 @@ namespace Battle_Royale
 		/// </summary>
 		public void LobbyAnimatorAction(Action onEnd)
 		{
-			// TODO(issue 4)
+			this.onEnd = onEnd;
+			mainPerson.SetTrigger("Lobby_action");
+			animator.SetTrigger("Lobby_action");
+		}
+
+		/// <summary>
+		/// The animation event at the end of the scene's clip.
+		/// </summary>
+		private void LobbyAnimatorEnd()
+		{
+			if (onEnd != null)
+			{
+				onEnd();
+			}
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace Battle_Royale
 		[SerializeField] private ButtonAdvanced btnLeaderBoard;
 		[SerializeField] private ButtonAdvanced btnAchievements;
 		[SerializeField] private ButtonAdvanced btnDaily;
-		[SerializeField] private Text nick;
+		[SerializeField] private InputField nick;
 
 		public ButtonAdvanced BtnPlay { get { return btnPlay; } }
 		public ButtonAdvanced BtnSkip { get { return btnSkip; } }
@@ -37,6 +37,8 @@ namespace Battle_Royale
 			base.OnSpawn();
 			Boot.Data.OnNickChanged += () => SetNick(Boot.Data.Profile.nick);
 			SetNick(Boot.Data.Profile.nick);
+			// The player changes the nick by typing in its field.
+			nick.onValueChanged.AddListener(Boot.Data.SetNick);
 		}
 
 		/// <summary>

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace Battle_Royale
 {
 	/// <summary>
-	/// The menu's money bar with the shop buttons.
+	/// The menu's money bar with the shop buttons and the ads-off offer.
 	/// </summary>
 	public class UIMenuMoney : BaseUI
 	{
@@ -12,6 +12,7 @@ namespace Battle_Royale
 		[SerializeField] private ButtonAdvanced buttonShop;
 		[SerializeField] private Text money;
 		[SerializeField] private Text radios;
+		[SerializeField] private GameObject adsOff;
 
 		public ButtonAdvanced ButtonOpenShop { get { return buttonOpenShop; } }
 		public ButtonAdvanced ButtonShop { get { return buttonShop; } }
@@ -35,9 +36,12 @@ namespace Battle_Royale
 			radios.text = Boot.Data.Profile.radios.ToString();
 		}
 
+		/// <summary>
+		/// Hides the ads-off offer once the player has turned the ads off.
+		/// </summary>
 		public void DisableAdsOff()
 		{
-			// TODO(issue 4)
+			adsOff.SetActive(false);
 		}
 	}
 }

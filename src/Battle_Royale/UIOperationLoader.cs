@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using UnityEngine;
 
 namespace Battle_Royale
 {
@@ -16,7 +18,18 @@ namespace Battle_Royale
 
 		public void StartTrier(UIOperationLoaderSettings settings)
 		{
-			// TODO(issue 4)
+			Activate();
+			StartCoroutine(Trier(settings));
+		}
+
+		private IEnumerator Trier(UIOperationLoaderSettings settings)
+		{
+			while (!settings.nextTryActionCondition())
+			{
+				yield return new WaitForSeconds(settings.nextTryTime);
+			}
+			Deactivate();
+			settings.succesAction();
 		}
 	}
 }

@@ -300,6 +300,7 @@ namespace Battle_Royale
             _operationLoader = Boot.Create<UIOperationLoader>(transform);
 
             _daily = Boot.Create<UIDaily>(transform);
+            christmasTree = Boot.Create<UIChristmasTree>(transform);
 
 			stats.gameObject.SetActive(false);
 			black = Boot.Create<UIBlack>(transform);

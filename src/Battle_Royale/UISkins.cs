@@ -95,6 +95,7 @@ namespace Battle_Royale
 		public void SetSkin(string skinName)
 		{
 			skinData = Boot.Data.Game.GetSkin(skinName);
+			skinIndex = skins.IndexOf(skinData);
 
 			buttons.SetActive(true);
 			UpdateSkin();

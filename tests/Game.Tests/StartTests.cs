@@ -16,7 +16,7 @@ namespace Game.Tests
 			string screen = TestGame.Screen;
 			Assert.Contains("Log: Creating New Profile", UnityEngine.EngineHost.Log);
 			Assert.True(File.Exists(Path.Combine(folder, "profile.dat")));
-			Assert.Contains("nick \"" + start.nick + "\"", screen);
+			Assert.Contains("nick [input \"" + start.nick + "\"]", screen);
 			Assert.Contains("money \"" + start.money + "\"", screen);
 			Assert.Contains("radios \"" + start.radios + "\"", screen);
 			Assert.Contains("grenadesCount \"" + start.grenadeCount + "\"", screen);

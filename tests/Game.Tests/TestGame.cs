@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Battle_Royale;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -31,6 +32,13 @@ namespace Game.Tests
 		public static void Click(string pathOrName)
 		{
 			Assert.True(UIHost.Click(pathOrName), "no active, interactable " + pathOrName);
+			Frames(10);
+		}
+
+		// Types a text into the active input field of that name.
+		public static void Type(string name, string text)
+		{
+			UnityEngine.Object.FindObjectsOfType<InputField>().Single(f => f.name == name && f.isActiveAndEnabled).text = text;
 			Frames(10);
 		}
 
