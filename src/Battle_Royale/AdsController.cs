@@ -68,7 +68,7 @@ namespace Battle_Royale
             return Advertisement.IsReady("rewardedVideo");
         }
 
-        public void Initialize() { }
+        public void Initialize() { Boot.Instance.StartCoroutine(InitialiseAds()); }
         
         IEnumerator InitialiseAds()
         {

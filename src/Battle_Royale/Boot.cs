@@ -96,6 +96,7 @@ namespace Battle_Royale
 			CamMain = CommonCamera.GetComponentInChildren<CameraMain>();
 
 			AdsManager = new UnityAds();
+			AdsManager.Initialize();
 			Purchaser = new Purchaser();
 			PlayFabClient = new PlayFabClient();
 			LeaderboardManager = new LeaderboardManager();
@@ -310,14 +311,63 @@ namespace Battle_Royale
 			MapBattle = null;
 		}
 
+		private static MapsConfig maps;
+
+		/// <summary>
+		/// Loads the battle map of the mode in place of the current map, with the map's values in
+		/// Starter; the map holds the stager of the match.
+		/// </summary>
 		public static void LoadMapBattle(Action<MapBattle> onLoaded)
 		{
-			// TODO(issue 6)
+			UnloadMap();
+
+			if (maps == null)
+			{
+				maps = Resources.Load<MapsConfig>("MapsConfig");
+				maps.Initialize();
+			}
+			GameModeHandlerBase mode = (GameModeHandlerBase)GameModeHandler;
+			if (mode.CanUseRandomMap())
+			{
+				maps.FillMap(Starter, mode.MapIndex);
+			}
+			else
+			{
+				maps.FillDefaultMap(Starter);
+			}
+
+			MapBattle = Instantiate(Resources.Load<MapBattle>(Starter.mapBattleName));
+			MapBattle.name = Starter.mapBattleName;
+			Map = MapBattle;
+			Stager = MapBattle.GetComponentInChildren<Stager>();
+			MapBattle.Load();
+
+			onLoaded(MapBattle);
 		}
 
+		/// <summary>
+		/// The rules and the team ids of the mode.
+		/// </summary>
 		public static void CreateGameMode(GameMode mode)
 		{
-			// TODO(issue 6)
+			GameModeHandlerBase handler;
+			switch (mode)
+			{
+				case GameMode.Group:
+					handler = new GameModeHandlerGroup();
+					IDCreator = new GroupIDCreatorSquad(2);
+					break;
+				case GameMode.Zombies:
+					handler = new GameModeHandlerZombies();
+					IDCreator = new GroupIDCreatorZombi(2);
+					break;
+				default:
+					handler = new GameModeHandlerPlayAlone();
+					IDCreator = new GroupIDCreatorAgainstEveryone();
+					break;
+			}
+			handler.Initialize();
+			GameModeHandler = handler;
 		}
 	}
 }

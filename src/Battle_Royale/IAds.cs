@@ -7,6 +7,7 @@ namespace Battle_Royale
 	/// </summary>
 	public interface IAds
 	{
+		void Initialize();
 		void ShowNoSkip(Action callback);
 		void ShowRewarded(Action complete, Action cancel);
 		bool IsReady();

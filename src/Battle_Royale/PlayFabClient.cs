@@ -12,13 +12,18 @@ namespace Battle_Royale
 	{
 		/// <summary>
 		/// Logs in with the profile's guid (the account is made on the first login) and hands the
-		/// user data to Data.
+		/// user data to Data. A new account first gets the local profile, as Data only takes up a
+		/// profile the server holds (and only then sends the nick).
 		/// </summary>
 		public void Login(Profile profile)
 		{
 			var request = new LoginWithCustomIDRequest { CustomId = profile.guid.ToString(), CreateAccount = true };
 			PlayFabClientAPI.LoginWithCustomID(request, result =>
 			{
+				if (result.NewlyCreated)
+				{
+					Boot.Data.SavePlayFab();
+				}
 				PlayFabClientAPI.GetUserData(new GetUserDataRequest(), data => Boot.Data.PlayFabGetDataCallBack(data.Data), OnError);
 			}, OnError);
 		}
