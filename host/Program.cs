@@ -1,7 +1,7 @@
 // The Unity player's part: makes the start object holding Boot in a data folder, runs frames, and passes typed
 // input to the UI. Commands, one a line: frames N, click <path or name>, drag <path or name> <dx> <dy> [steps],
-// type <name> <text>, key <KeyCode>, hold <KeyCode>, release <KeyCode>, screen, log, quit. The screen is printed after
-// each command.
+// press <path or name>, lift <path or name>, type <name> <text>, key <KeyCode>, hold <KeyCode>, release <KeyCode>,
+// screen, log, quit. The screen is printed after each command.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -47,6 +47,12 @@ static class Program
 					case "click":
 						UIHost.Click(w[1]);
 						break;
+					case "press":
+						UIHost.PointerDown(w[1]);
+						break;
+					case "lift":
+						UIHost.PointerUp(w[1]);
+						break;
 					case "drag":
 						UIHost.Drag(w[1], new Vector2(Number(w[2]), Number(w[3])), w.Length > 4 ? int.Parse(w[4]) : 1);
 						break;
@@ -78,7 +84,7 @@ static class Program
 			}
 			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
 			{
-				Console.WriteLine("commands: frames N | click <path or name> | drag <path or name> <dx> <dy> [steps] | type <name> <text> | key|hold|release <KeyCode> | screen | log | quit");
+				Console.WriteLine("commands: frames N | click <path or name> | drag <path or name> <dx> <dy> [steps] | press|lift <path or name> | type <name> <text> | key|hold|release <KeyCode> | screen | log | quit");
 				continue;
 			}
 			EngineHost.RunFrames(frames);

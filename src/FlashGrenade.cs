@@ -106,7 +106,7 @@ public class FlashGrenade : Grenade
                     {
                         value = 1;
                     }
-                    else if (distance <= fullDamageDistance + damageOffset * 3f) //half small
+                    else //half small
                     {
                         value = 0;
                     }

@@ -69,6 +69,7 @@ public class UIDamageNumber : BaseUI
         switch (type)
         {
             case DamageNumberType.Headshot:
+            case DamageNumberType.ArmorBreakDamage:
                 head.gameObject.SetActive(true);
                 head.text = number.ToString();
                 break;
@@ -77,6 +78,8 @@ public class UIDamageNumber : BaseUI
                 armor.text = number.ToString();
                 break;
             case DamageNumberType.Simple:
+            case DamageNumberType.Damage:
+            case DamageNumberType.Default:
                 simple.gameObject.SetActive(true);
                 simple.text = number.ToString();
                 break;

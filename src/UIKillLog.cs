@@ -87,10 +87,15 @@ public class UIKillLog : BaseUI
     }
 
     /// <summary>
-    /// Only kills by the local character feed the streak and badges; every kill goes into the feed.
+    /// Only kills by the local character feed the streak and badges; every kill by a known player goes
+    /// into the feed.
     /// </summary>
     public void SetKill(Player killer, Player victim, int weaponId, BodyLimb limb)
     {
+        if (killer == null)
+        {
+            return;
+        }
         WeaponView weaponView = Boot.Data.Weapons.GetWeaponById(weaponId).View;
         if (killer.Character.IsMine)
         {

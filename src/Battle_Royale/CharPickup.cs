@@ -269,8 +269,7 @@ namespace Battle_Royale
                 Boot.UIRoot.Battle.RectileScale.SetLaser(modules.Contains(WeaponModule.Lcu));
             }
 
-            // Assumes the attachment is the first entry of the selected item.
-            selectedItem.Data[0].modules = new List<WeaponModule>();
+            selectedItem.Data.First(d => d.type == ItemType.WeaponModule && d.modules.Contains(module)).modules = new List<WeaponModule>();
             items.Remove(selectedItem);
 
             character.NetUpdateWorldItem(selectedItem.ViewId, selectedItem.Data);
@@ -411,14 +410,14 @@ namespace Battle_Royale
 
                             break;
 
-                        // Medkit and jacket entries do not advance n, so only the iteration cap
-                        // ends the loop if one remains.
                         case ItemType.Medkit:
 
+                            n++;
                             break;
 
                         case ItemType.Jacket:
 
+                            n++;
                             break;
 
                         case ItemType.WeaponModule:
@@ -463,7 +462,7 @@ namespace Battle_Royale
 
                 if (tmpOut)
                 {
-                    items.Remove(item);
+                    items.RemoveAt(--i);
                 }
             }
         }

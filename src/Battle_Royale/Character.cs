@@ -213,7 +213,7 @@ namespace Battle_Royale
 
 		public void Blind(float phase1, float phase2)
 		{
-			Debug.LogError("Blind");
+			Debug.Log("Blind");
 
 			if (IsMine)
 			{
@@ -2234,7 +2234,7 @@ namespace Battle_Royale
 		{
 			int victimId = args.Get<short>(0);
 
-			if (victimId != ViewId)
+			if (victimId != ViewIdWithVehicle)
 			{
 				return;
 			}
@@ -2263,13 +2263,22 @@ namespace Battle_Royale
 			HitLogic(victimId, attackerId, damage, limb);
 		}
 
+		/// <summary>
+		/// The view of a ViewId: a bot's ViewId carries an offset that its PhotonView's id has not.
+		/// </summary>
+		public static PhotonView FindView(int viewId)
+		{
+			int offset = Boot.Data.Game.botSystem.botFakeViewIdOffset;
+			return PhotonView.Find(viewId > offset ? viewId - offset : viewId);
+		}
+
 		private void HitLogic(int victimId, int attackerId, int damage, BodyLimb limb = BodyLimb.Unknown)
 		{
-			PhotonView photonView = PhotonView.Find(victimId);
+			PhotonView photonView = FindView(victimId);
 			if (photonView != null)
 			{
 				ITarget target = photonView.GetComponent<ITarget>();
-				PhotonView attackerPhotonView = PhotonView.Find(attackerId);
+				PhotonView attackerPhotonView = FindView(attackerId);
 				IAttacker attacker = null;
 				if (attackerPhotonView != null)
 				{

@@ -164,7 +164,7 @@ namespace Battle_Royale
                         {
                             value = HALF_MIDDLE_DAMAGE_PERCENT;
                         }
-                        else if (distance <= fullDamageDistance + damageOffset * 3f) //half small
+                        else //half small
                         {
                             value = HALF_SMALL_DAMAGE_PERCENT;
                         }

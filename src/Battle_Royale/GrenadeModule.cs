@@ -384,7 +384,7 @@ namespace Battle_Royale
             var damage            = (short) content[2];
             var grenadeId         = (short) content[3];
 
-            var targetCharacterView = PhotonView.Find(targetCharacterId);
+            var targetCharacterView = Character.FindView(targetCharacterId);
             if (targetCharacterId != _character.ViewId)
             {
                 return;
@@ -397,7 +397,7 @@ namespace Battle_Royale
                 {
                     return;
                 }
-                var grenadeOwnerView = PhotonView.Find(ownerCharacterId);
+                var grenadeOwnerView = Character.FindView(ownerCharacterId);
                 IAttacker grenade = null;
                 int weaponViewId = 30;
                 if (grenadeOwnerView != null) {

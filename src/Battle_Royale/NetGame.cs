@@ -438,8 +438,8 @@ namespace Battle_Royale
             int indexSpawn = PhotonNetwork.playerList.Length - 1;
             PlayerSpawn spawnPoint = Boot.MapBattle.PlayerSpawns[indexSpawn];
             Vector2 rXZ = Random.insideUnitCircle * 3f;
-            // The y offset adds the spawn height again, on top of position.y, plus 5 units.
-            Vector3 pos = spawnPoint.transform.position + new Vector3(rXZ.x, spawnPoint.transform.position.y + 5, rXZ.y);
+            // The character starts 5 units above the spawn point.
+            Vector3 pos = spawnPoint.transform.position + new Vector3(rXZ.x, 5, rXZ.y);
 
             PhotonNetwork.Instantiate("Character", pos, spawnPoint.transform.rotation, 0);
            

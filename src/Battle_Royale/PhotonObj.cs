@@ -12,11 +12,21 @@ namespace Battle_Royale
 		public bool IsMaster { get { return PhotonNetwork.isMasterClient; } }
 
 		/// <summary>
+		/// PUN's message once the object has its view id: the object is in the network now.
+		/// </summary>
+		private void OnPhotonInstantiate(PhotonMessageInfo info)
+		{
+			photonView = GetComponent<PhotonView>();
+			OnPhotonSpawn();
+		}
+
+		/// <summary>
 		/// Takes the object out of the network and back to its pool.
 		/// </summary>
 		public void PhotonDespawn()
 		{
-			// TODO(issue 6)
+			OnPhotonDespawn();
+			Despawn();
 		}
 
 		protected virtual void OnPhotonSpawn()

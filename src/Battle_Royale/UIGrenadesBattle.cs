@@ -1,30 +1,85 @@
+using System.Collections.Generic;
+using UnityEngine;
+
 namespace Battle_Royale
 {
 	/// <summary>
-	/// In-battle grenade choice and throw button.
+	/// In-battle grenade choice and throw button: the button of the chosen grenade opens the tab of
+	/// all four, a tab button chooses one, and the throw button throws the chosen grenade while the
+	/// profile holds one and no throw is under way.
 	/// </summary>
 	public class UIGrenadesBattle : BaseUI
 	{
+		/// <summary>
+		/// The throw of each GrenadeType, by its number.
+		/// </summary>
+		private static readonly GrenadeNetActionType[] throws = {
+			GrenadeNetActionType.GrenadeThrow, GrenadeNetActionType.SmokeGrenadeThrow,
+			GrenadeNetActionType.MolotovThrow, GrenadeNetActionType.FlashGrenadeThrow };
+
+		[SerializeField] private UIGrenadeBattleButton selected;
+		[SerializeField] private GameObject tab;
+		/// <summary>
+		/// One button per GrenadeType, in its order.
+		/// </summary>
+		[SerializeField] private List<UIGrenadeBattleButton> tabButtons;
+		[SerializeField] private ButtonAdvanced btnThrow;
+
+		private GrenadeType grenade;
+
 		public bool TabActive { get; private set; }
+
+		protected override void OnSpawn()
+		{
+			selected.Init();
+			for (int i = 0; i < tabButtons.Count; i++)
+			{
+				tabButtons[i].Init();
+				tabButtons[i].SetGrenade((GrenadeType)i);
+			}
+			btnThrow.OnClick += Throw;
+			SetGrenade(GrenadeType.Grenade);
+			base.OnSpawn();
+		}
 
 		public void ShowTab()
 		{
-			// TODO(issue 7)
+			tab.SetActive(true);
+			TabActive = true;
 		}
 
 		public void HideTab()
 		{
-			// TODO(issue 7)
+			tab.SetActive(false);
+			TabActive = false;
 		}
 
 		public void SetGrenade(GrenadeType type)
 		{
-			// TODO(issue 7)
+			grenade = type;
+			selected.SetGrenade(type);
+			HideTab();
 		}
 
 		public void ShowGrenadeButton(bool show)
 		{
-			// TODO(issue 7)
+			selected.gameObject.SetActive(show);
+			btnThrow.gameObject.SetActive(show);
+			if (!show)
+			{
+				HideTab();
+			}
+		}
+
+		private void Throw(ButtonAdvanced button)
+		{
+			Character character = Boot.NetGame.SelfPlayer.Character;
+			if (Boot.Data.Profile.GetGrenadeCount(grenade) <= 0 || !character.GrenadeModule.ModuleAvailable)
+			{
+				return;
+			}
+			CustomEvents.EventDispatcher.Send(CustomEvents.EventName.UseGrenade, CustomEvents.SendingTargets.ToAll,
+				throws[(int)grenade], new object[] { (short)character.ViewId });
 		}
 	}
 }

@@ -39,6 +39,8 @@ namespace Battle_Royale
 			SetNick(Boot.Data.Profile.nick);
 			// The player changes the nick by typing in its field.
 			nick.onValueChanged.AddListener(Boot.Data.SetNick);
+			// Purchases are restored once: the button stays hidden after that.
+			btnRestorePurchasing.gameObject.SetActive(PlayerPrefs.GetInt("Restored", 0) == 0);
 		}
 
 		/// <summary>

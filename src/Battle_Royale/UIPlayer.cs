@@ -1,38 +1,69 @@
+using UnityEngine;
+using UnityEngine.UI;
+
 namespace Battle_Royale
 {
 	/// <summary>
-	/// The own character's health, jacket and medkits.
+	/// The own character's health, jacket and medkits; the medkit button, with the count on it, heals.
 	/// </summary>
 	public class UIPlayer : BaseUI
 	{
-		public void Init()
+		[SerializeField] private Image healthBar;
+		[SerializeField] private Text health;
+		[SerializeField] private GameObject jacket;
+		[SerializeField] private Image jacketBar;
+		[SerializeField] private GameObject jacketIco;
+		[SerializeField] private ButtonAdvanced btnHeal;
+		[SerializeField] private Text medkits;
+
+		protected override void OnSpawn()
 		{
-			// TODO(issue 6)
+			base.OnSpawn();
+			// Hidden from the tap until the heal has come through.
+			btnHeal.OnClick += (btn) => Boot.NetGame.SelfPlayer.Character.Heal(() => btnHeal.gameObject.SetActive(false));
 		}
 
+		public void Init()
+		{
+			jacket.SetActive(true);
+			SetHealth(1);
+			SetJaket(0);
+			UpdateJacketIco(false);
+			SetMedkits(0);
+		}
+
+		/// <summary>
+		/// Health as a part of the maximum; the text shows it in percent.
+		/// </summary>
 		public void SetHealth(float value)
 		{
-			// TODO(issue 6)
+			healthBar.fillAmount = value;
+			health.text = Mathf.Round(value * 100).ToString();
 		}
 
 		public void SetJaket(float value)
 		{
-			// TODO(issue 6)
+			jacketBar.fillAmount = value;
 		}
 
 		public void UpdateJacketIco(bool hasJacket)
 		{
-			// TODO(issue 6)
+			jacketIco.SetActive(hasJacket);
 		}
 
 		public void SetMedkits(int count)
 		{
-			// TODO(issue 6)
+			medkits.text = count.ToString();
+			btnHeal.gameObject.SetActive(count > 0);
 		}
 
+		/// <summary>
+		/// A zombie has neither jacket nor medkits.
+		/// </summary>
 		public void SetZombiMode()
 		{
-			// TODO(issue 6)
+			jacket.SetActive(false);
+			btnHeal.gameObject.SetActive(false);
 		}
 	}
 }

@@ -8,7 +8,7 @@ namespace Battle_Royale
 
     /// <summary>
     /// On-screen stick that appears where a drag begins; Input holds the stick offset plus any held
-    /// WASD keys, and Val the stick deflection alone.
+    /// WASD keys, and Val the stick deflection, full while a key is held.
     /// </summary>
     public class UIStick : BaseUI, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
@@ -124,6 +124,11 @@ namespace Battle_Royale
             if (UnityEngine.Input.GetKey(KeyCode.D))
             {
                 this.input = new Vector2(this.input.x + 1, this.input.y);
+            }
+
+            if (this.input != this.drag)
+            {
+                this.val = 1;
             }
 
             // Raised every frame, even when the input has not changed.

@@ -1,6 +1,6 @@
 // Not Unity API: the UI / input control of the stand-in for the host and the tests. PrintScreen is the game's only
-// screen; Click and Drag send pointer events through the EventSystems dispatch as Unity's touch input does; the keys
-// feed Input. Notes (not found, ambiguous, not interactable) go to the log as "UIHost: ...".
+// screen; Click, Drag and PointerDown/PointerUp (a held press) send pointer events through the EventSystems dispatch
+// as Unity's touch input does; the keys feed Input. Notes (not found, ambiguous, not interactable) go to the log as "UIHost: ...".
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine.EventSystems;
@@ -159,6 +159,31 @@ namespace UnityEngine
 			Release(go, e, press, eligibleForClick);
 			if (drag != null)
 				EventDispatch.Execute<IEndDragHandler>(drag, h => h.OnEndDrag(e));
+			return true;
+		}
+
+		// A held press (e.g. the fire button): pointer down now, pointer up (no click) when PointerUp names the
+		// same object.
+		static readonly Dictionary<GameObject, (PointerEventData e, GameObject press)> held = new Dictionary<GameObject, (PointerEventData, GameObject)>();
+
+		static UIHost() => EngineHost.Resetting += held.Clear;
+
+		public static bool PointerDown(string pathOrName)
+		{
+			GameObject go = Target(pathOrName);
+			if (go == null)
+				return false;
+			PointerEventData e = Press(go);
+			held[go] = (e, PressTarget(go, e));
+			return true;
+		}
+
+		public static bool PointerUp(string pathOrName)
+		{
+			GameObject go = Target(pathOrName);
+			if (go == null || !held.Remove(go, out var h))
+				return false;
+			Release(go, h.e, h.press, false);
 			return true;
 		}
 
