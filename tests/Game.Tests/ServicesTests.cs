@@ -284,6 +284,18 @@ namespace Game.Tests
 			Assert.Empty(TestGame.Errors);
 		}
 
+		// Purchases are restored once: after a restart the button stays hidden.
+		[Fact]
+		public void RestoreButtonStaysHiddenAfterARestart()
+		{
+			var folder = TestGame.NewFolder();
+			TestGame.Start(folder);
+			TestGame.Click("btnRestorePurchasing");
+			TestGame.Start(folder);
+			Assert.Contains("btnPlay", TestGame.Screen);
+			Assert.DoesNotContain("btnRestorePurchasing", TestGame.Screen);
+		}
+
 		// Other players' statistics as the server holds them; the player's own come from the match.
 		[Fact]
 		public void LeaderboardShowsTheStandings()
