@@ -121,6 +121,10 @@ namespace Battle_Royale
                             updateItem = true;
                             item.Data.RemoveAt(i);
                         }
+                        else
+                        {
+                            i++;
+                        }
 
                         break;
 
