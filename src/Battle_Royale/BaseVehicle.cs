@@ -440,7 +440,7 @@ namespace Battle_Royale {
 
         public int GroupId {
             get {
-                return Character.GroupID;
+                return HasChar ? Character.GroupID : Character.DEFAULT_GROUP_ID;
             }
 
             private set {

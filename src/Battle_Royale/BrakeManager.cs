@@ -12,19 +12,31 @@ namespace Battle_Royale
 		// The game's data (Resources/BrakeData): by vehicle type, then by upgrade level 0..5.
 		private readonly List<List<BrakeData>> brakeData = JsonConvert.DeserializeObject<List<List<BrakeData>>>(Resources.Load<TextAsset>("BrakeData").text);
 
+		/// <summary>
+		/// One break-in at a time.
+		/// </summary>
 		public bool CanStartHack()
 		{
-			return false; // TODO(issue 8)
+			return !Boot.UIRoot.MenuHack.Running;
 		}
 
+		/// <summary>
+		/// Breaks into the vehicle with the time and chance of the player's upgrade level for its
+		/// type; on success the own character gets in.
+		/// </summary>
 		public void Start(IVehicle vehicle)
 		{
-			// TODO(issue 8)
+			VehicleType type = ((BaseVehicle)vehicle).VehicleType;
+			BrakeData data = GetBrakeData(type, Boot.Data.Profile.GetUpgradeVehiclesLvl((int)type));
+			Boot.UIRoot.MenuHack.Show(vehicle, data.time, data.chance);
 		}
 
+		/// <summary>
+		/// The character walked away: the break-in stops.
+		/// </summary>
 		public void ResetHack()
 		{
-			// TODO(issue 8)
+			Boot.UIRoot.MenuHack.Deactivate();
 		}
 
 		public BrakeData GetBrakeData(VehicleType type, int level)

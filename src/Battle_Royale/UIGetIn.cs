@@ -41,12 +41,11 @@ namespace Battle_Royale
 
     public void SetVehicle(IVehicle vehicle)
     {
-      // Removing the handlers first keeps them from being added twice when the same vehicle is set
-      // again.
-      if (vehicle != null)
+      // The handlers leave the vehicle set before, so they are never on two vehicles or twice on one.
+      if (this._vehicle != null)
       {
-        vehicle.InVehicle -= new System.EventHandler(this.OnInCar);
-        vehicle.OutVehicle -= new System.EventHandler(this.OnOutCar);
+        this._vehicle.InVehicle -= new System.EventHandler(this.OnInCar);
+        this._vehicle.OutVehicle -= new System.EventHandler(this.OnOutCar);
       }
       this._vehicle = vehicle;
       if (this._vehicle == null)
@@ -61,7 +60,12 @@ namespace Battle_Royale
     /// </summary>
     public void OnInCar(object sender, System.EventArgs e) => this.btnGetIn.OnDown -= new ButtonHandler(this.OnInputGetIn);
 
-    public void OnOutCar(object sender, System.EventArgs e) => this.btnGetIn.OnDown += new ButtonHandler(this.OnInputGetIn);
+    public void OnOutCar(object sender, System.EventArgs e)
+    {
+      // A vehicle also raises OutVehicle with nobody in it (destroyed by the zone): on once only.
+      this.btnGetIn.OnDown -= new ButtonHandler(this.OnInputGetIn);
+      this.btnGetIn.OnDown += new ButtonHandler(this.OnInputGetIn);
+    }
 
     private void Update()
     {

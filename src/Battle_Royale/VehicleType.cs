@@ -5,5 +5,8 @@ namespace Battle_Royale
 	/// </summary>
 	public enum VehicleType
 	{
+		Jeep,
+		Tank,
+		APC
 	}
 }
