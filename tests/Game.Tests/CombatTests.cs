@@ -9,8 +9,8 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	// Combat in a solo match (issue 7): loot, weapon slots, shooting and hits, healing, the views and the scope, the
-	// grenades. The own character lands; the bots are sent far away to stand still, and a test places one where it
-	// needs it. The loot lies at the map's centre.
+	// grenades. The own character lands; the bots stop where they land and wait in a row behind it, and a test places one
+	// where it needs it. The loot lies at the map's centre.
 	public class CombatTests
 	{
 		static Character Self => Boot.NetGame.SelfPlayer.Character;
@@ -20,6 +20,8 @@ namespace Game.Tests
 		static Transform Cam => Boot.CamMain.transform;
 
 		static PlayerSlot Slot(SlotType type) => Self.Data.slots[(int)type];
+
+		static List<Character> waiting;
 
 		static void Until(Func<bool> condition, int max = 3000)
 		{
@@ -38,32 +40,57 @@ namespace Game.Tests
 			TestGame.Click("btnSkip");
 			Until(() => TestGame.Screen.Contains("btnParachute"));
 			TestGame.Click("btnParachute");
-			Until(() => Self.Landed && Bots.All(b => b.Landed));
-			int i = 0;
-			foreach (Character bot in Bots)
+			// Each bot stops where it lands, before it could fire.
+			Until(() =>
 			{
-				((BotPlayer)bot.Player).SetState(BotState.Disabled);
-				bot.transform.position = new Vector3(40 + 3 * i++, 0, 40);
-			}
-			TestGame.Frames(5);
+				foreach (Character bot in Bots.Where(b => b.Landed))
+					((BotPlayer)bot.Player).SetState(BotState.Disabled);
+				return Self.Landed && Bots.All(b => b.Landed || b.IsDead);
+			});
+			waiting = Bots.Where(b => !b.IsDead).ToList();
+			for (int i = 0; i < waiting.Count; i++)
+				waiting[i].transform.position = Self.transform.position - 20 * Self.transform.forward + 3 * i * Self.transform.right;
+			// Whoever was pushed onto a bot's head is down again.
+			TestGame.Frames(30);
+		}
+
+		// The next bot of the row that waits.
+		static Character NextBot()
+		{
+			Character bot = waiting[0];
+			waiting.RemoveAt(0);
+			return bot;
+		}
+
+		// The stick's drag that walks the character that way, as the view is turned.
+		static Vector2 StickTowards(Vector3 way)
+		{
+			float angle = (float)Math.Atan2(way.x, way.z) - Boot.CommonCamera.Horizontal * Mathf.Deg2Rad;
+			return new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 100;
 		}
 
 		// A bot that stands where the middle of the view meets the ground at that distance (plus the offset).
 		static Character PlaceBot(float distance, Vector3 offset = default)
 		{
-			Character bot = Bots.First(b => !b.IsDead && b.transform.position.x >= 40);
+			Character bot = NextBot();
 			Vector3 at = Cam.position + Cam.forward * distance;
 			bot.transform.position = new Vector3(at.x, 0, at.z) + offset;
 			TestGame.Frames(1);
 			return bot;
 		}
 
-		// Four metres before the loot at the map's centre, then steps on the stick into it.
+		// Four metres before the loot, which lies round the map item spawner (the map's centre), then short steps on the
+		// stick towards its middle, each till the character stands again, till it stands within half a metre of it: in
+		// every item.
 		static void WalkIntoLoot()
 		{
-			Self.transform.position = -4 * Self.transform.forward;
-			for (int i = 0; i < 10 && !TestGame.Screen.Contains("pickupAutomatics"); i++)
-				UIHost.Drag("UIStick", new Vector2(0, 100), 3);
+			Vector3 loot = MapItemSpawner.Instance.transform.position;
+			Self.transform.position = loot - 4 * Self.transform.forward;
+			for (int i = 0; i < 20 && Utils.PlaneDistSquared(Self.transform.position, loot) > 0.25f; i++)
+			{
+				UIHost.Drag("UIStick", StickTowards(loot - Self.transform.position), 3);
+				Until(() => Self.GetComponent<Rigidbody>().velocity.magnitude < 0.01f, 60);
+			}
 			TestGame.Frames(5);
 		}
 
@@ -109,7 +136,7 @@ namespace Game.Tests
 
 		static Character PlaceBotAt(Vector3 at)
 		{
-			Character bot = Bots.First(b => !b.IsDead && b.transform.position.x >= 40);
+			Character bot = NextBot();
 			bot.transform.position = new Vector3(at.x, 0, at.z);
 			TestGame.Frames(1);
 			return bot;
@@ -239,11 +266,12 @@ namespace Game.Tests
 			Settings.Inst.Controller.SetInt((int)ControllerType.Classic);
 			int frags = Boot.Data.Profile.grenadeCount;
 
-			// The frag bursts a second after it lands: half the health near it, a fifth at the edge of its reach.
+			// The frag bursts a second after it lands: half the health near it (beyond it), a fifth at the edge of its reach
+			// (beside it).
 			Grenade frag = Throw(GrenadeType.Grenade);
 			Assert.Contains("btnGrenade [button] \"" + (frags - 1) + "\"", TestGame.Screen);
-			Character near = PlaceBotAt(frag.transform.position + Vector3.forward);
-			Character edge = PlaceBotAt(frag.transform.position + 6.2f * Vector3.back);
+			Character near = PlaceBotAt(frag.transform.position + Self.transform.forward);
+			Character edge = PlaceBotAt(frag.transform.position + 6.2f * Self.transform.right);
 			TestGame.Frames(40);
 			Assert.Equal(50, near.Data.Health);
 			Assert.Equal(80, edge.Data.Health);

@@ -34,12 +34,38 @@ namespace Game.Tests
 
 		static void NoErrors() => Assert.False(TestGame.Errors.Any(), string.Join("\n", TestGame.Errors.Take(3)));
 
-		static void Land()
+		static void Land(bool stopBots = false)
 		{
 			Until(() => Boot.UIRoot.GetGameState == UIRoot.GameState.Parachute);
 			TestGame.Click("btnParachute");
-			Until(() => Self.Landed);
+			if (stopBots)
+				StopBotsTill(() => Self.Landed);
+			else
+				Until(() => Self.Landed);
 		}
+
+		// Runs frames till the condition holds and every bot is down, each bot stopped where it lands, before it could fire:
+		// then nothing but the test's own hits and the zone touches anyone.
+		static void StopBotsTill(Func<bool> condition)
+		{
+			Until(() =>
+			{
+				foreach (BotPlayer bot in Bots.Where(b => b.BotState == BotState.Active))
+					bot.SetState(BotState.Disabled);
+				return condition() && Bots.All(b => b.Character.Landed || b.Character.IsDead);
+			});
+		}
+
+		// The bots wait in a row behind the own character, out of its way.
+		static void ParkBots(IEnumerable<BotPlayer> bots)
+		{
+			int i = 0;
+			foreach (BotPlayer bot in bots)
+				bot.Character.transform.position = Self.transform.position - 20 * Self.transform.forward + 3 * i++ * Self.transform.right;
+		}
+
+		// A killing hit of the attacker's, sent as the game sends its hits.
+		static void Kill(Character victim, Character attacker) => attacker.NetHit(victim, victim.Data.Health + victim.Data.Jacket, false, Vector3.zero, Vector3.zero);
 
 		[Fact]
 		public void EachModeOpensARoomWithItsMapAndBotsAndRunsTheStages()
@@ -105,6 +131,8 @@ namespace Game.Tests
 			Assert.True(Self.transform.position.y < Boot.Starter.heliHeight);
 
 			Until(() => Self.Landed);
+			// A bot that jumped at the same moment may have come down under it: the bots down make way.
+			ParkBots(Bots.Where(b => b.Character.Landed));
 			Assert.Equal(UIRoot.GameState.Battle, Boot.UIRoot.GetGameState);
 			Assert.Contains("btnJumpBig [button]", TestGame.Screen);
 			TestGame.Frames(60);
@@ -114,22 +142,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheStickTheKeysAndTheJumpButtonMoveTheCharacterAndADragTurnsTheView()
+		public void TheStickTheKeysAndTheJumpButtonMoveTheCharacterWithItsStepsAndADragTurnsTheView()
 		{
 			TestGame.Start(TestGame.NewFolder());
 			Play("_btnBattleGround");
-			Land();
+			Land(true);
+			ParkBots(Bots);
 			TestGame.Frames(30);
 
-			// Keys alone, then the stick, move the character the way the camera looks.
+			// Keys alone, then the stick, move the character the way the camera looks; its animation sends the steps (a
+			// step sound other than the first, as the game picks them), none while it stands.
+			AudioSource steps = Self.Skin.View.GetComponent<AudioSource>();
+			steps.clip = null;
+			TestGame.Frames(30);
+			Assert.Null(steps.clip);
 			Vector3 start = Self.transform.position;
 			UIHost.PressKey(KeyCode.W);
 			TestGame.Frames(30);
+			Assert.Contains(steps.clip?.name, new[] { "Step2", "Step3" });
 			UIHost.ReleaseKey(KeyCode.W);
 			TestGame.Frames(30);
 			Vector3 walked = Self.transform.position - start;
 			Assert.True(walked.magnitude > 3, "walked " + walked);
 			Assert.True(Vector3.Angle(walked, Quaternion.Euler(0, Boot.CommonCamera.Horizontal, 0) * Vector3.forward) < 5);
+			Until(() => Self.GetComponent<Rigidbody>().velocity.magnitude < 0.01f, 300, 1);
+			steps.clip = null;
+			TestGame.Frames(30);
+			Assert.Null(steps.clip);
 
 			start = Self.transform.position;
 			Assert.True(UIHost.Drag("UIStick", new Vector2(0, 100), 30));
@@ -153,7 +192,7 @@ namespace Game.Tests
 		{
 			TestGame.Start(TestGame.NewFolder());
 			Play("_btnBattleGround");
-			Land();
+			Land(true);
 			TestGame.Frames(30);
 			string weapon = Self.Weapon.CurrentWeapon.name;
 
@@ -179,8 +218,8 @@ namespace Game.Tests
 			TestGame.Start(TestGame.NewFolder());
 			Boot.Starter.minBots = Boot.Starter.maxBots = 1;
 			Play("_btnBattleGround");
-			// Whoever stays aboard is put down at the end of the way, at the edge of the zone.
-			Until(() => Self.Landed);
+			// Whoever stays aboard is put down at the end of the way, at the edge of the zone; the bot stands where it lands.
+			StopBotsTill(() => Self.Landed);
 			Assert.True(Boot.Stager.IsInZone(Self.transform.position));
 			int health = Self.Health;
 			TestGame.Frames(300);
@@ -199,23 +238,30 @@ namespace Game.Tests
 		public void BotsWalkUpToTheirTargetsShootAndDie()
 		{
 			TestGame.Start(TestGame.NewFolder());
+			// With the classic controls the own character fires only when told.
+			Settings.Inst.Controller.SetInt((int)ControllerType.Classic);
 			Play("_btnBattleGround");
-			Land();
+			Land(true);
 
-			var landed = new Dictionary<BotPlayer, Vector3>();
-			var health = Boot.Data.Game.startPlayer.maxHealth;
-			Until(() =>
+			// Two bots set off sixteen metres apart in the middle of the map, far from the own character; the others wait.
+			var two = Bots.Where(b => !b.Character.IsDead).Take(2).ToList();
+			ParkBots(Bots.Except(two));
+			var start = new Dictionary<BotPlayer, Vector3>();
+			for (int i = 0; i < 2; i++)
 			{
-				foreach (BotPlayer bot in Bots.Where(b => b.BotState == BotState.Active && !landed.ContainsKey(b)))
-					landed[bot] = bot.Character.transform.position;
-				return Bots.Any(b => b.Character.IsDead);
-			});
-			BotPlayer dead = Bots.First(b => b.Character.IsDead);
+				two[i].Character.transform.position = start[two[i]] = Boot.Stager.transform.position + (8 - 16 * i) * Self.transform.right;
+				two[i].SetState(BotState.Active);
+			}
+			// Till one shot dead shows in the kill log.
+			Func<BotPlayer, bool> shown = b => b.Character.IsDead && TestGame.Screen.Contains("victimNicknameText \"" + b.PlayerName + "\"");
+			Until(() => two.Any(shown));
+			BotPlayer dead = two.First(shown);
+			// Its death reaches everyone on the next frame.
+			TestGame.Frames(1);
 			Assert.Equal(0, dead.Character.Data.Health);
 			Assert.Equal(BotState.Disabled, dead.BotState);
-			Assert.Contains(landed, pair => (pair.Key.Character.transform.position - pair.Value).magnitude > 1);
-			Assert.Contains(Bots, b => b.SelectedSlot != SlotType.Unknown && b.Character.Weapon.Slot.Clip < b.Character.Weapon.CurrentWeapon.clip);
-			Assert.Contains("victimNicknameText \"" + dead.PlayerName + "\"", TestGame.Screen);
+			Assert.Contains(start, pair => (pair.Key.Character.transform.position - pair.Value).magnitude > 1);
+			Assert.Contains(two, b => b.SelectedSlot != SlotType.Unknown && b.Character.Weapon.Slot.Clip < b.Character.Weapon.CurrentWeapon.clip);
 			Assert.Contains("targets \"" + Boot.NetGame.Targets + "\"", TestGame.Screen);
 			NoErrors();
 		}
@@ -296,7 +342,7 @@ namespace Game.Tests
 		{
 			TestGame.Start(TestGame.NewFolder());
 			Play("_btnBattleGround");
-			Land();
+			Land(true);
 			Character bot = Bots.First(b => !b.Character.IsDead).Character;
 			int health = bot.Data.Health;
 			// A hit as the network brings it: victim, damage, attacker, limb.
@@ -327,11 +373,15 @@ namespace Game.Tests
 		{
 			TestGame.Start(TestGame.NewFolder());
 			Play("_btnZombies");
-			// Down into the middle of the map, where the others come.
-			Until(() => Boot.UIRoot.GetGameState == UIRoot.GameState.Parachute);
-			Until(() => Utils.PlaneDistSquared(Self.transform.position, Boot.Stager.transform.position) < 1, step: 1);
-			TestGame.Click("btnParachute");
-			Until(() => Self.Landed);
+			Land(true);
+			// The bots wait out of the own character's reach (a zombie's claws strike by themselves).
+			ParkBots(Bots);
+			// The side is drawn: a human is made a zombie by a zombie's killing hit.
+			if (!Self.IsZombi)
+			{
+				Kill(Self, Bots.First(b => b.Character.IsZombi && !b.Character.IsDead).Character);
+				Until(() => Self.IsZombi, 300, 1);
+			}
 			TestGame.Frames(30);
 			// Odd groups are the zombies: with claws for a weapon, no reload, scope or radio.
 			Assert.True(Self.IsZombi);
@@ -340,18 +390,24 @@ namespace Game.Tests
 			Assert.Contains("btnJumpBig [button]", TestGame.Screen);
 			Assert.DoesNotContain("btnReload", TestGame.Screen);
 			Assert.DoesNotContain("btnRadio", TestGame.Screen);
-			var humans = Bots.Where(b => !b.Character.IsZombi).ToList();
+			var humans = Bots.Where(b => !b.Character.IsZombi && !b.Character.IsDead).Select(b => b.Character).ToList();
 			Assert.NotEmpty(humans);
 
-			Until(() => humans.Any(b => b.Character.IsZombi), 6000);
-			Character back = humans.First(b => b.Character.IsZombi).Character;
+			// A human the own character kills comes back as a zombie, whole.
+			Character back = humans[0];
+			Kill(back, Self);
+			Until(() => back.IsZombi, 300, 1);
 			Assert.False(back.IsDead);
 			Assert.Equal(1, back.GroupID % 2);
 			Assert.Equal(back.Data.maxHealth, back.Data.Health);
 			Assert.Equal("Zombi", back.Weapon.CurrentWeapon.name);
 
-			Until(() => Boot.UIRoot.Defeat.gameObject.activeSelf || Boot.UIRoot.Victory.gameObject.activeSelf, 6000);
+			// With the last human a zombie the match ends, paid per kill.
+			foreach (Character human in humans.Skip(1))
+				Kill(human, Self);
+			Until(() => Boot.UIRoot.Defeat.gameObject.activeSelf || Boot.UIRoot.Victory.gameObject.activeSelf, 300);
 			int kills = Boot.NetGame.SelfPlayer.Kills;
+			Assert.Equal(humans.Count, kills);
 			Assert.Contains("victims \"" + kills + "\"", TestGame.Screen);
 			Assert.Contains("textReward \"" + Boot.GameModeHandler.GetRewardByKill(kills) + "\"", TestGame.Screen);
 			NoErrors();
@@ -362,14 +418,16 @@ namespace Game.Tests
 		{
 			TestGame.Start(TestGame.NewFolder());
 			int money = (int)Boot.Data.Profile.money, wins = Boot.Data.Profile.achievements[0];
-			TestGame.Click("btnPlay");
-			TestGame.Click("_btnBattleGround");
-			TestGame.Click("btnSkip");
-			TestGame.Frames(560);
-			TestGame.Click("btnParachute");
-			Until(() => Boot.UIRoot.Victory.gameObject.activeSelf || Boot.UIRoot.Defeat.gameObject.activeSelf, 6000);
+			Play("_btnBattleGround");
+			Land(true);
+			// The own character's hits take every enemy; the last one's death is the win.
+			var enemies = Bots.Where(b => !b.Character.IsDead).Select(b => b.Character).ToList();
+			foreach (Character bot in enemies)
+				Kill(bot, Self);
+			Until(() => Boot.UIRoot.Victory.gameObject.activeSelf || Boot.UIRoot.Defeat.gameObject.activeSelf, 300);
 			Assert.Contains("WINNER!", TestGame.Screen);
 			int kills = Boot.NetGame.SelfPlayer.Kills;
+			Assert.Equal(enemies.Count, kills);
 			int reward = Boot.GameModeHandler.GetReward(0, 1, kills);
 			Assert.Contains("textReward \"" + reward + "\"", TestGame.Screen);
 			Assert.Equal(money + reward, (int)Boot.Data.Profile.money);

@@ -27,36 +27,45 @@ namespace Game.Tests
 
 		static void NoErrors() => Assert.False(TestGame.Errors.Any(), string.Join("\n", TestGame.Errors.Take(3)));
 
-		// A match from the main menu (after what the menu should do first), down at the map's centre; the bots stand
-		// still far away.
+		// A match from the main menu (after what the menu should do first), down at the map's centre, with the classic
+		// controls (the own character fires only when told); the bots stop where they land, before they could fire, and
+		// then wait in a row thirty metres south of the centre, clear of the vehicles, where the zone keeps them long.
 		static void LandAtCentre(Action inMenu = null)
 		{
 			TestGame.Start(TestGame.NewFolder());
 			inMenu?.Invoke();
+			Settings.Inst.Controller.SetInt((int)ControllerType.Classic);
 			TestGame.Click("btnPlay");
 			TestGame.Click("_btnBattleGround");
 			TestGame.Click("btnSkip");
 			Until(() => Boot.UIRoot.GetGameState == UIRoot.GameState.Parachute);
 			Until(() => Utils.PlaneDistSquared(Self.transform.position, Boot.Stager.transform.position) < 1, step: 1);
 			TestGame.Click("btnParachute");
-			Until(() => Self.Landed && Bots.All(b => b.Landed));
+			Until(() =>
+			{
+				foreach (Character bot in Bots.Where(b => b.Landed))
+					((BotPlayer)bot.Player).SetState(BotState.Disabled);
+				return Self.Landed && Bots.All(b => b.Landed || b.IsDead);
+			});
 			int i = 0;
 			foreach (Character bot in Bots)
-			{
-				((BotPlayer)bot.Player).SetState(BotState.Disabled);
-				bot.transform.position = new Vector3(60 + 3 * i++, 0, 60);
-			}
+				bot.transform.position = new Vector3(-9 + 3 * i++, 0, -30);
+			// Whoever was pushed onto a bot's head is down again.
+			TestGame.Frames(30);
 		}
 
-		// Steps on the stick towards the vehicle, as the view is turned, till its get-in button shows.
+		// The stick's drag that walks the character that way, as the view is turned.
+		static Vector2 StickTowards(Vector3 way)
+		{
+			float angle = (float)Math.Atan2(way.x, way.z) - Boot.CommonCamera.Horizontal * Mathf.Deg2Rad;
+			return new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 100;
+		}
+
+		// Steps on the stick towards the vehicle till its get-in button shows.
 		static void WalkTo(BaseVehicle vehicle)
 		{
 			for (int i = 0; i < 20 && !TestGame.Screen.Contains("btnGetIn [button]"); i++)
-			{
-				Vector3 to = vehicle.transform.position - Self.transform.position;
-				float angle = (float)Math.Atan2(to.x, to.z) - Boot.CommonCamera.Horizontal * Mathf.Deg2Rad;
-				UIHost.Drag("UIStick", new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 100, 5);
-			}
+				UIHost.Drag("UIStick", StickTowards(vehicle.transform.position - Self.transform.position), 5);
 			Assert.Contains("btnGetIn [button]", TestGame.Screen);
 		}
 
@@ -76,7 +85,6 @@ namespace Game.Tests
 		public void TheCharacterBreaksIntoATankDrivesItFiresItsGunAndGetsOutAtItsSide()
 		{
 			LandAtCentre();
-			Settings.Inst.Controller.SetInt((int)ControllerType.Classic);
 			string weapon = Self.Weapon.CurrentWeapon.name;
 			BaseVehicle tank = Vehicle("Tank");
 			GetIn(tank);
@@ -180,7 +188,7 @@ namespace Game.Tests
 			Boot.BrakeManager.GetBrakeData(VehicleType.Jeep, 0).chance = 100;
 			WalkTo(jeep);
 			TestGame.Click("btnGetIn");
-			Assert.True(UIHost.Drag("UIStick", new Vector2(0, -100), 30));
+			Assert.True(UIHost.Drag("UIStick", StickTowards(Self.transform.position - jeep.transform.position), 30));
 			Assert.DoesNotContain("btnGetIn", TestGame.Screen);
 			Assert.DoesNotContain("HIJACKING", TestGame.Screen);
 			TestGame.Frames(300);

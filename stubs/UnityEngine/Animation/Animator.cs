@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Animator, AnimatorStateInfo, StateMachineBehaviour and HumanBodyBones (Unity engine): the
-// parameters the game sets and reads, and a controller described in the prefab data (see notes/ANIMATOR_FORMAT.md):
-// states entered by a trigger or a bool/int parameter, played for their length after Update each frame, sending their
-// animation events to the object and calling their StateMachineBehaviours; the bones.
+// parameters the game sets and reads, and a controller described in the prefab data ("states", format in README.md,
+// "Game data"): states entered by a trigger or a parameter, played for their length after Update each frame, sending
+// their animation events to the object and calling their StateMachineBehaviours; the bones.
 using System;
 using System.Collections.Generic;
 
@@ -30,7 +30,7 @@ namespace UnityEngine
 		public int layer;
 		// Entered from any state of its layer, itself too, when this trigger is set; the trigger is used up.
 		public string trigger;
-		// Or entered while this bool or int parameter equals value, and left when it no longer does.
+		// Or entered while this bool or int parameter equals value (a float one is above it), and left when it no longer does.
 		public string parameter;
 		public float value;
 		// Seconds; at the end the layer goes to next, or to its default state. A looping state, or one without a
@@ -177,7 +177,7 @@ namespace UnityEngine
 				if (string.IsNullOrEmpty(s.parameter))
 					continue;
 				int id = StringToHash(s.parameter);
-				bool on = m_Bools.TryGetValue(id, out bool b) ? (b ? 1f : 0f) == s.value : m_Ints.TryGetValue(id, out int i) && i == s.value;
+				bool on = m_Bools.TryGetValue(id, out bool b) ? (b ? 1f : 0f) == s.value : m_Ints.TryGetValue(id, out int i) ? i == s.value : m_Floats.TryGetValue(id, out float f) && f > s.value;
 				bool current = Layer(s.layer).state == s;
 				if (on != current)
 				{

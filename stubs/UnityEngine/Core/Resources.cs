@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Resources (Unity engine) and the prefab loader: assets are read from JSON files under
-// EngineHost.ResourcesRoot (format in notes/CONTRACT.md), cached, kept out of the scene, and every serialized field
-// the file leaves null is filled the way the editor would have wired it.
+// EngineHost.ResourcesRoot (format in README.md, "Game data"), cached, kept out of the scene, and every serialized
+// field the file leaves null is filled the way the editor would have wired it.
 using System;
 using System.Collections.Generic;
 using System.IO;
