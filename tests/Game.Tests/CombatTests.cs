@@ -4,6 +4,7 @@ using System.Linq;
 using Battle_Royale;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests
@@ -13,8 +14,6 @@ namespace Game.Tests
 	// where it needs it. The loot lies at the map's centre.
 	public class CombatTests
 	{
-		static Character Self => Boot.NetGame.SelfPlayer.Character;
-
 		static IEnumerable<Character> Bots => Boot.NetGame.OtherPlayers.OfType<BotPlayer>().Where(b => b.Character != null).Select(b => b.Character);
 
 		static Transform Cam => Boot.CamMain.transform;
@@ -23,14 +22,7 @@ namespace Game.Tests
 
 		static List<Character> waiting;
 
-		static void Until(Func<bool> condition, int max = 3000)
-		{
-			for (int n = 0; n < max && !condition(); n += 5)
-				TestGame.Frames(5);
-			Assert.True(condition(), "not reached in " + max + " frames");
-		}
-
-		static void NoErrors() => Assert.False(TestGame.Errors.Any(), string.Join("\n", TestGame.Errors.Take(3)));
+		static void Until(Func<bool> condition, int max = 3000) => TestGame.Until(condition, max, 5);
 
 		static void Land()
 		{

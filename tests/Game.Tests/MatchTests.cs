@@ -4,6 +4,7 @@ using System.Linq;
 using Battle_Royale;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 
 namespace Game.Tests
 {
@@ -11,17 +12,7 @@ namespace Game.Tests
 	// the bots, the result screens, zombies and the pause.
 	public class MatchTests
 	{
-		static Character Self => Boot.NetGame.SelfPlayer.Character;
-
 		static IEnumerable<BotPlayer> Bots => Boot.NetGame.OtherPlayers.OfType<BotPlayer>().Where(b => b.Character != null);
-
-		// Runs frames, step at a time, until the condition holds (or fails the test after max frames).
-		static void Until(Func<bool> condition, int max = 3000, int step = 10)
-		{
-			for (int n = 0; n < max && !condition(); n += step)
-				TestGame.Frames(step);
-			Assert.True(condition(), "not reached in " + max + " frames");
-		}
 
 		// From the main menu into a match of the mode, skipping the lobby scene.
 		static void Play(string mode)
@@ -31,8 +22,6 @@ namespace Game.Tests
 			TestGame.Click("btnSkip");
 			Until(() => Boot.Stager != null && Boot.Stager.Stage == BattleStage.Wait);
 		}
-
-		static void NoErrors() => Assert.False(TestGame.Errors.Any(), string.Join("\n", TestGame.Errors.Take(3)));
 
 		static void Land(bool stopBots = false)
 		{

@@ -44,6 +44,19 @@ namespace Game.Tests
 
 		public static IEnumerable<string> Errors => EngineHost.Log.Where(l => l.StartsWith("Error: ") || l.StartsWith("Exception: "));
 
+		public static void NoErrors() => Assert.False(Errors.Any(), string.Join("\n", Errors.Take(3)));
+
+		// The own character in a match.
+		public static Character Self => Boot.NetGame.SelfPlayer.Character;
+
+		// Runs frames, step at a time, until the condition holds (or fails the test after max frames).
+		public static void Until(Func<bool> condition, int max = 3000, int step = 10)
+		{
+			for (int n = 0; n < max && !condition(); n += step)
+				Frames(step);
+			Assert.True(condition(), "not reached in " + max + " frames");
+		}
+
 		// An app that quits destroys its objects (OnDestroy runs) and leaves no static state behind.
 		static void Quit()
 		{

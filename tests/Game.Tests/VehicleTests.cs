@@ -4,6 +4,7 @@ using System.Linq;
 using Battle_Royale;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.TestGame;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests
@@ -12,20 +13,9 @@ namespace Game.Tests
 	// map's centre; the jeep and the tank stand a few metres from it.
 	public class VehicleTests
 	{
-		static Character Self => Boot.NetGame.SelfPlayer.Character;
-
 		static IEnumerable<Character> Bots => Boot.NetGame.OtherPlayers.OfType<BotPlayer>().Where(b => b.Character != null).Select(b => b.Character);
 
 		static BaseVehicle Vehicle(string name) => Object.FindObjectsOfType<BaseVehicle>().Single(v => v.name == name);
-
-		static void Until(Func<bool> condition, int max = 3000, int step = 10)
-		{
-			for (int n = 0; n < max && !condition(); n += step)
-				TestGame.Frames(step);
-			Assert.True(condition(), "not reached in " + max + " frames");
-		}
-
-		static void NoErrors() => Assert.False(TestGame.Errors.Any(), string.Join("\n", TestGame.Errors.Take(3)));
 
 		// A match from the main menu (after what the menu should do first), down at the map's centre, with the classic
 		// controls (the own character fires only when told); the bots stop where they land, before they could fire, and
