@@ -5,7 +5,8 @@ using UnityEngine;
 namespace Battle_Royale
 {
 	/// <summary>
-	/// The stages of a match on the battle map it belongs to: bots join while the players wait,
+	/// The stages of a match on the battle map it belongs to: bots join from the wait on (late ones
+	/// board the helicopter in flight or come down where it left), the players wait,
 	/// a countdown, then the helicopter carries everyone across the map and the zone closes in on
 	/// the map's centre. Random radio drops come during the battle.
 	/// </summary>
@@ -28,6 +29,7 @@ namespace Battle_Royale
 		private readonly List<Character> boarded = new List<Character>();
 		private float zoneRadius;
 		private Coroutine radioDrops;
+		private bool rideOver;
 
 		public BattleStage Stage { get; private set; }
 
@@ -72,6 +74,11 @@ namespace Battle_Royale
 			{
 				StartCoroutine(Stages());
 			}
+			else if (rideOver)
+			{
+				// A bot that joins after the ride comes down where the helicopter left the map.
+				Drop(character);
+			}
 		}
 
 		private IEnumerator Stages()
@@ -94,7 +101,6 @@ namespace Battle_Royale
 				yield return new WaitForSeconds(1);
 			}
 			Boot.UIRoot.Ready.Deactivate();
-			StopBotCorutine();
 
 			Stage = BattleStage.Battle;
 			radioDrops = StartCoroutine(RandomRadioDrops());
@@ -123,28 +129,30 @@ namespace Battle_Royale
 			heli.gameObject.SetActive(true);
 
 			var jumps = new Dictionary<Character, float>();
-			foreach (Character character in ready)
-			{
-				if (character == null || character.Player == null || character.IsDead)
-				{
-					continue;
-				}
-				boarded.Add(character);
-				if (character.Player.IsSelf)
-				{
-					((PlayerSelf)character.Player).EnterHeli(heli, heliSeat);
-				}
-				else
-				{
-					character.EnterHeli(heliSeat);
-					jumps[character] = Random.Range(0.1f, 0.9f) * length;
-				}
-				character.Player.OnHeliLaunched();
-			}
-
+			int seen = 0;
 			for (float way = 0; way < length; way += Boot.Starter.heliSpeed * Time.deltaTime)
 			{
 				heli.position = start + dir * way;
+				// Whoever is ready boards, also a bot that joins during the ride.
+				for (; seen < ready.Count; seen++)
+				{
+					Character character = ready[seen];
+					if (character == null || character.Player == null || character.IsDead)
+					{
+						continue;
+					}
+					boarded.Add(character);
+					if (character.Player.IsSelf)
+					{
+						((PlayerSelf)character.Player).EnterHeli(heli, heliSeat);
+					}
+					else
+					{
+						character.EnterHeli(heliSeat);
+						jumps[character] = Random.Range(0.1f, 0.9f) * length;
+					}
+					character.Player.OnHeliLaunched();
+				}
 				if (way >= jumpDelay * Boot.Starter.heliSpeed && Boot.UIRoot.GetGameState == UIRoot.GameState.Chopper)
 				{
 					Boot.UIRoot.SetParachute();
@@ -163,6 +171,7 @@ namespace Battle_Royale
 			{
 				Drop(character);
 			}
+			rideOver = true;
 			heli.gameObject.SetActive(false);
 		}
 

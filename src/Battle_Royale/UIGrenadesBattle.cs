@@ -63,6 +63,9 @@ namespace Battle_Royale
 
 		public void ShowGrenadeButton(bool show)
 		{
+			// A zombie throws no grenades, also one that came back as a zombie during the battle.
+			Player self = Boot.NetGame != null ? Boot.NetGame.SelfPlayer : null;
+			show = show && (self == null || self.Character == null || !self.Character.IsZombi);
 			selected.gameObject.SetActive(show);
 			btnThrow.gameObject.SetActive(show);
 			if (!show)
@@ -74,7 +77,7 @@ namespace Battle_Royale
 		private void Throw(ButtonAdvanced button)
 		{
 			Character character = Boot.NetGame.SelfPlayer.Character;
-			if (Boot.Data.Profile.GetGrenadeCount(grenade) <= 0 || !character.GrenadeModule.ModuleAvailable)
+			if (Boot.Data.Profile.GetGrenadeCount(grenade) <= 0 || character.IsZombi || !character.GrenadeModule.ModuleAvailable)
 			{
 				return;
 			}

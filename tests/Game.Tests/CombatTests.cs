@@ -27,6 +27,8 @@ namespace Game.Tests
 		static void Land()
 		{
 			TestGame.Start(TestGame.NewFolder());
+			// As many bots as join before the ride: none comes later to fire.
+			Boot.Starter.minBots = Boot.Starter.maxBots = 4;
 			TestGame.Click("btnPlay");
 			TestGame.Click("_btnBattleGround");
 			TestGame.Click("btnSkip");

@@ -103,6 +103,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BotsKeepJoiningAfterTheCountdownTillTheDataCountAndTheLateOnesLand()
+		{
+			TestGame.Start(TestGame.NewFolder());
+			Boot.Starter.minBots = Boot.Starter.maxBots = 12;
+			Play("_btnBattleGround");
+			StopBotsTill(() => Bots.Count() == 12);
+			Assert.Equal(BattleStage.Battle, Boot.Stager.Stage);
+			NoErrors();
+		}
+
+		[Fact]
 		public void TheHelicopterCarriesTheCharacterAndItJumpsAndLandsUnderItsParachute()
 		{
 			TestGame.Start(TestGame.NewFolder());
@@ -372,13 +383,13 @@ namespace Game.Tests
 				Until(() => Self.IsZombi, 300, 1);
 			}
 			TestGame.Frames(30);
-			// Odd groups are the zombies: with claws for a weapon, no reload, scope or radio.
+			// Odd groups are the zombies: with claws for a weapon, no reload, scope, radio or grenades.
 			Assert.True(Self.IsZombi);
 			Assert.Equal(1, Self.GroupID % 2);
 			Assert.Equal("Zombi", Self.Weapon.CurrentWeapon.name);
 			Assert.Contains("btnJumpBig [button]", TestGame.Screen);
-			Assert.DoesNotContain("btnReload", TestGame.Screen);
-			Assert.DoesNotContain("btnRadio", TestGame.Screen);
+			foreach (string button in new[] { "btnReload", "btnRadio", "btnGrenade", "btnThrow" })
+				Assert.DoesNotContain(button, TestGame.Screen);
 			var humans = Bots.Where(b => !b.Character.IsZombi && !b.Character.IsDead).Select(b => b.Character).ToList();
 			Assert.NotEmpty(humans);
 
