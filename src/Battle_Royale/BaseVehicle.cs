@@ -357,7 +357,7 @@ namespace Battle_Royale {
 
         [PunRPC]
         public void RpcCarHit( int victimId, int damage, int attackerId ) {
-            var viewVictim = PhotonView.Find( victimId );
+            var viewVictim = Character.FindView( victimId );
 
             if ( viewVictim == null ) {
                 return;
@@ -365,7 +365,7 @@ namespace Battle_Royale {
 
             var target = viewVictim.GetComponent<ITarget>();
 
-            var viewAttacker = PhotonView.Find( attackerId );
+            var viewAttacker = Character.FindView( attackerId );
             IAttacker attacker = null;
             if ( attackerId >= 0 && viewAttacker != null) {
                 attacker = viewAttacker.GetComponent<IAttacker>();

@@ -1982,6 +1982,7 @@ namespace Battle_Royale
 			body.isKinematic = true;
 			capsule.enabled = false;
 			contextCollider.enabled = false;
+			healthbarChecker.GetComponent<Collider>().enabled = false;
 			skin.Deactivate();
 			UpdateGroup();
 		}
@@ -2013,6 +2014,10 @@ namespace Battle_Royale
 			if (contextCollider != null)
 			{
 				contextCollider.enabled = true;
+			}
+			if (healthbarChecker != null)
+			{
+				healthbarChecker.GetComponent<Collider>().enabled = true;
 			}
 		}
 

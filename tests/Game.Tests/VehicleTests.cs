@@ -83,13 +83,14 @@ namespace Game.Tests
 			Assert.Contains("btnFire [button]", TestGame.Screen);
 			Assert.DoesNotContain("btnGetIn", TestGame.Screen);
 
-			// Forward on the stick drives it the way it faces, and it rolls out when let go.
+			// Back on the stick drives it backwards, and it rolls out when let go.
 			Vector3 start = tank.transform.position;
-			Assert.True(UIHost.Drag("UIStick", new Vector2(0, 100), 60));
-			Assert.True(Vector3.Dot(tank.transform.position - start, tank.transform.forward) > 5, "drove " + (tank.transform.position - start));
+			Assert.True(UIHost.Drag("UIStick", new Vector2(0, -100), 60));
+			Assert.True(Vector3.Dot(tank.transform.position - start, tank.transform.forward) < -5, "drove " + (tank.transform.position - start));
 			Until(() => tank.GetComponent<BaseVehicleController>().SpeedKPH == 0, 150, 5);
 
-			// The tank's gun is the weapon now: it loads, then a shell fired along the view kills a bot ahead.
+			// The tank's gun is the weapon now: it loads, then a shell fired along the view kills a bot ahead, beyond where
+			// the character got in.
 			Assert.Equal("Tank", Self.Weapon.CurrentWeapon.name);
 			Transform cam = Boot.CamMain.transform;
 			Character bot = Bots.First();
@@ -135,6 +136,19 @@ namespace Game.Tests
 			Assert.Equal(UIRoot.GameState.Battle, Boot.UIRoot.GetGameState);
 			Assert.Contains("health \"100\"", TestGame.Screen);
 			Assert.DoesNotContain("btnGetIn", TestGame.Screen);
+			NoErrors();
+		}
+
+		[Fact]
+		public void AJeepThatRunsIntoABotHurtsIt()
+		{
+			LandAtCentre();
+			BaseVehicle jeep = Vehicle("Jeep");
+			GetIn(jeep);
+			Character bot = Bots.First();
+			bot.transform.position = jeep.transform.position + 9 * jeep.transform.forward;
+			Assert.True(UIHost.Drag("UIStick", new Vector2(0, 100), 60));
+			Assert.True(bot.Data.Health < bot.Data.maxHealth, "health " + bot.Data.Health);
 			NoErrors();
 		}
 
