@@ -47,7 +47,7 @@ namespace Battle_Royale
             base.OnSpawn();
             characterSkinsButton.OnClick += (button) => Boot.UIRoot.SetMenuSkins();
             weaponSkinsButton.OnClick += (button) => Boot.UIRoot.SetMenuWeaponSkins();
-            emojiButton.OnClick += (button) => Boot.UIRoot.SetMenuEmodji();
+            emojiButton.OnClick += (button) => { Boot.UIRoot.SetMenuEmodji(); Boot.UIRoot.Emodji.OnUpdateInShow(); };
             cashSkinsButton.OnClick += (button) => Boot.UIRoot.SetMenuCashShop();
             grenadesButton.OnClick += (button) => Boot.UIRoot.SetMenuGrenadesShop();
             

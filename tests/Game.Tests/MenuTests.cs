@@ -116,6 +116,10 @@ namespace Game.Tests
 			Assert.Contains("money \"500\"", TestGame.Screen);
 			Assert.True(Profile.HasEmodji(1));
 			Assert.Equal(1, (int)Profile.emodji);
+			// Reopened, the shop shows the owned emote as one to select.
+			TestGame.Click("btnShop");
+			TestGame.Click("emojiButton");
+			Assert.Contains("btnBuyEmodji [button] \"SELECT\"", TestGame.Screen);
 			Assert.Empty(TestGame.Errors);
 		}
 
