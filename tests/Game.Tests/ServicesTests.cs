@@ -232,7 +232,7 @@ namespace Game.Tests
 			Assert.Empty(TestGame.Errors);
 		}
 
-		// Leaving a match shows the offers in turn; the weapon skin sets have no skins here, so they are not shown.
+		// Leaving a match shows the offers in turn: the characters, the weapon skin sets, the special offer.
 		[Fact]
 		public void SpecialOffersAskTheStoreAndDeliverWhenPaid()
 		{
@@ -253,6 +253,19 @@ namespace Game.Tests
 			Assert.DoesNotContain("buyButton", TestGame.Screen);
 			Assert.Null(Boot.UIRoot.currentOffer);
 
+			// Next in turn, the Azimov weapon skins; the store refuses, then delivers when paid.
+			AppStore.SetPaidForTests(false);
+			Boot.UIRoot.ShowSpecialOffer();
+			TestGame.Frames(2);
+			Assert.Contains("oldPrice \"$2.99\"", TestGame.Screen);
+			Assert.Contains("price \"$1.99\"", TestGame.Screen);
+			TestGame.Click("buyButton");
+			Assert.False(Boot.Data.Profile.HasWeaponSkin(14, 2));
+			AppStore.SetPaidForTests(true);
+			TestGame.Click("buyButton");
+			Assert.True(Boot.Data.Profile.HasWeaponSkin(14, 2));
+
+			Settings.Inst.CurrentOfferTurn.SetInt((int)UIOfferBase.OfferType.SpecialOffer);
 			Boot.UIRoot.ShowSpecialOffer();
 			TestGame.Frames(2);
 			Assert.Contains("oldPrice \"19.99\"", TestGame.Screen);
