@@ -1,7 +1,11 @@
-// Stand-in for PlayFab.PlayFabClientAPI (PlayFab client SDK): an in-memory title server; every answer arrives through the callbacks on the next frame.
+// Stand-in for PlayFab.PlayFabClientAPI (PlayFab client SDK): a title server whose accounts (user data, display name,
+// statistics) are kept in one file of the data folder, PlayFab.json; every answer arrives through the callbacks on the
+// next frame.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using PlayFab.ClientModels;
 using UnityEngine;
 
@@ -23,25 +27,40 @@ namespace PlayFab
 		{
 			public string PlayFabId;
 			public string DisplayName;
-			public readonly Dictionary<string, string> Data = new Dictionary<string, string>();
-			public readonly Dictionary<string, int> Statistics = new Dictionary<string, int>();
+			public Dictionary<string, string> Data = new Dictionary<string, string>();
+			public Dictionary<string, int> Statistics = new Dictionary<string, int>();
 		}
 
-		private static readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
+		// By custom id; null till the first call reads the file.
+		private static Dictionary<string, Account> accounts;
+		private static string file;
 		private static Account session;
 
 		static PlayFabClientAPI()
 		{
 			EngineHost.Resetting += () =>
 			{
-				accounts.Clear();
+				accounts = null;
 				session = null;
 			};
 		}
 
-		public static bool IsClientLoggedIn()
+		private static Dictionary<string, Account> Accounts
 		{
-			return session != null;
+			get
+			{
+				if (accounts == null)
+				{
+					file = Path.Combine(Application.persistentDataPath, "PlayFab.json");
+					accounts = File.Exists(file) ? JsonConvert.DeserializeObject<Dictionary<string, Account>>(File.ReadAllText(file)) : new Dictionary<string, Account>();
+				}
+				return accounts;
+			}
+		}
+
+		private static void Save()
+		{
+			File.WriteAllText(file, JsonConvert.SerializeObject(accounts, Formatting.Indented));
 		}
 
 		public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
@@ -49,13 +68,14 @@ namespace PlayFab
 			Answer(false, errorCallback, () =>
 			{
 				Account account;
-				bool created = !accounts.TryGetValue(request.CustomId, out account);
+				bool created = !Accounts.TryGetValue(request.CustomId, out account);
 				if (created)
 				{
 					if (request.CreateAccount != true)
 						return "User not found";
 					account = new Account { PlayFabId = (accounts.Count + 1).ToString("X16") };
 					accounts.Add(request.CustomId, account);
+					Save();
 				}
 				session = account;
 				Result(resultCallback, new LoginResult { PlayFabId = account.PlayFabId, NewlyCreated = created });
@@ -81,6 +101,7 @@ namespace PlayFab
 			{
 				foreach (var pair in sent)
 					session.Data[pair.Key] = pair.Value;
+				Save();
 				Result(resultCallback, new UpdateUserDataResult());
 				return null;
 			});
@@ -92,6 +113,7 @@ namespace PlayFab
 			Answer(true, errorCallback, () =>
 			{
 				session.DisplayName = name;
+				Save();
 				Result(resultCallback, new UpdateUserTitleDisplayNameResult { DisplayName = name });
 				return null;
 			});
@@ -109,6 +131,7 @@ namespace PlayFab
 					session.Statistics.TryGetValue(pair.Key, out value);
 					session.Statistics[pair.Key] = value + pair.Value;
 				}
+				Save();
 				Result(resultCallback, new UpdatePlayerStatisticsResult());
 				return null;
 			});
@@ -119,7 +142,7 @@ namespace PlayFab
 		{
 			Answer(true, errorCallback, () =>
 			{
-				var board = accounts.Values.Where(a => a.Statistics.ContainsKey(request.StatisticName))
+				var board = Accounts.Values.Where(a => a.Statistics.ContainsKey(request.StatisticName))
 					.OrderByDescending(a => a.Statistics[request.StatisticName])
 					.Select((a, i) => new PlayerLeaderboardEntry { PlayFabId = a.PlayFabId, DisplayName = a.DisplayName, Position = i, StatValue = a.Statistics[request.StatisticName] })
 					.Skip(request.StartPosition).Take(request.MaxResultsCount ?? 100).ToList();

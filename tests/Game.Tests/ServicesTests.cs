@@ -333,6 +333,20 @@ namespace Game.Tests
 			Assert.Empty(TestGame.Errors);
 		}
 
+		// The server keeps its standings over a restart, under the nick that the next login sends.
+		[Fact]
+		public void LeaderboardKeepsTheStandingsOverARestart()
+		{
+			var folder = TestGame.NewFolder();
+			TestGame.Start(folder);
+			TestGame.Type("nick", "Ghost");
+			Boot.LeaderboardManager.UpdatePlayerStatistics(1, "kills");
+			TestGame.Frames(1);
+			TestGame.Start(folder);
+			TestGame.Click("btnLeaderBoard");
+			Assert.Contains("kills \"the best killers\"\n      1\n        playerPosition \"1\"\n        playerName \"Ghost\"\n        playerRate \"1\"", TestGame.Screen);
+		}
+
 		[Fact]
 		public void TopPlayersRewardIsShownAndGrantedOnce()
 		{

@@ -46,6 +46,8 @@ namespace Game.Tests
 			TestGame.Start(folder);
 			Boot.Data.SetMoney(4321);
 			Boot.Data.SetGrenades(7);
+			// The server takes the profile too; a start takes the server's copy.
+			TestGame.Frames(1);
 
 			TestGame.Start(folder);
 
