@@ -948,7 +948,7 @@ namespace Battle_Royale {
                                 target.Point(character);
                                 // Damage is floored after the limb multiplier, so for example
                                 // damage 25 with a 1.5 multiplier sends 37, not 38.
-                                character.NetHit(target, Mathf.FloorToInt(data.damage * Character.LimbDamageModifier(bodyLimb)), data.isExplosion, raycastHit.point, raycastHit.normal, bodyLimb);
+                                character.NetHit(target, Mathf.FloorToInt(data.damage * Character.LimbDamageModifier(bodyLimb)), data.isExplosion, Vector3.zero, Vector3.zero, bodyLimb);
                                 // Each ray hits at most one target; dead or unattackable colliders
                                 // are skipped so the ray can reach whatever is behind them.
                                 break;
@@ -991,7 +991,7 @@ namespace Battle_Royale {
                                 if(!target.CanBeAttacked(character))
                                     break;
                                 
-                                character.NetHit(target, Mathf.FloorToInt(data.damage), data.isExplosion, raycastHit.point, raycastHit.normal, BodyLimb.Unknown);
+                                character.NetHit(target, Mathf.FloorToInt(data.damage), data.isExplosion, Vector3.zero, Vector3.zero, BodyLimb.Unknown);
                                 break;
                             }
                         }
@@ -1051,8 +1051,8 @@ namespace Battle_Royale {
                                         break;
 
                                     target.Point(character);
-                                    // Vehicle and firearm hits pass the real hit point and normal,
-                                    // unlike melee hits, which send zero vectors.
+                                    // Vehicle hits pass the real hit point and normal, unlike
+                                    // firearm and melee hits, which send zero vectors.
                                     character.NetHit(target, Mathf.FloorToInt(data.damage), data.isExplosion, raycastHit.point, raycastHit.normal, BodyLimb.Unknown);
                                     break;
                                 }                  

@@ -213,7 +213,7 @@ namespace Battle_Royale
 
 		public void Blind(float phase1, float phase2)
 		{
-			Debug.Log("Blind");
+			Debug.LogError("Blind");
 
 			if (IsMine)
 			{

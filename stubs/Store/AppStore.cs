@@ -1,7 +1,6 @@
 // Stand-in for the platform app store (in-app billing) that the game's Purchaser talks to: a catalogue of products and prices; every purchase answers unpaid unless a test switched the store to paid.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 
 namespace Store
@@ -12,7 +11,6 @@ namespace Store
 	{
 		public string id;
 		public double price;
-		public string currencyCode;
 		public string currencySymbol;
 		public bool consumable;
 	}
@@ -48,13 +46,6 @@ namespace Store
 		{
 			StoreProduct product;
 			return productId != null && catalogue.TryGetValue(productId, out product) ? product : null;
-		}
-
-		// The price as the store shows it, e.g. "$0.99"; empty for an unknown id.
-		public static string GetLocalizedPrice(string productId)
-		{
-			var product = GetProduct(productId);
-			return product == null ? "" : product.currencySymbol + product.price.ToString("0.00", CultureInfo.InvariantCulture);
 		}
 
 		// Answers on the next frame with (productId, paid).

@@ -14,8 +14,6 @@ namespace Game.Tests
 	// where it needs it. The loot lies at the map's centre.
 	public class CombatTests
 	{
-		static IEnumerable<Character> Bots => Boot.NetGame.OtherPlayers.OfType<BotPlayer>().Where(b => b.Character != null).Select(b => b.Character);
-
 		static Transform Cam => Boot.CamMain.transform;
 
 		static PlayerSlot Slot(SlotType type) => Self.Data.slots[(int)type];
@@ -37,11 +35,11 @@ namespace Game.Tests
 			// Each bot stops where it lands, before it could fire.
 			Until(() =>
 			{
-				foreach (Character bot in Bots.Where(b => b.Landed))
-					((BotPlayer)bot.Player).SetState(BotState.Disabled);
-				return Self.Landed && Bots.All(b => b.Landed || b.IsDead);
+				foreach (BotPlayer bot in Bots.Where(b => b.Character.Landed))
+					bot.SetState(BotState.Disabled);
+				return Self.Landed && Bots.All(b => b.Character.Landed || b.Character.IsDead);
 			});
-			waiting = Bots.Where(b => !b.IsDead).ToList();
+			waiting = Bots.Select(b => b.Character).Where(b => !b.IsDead).ToList();
 			for (int i = 0; i < waiting.Count; i++)
 				waiting[i].transform.position = Self.transform.position - 20 * Self.transform.forward + 3 * i * Self.transform.right;
 			// Whoever was pushed onto a bot's head is down again.
@@ -54,13 +52,6 @@ namespace Game.Tests
 			Character bot = waiting[0];
 			waiting.RemoveAt(0);
 			return bot;
-		}
-
-		// The stick's drag that walks the character that way, as the view is turned.
-		static Vector2 StickTowards(Vector3 way)
-		{
-			float angle = (float)Math.Atan2(way.x, way.z) - Boot.CommonCamera.Horizontal * Mathf.Deg2Rad;
-			return new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 100;
 		}
 
 		// A bot that stands where the middle of the view meets the ground at that distance (plus the offset).
@@ -203,7 +194,7 @@ namespace Game.Tests
 			Assert.Contains("slotAutomatics [button] \"30 / ", TestGame.Screen);
 
 			// A hit from the right turns the arrow of the hit direction a quarter clockwise, to the right.
-			Character shooter = Bots.First(b => !b.IsDead);
+			Character shooter = Bots.First(b => !b.Character.IsDead).Character;
 			shooter.transform.position = Self.transform.position + 5 * Self.transform.right;
 			TestGame.Frames(1);
 			shooter.NetHit(Self, 30, false, Vector3.zero, Vector3.zero);
@@ -217,7 +208,7 @@ namespace Game.Tests
 		{
 			Land();
 			Self.AddMedKits(2);
-			Bots.First().NetHit(Self, 60, false, Vector3.zero, Vector3.zero);
+			Bots.First().Character.NetHit(Self, 60, false, Vector3.zero, Vector3.zero);
 			Assert.Contains("health \"40\"", TestGame.Screen);
 
 			TestGame.Click("btnHeal");
@@ -293,8 +284,8 @@ namespace Game.Tests
 			Throw(GrenadeType.FlashGrenade);
 			TestGame.Frames(40);
 			Assert.Equal(1, Boot.UIRoot.Blind.GetComponentInChildren<UnityEngine.UI.Image>().color.a);
-			Assert.Contains("Log: Blind", EngineHost.Log);
-			NoErrors();
+			// The game logs the blinding as an error: the only one.
+			Assert.Equal(new[] { "Error: Blind" }, Errors);
 		}
 
 		[Fact]
@@ -309,7 +300,7 @@ namespace Game.Tests
 			TestGame.Frames(40);
 			Assert.False(flash.gameObject.activeInHierarchy);
 			Assert.Equal(0, Boot.UIRoot.Blind.GetComponentInChildren<UnityEngine.UI.Image>().color.a);
-			Assert.DoesNotContain("Log: Blind", EngineHost.Log);
+			Assert.DoesNotContain("Error: Blind", EngineHost.Log);
 			NoErrors();
 		}
 

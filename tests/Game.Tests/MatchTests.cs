@@ -12,8 +12,6 @@ namespace Game.Tests
 	// the bots, the result screens, zombies and the pause.
 	public class MatchTests
 	{
-		static IEnumerable<BotPlayer> Bots => Boot.NetGame.OtherPlayers.OfType<BotPlayer>().Where(b => b.Character != null);
-
 		// From the main menu into a match of the mode, skipping the lobby scene.
 		static void Play(string mode)
 		{

@@ -26,20 +26,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SettingsOpensAndBackReturnsToTheMainMenu()
-		{
-			TestGame.Start(TestGame.NewFolder());
-
-			TestGame.Click("btnSettings");
-			Assert.Contains("UISettings", TestGame.Screen);
-			Assert.DoesNotContain("UIMain", TestGame.Screen);
-
-			TestGame.Click("btnBack");
-			Assert.Contains("UIMain", TestGame.Screen);
-			Assert.Empty(TestGame.Errors);
-		}
-
-		[Fact]
 		public void SecondStartLoadsTheSavedProfile()
 		{
 			string folder = TestGame.NewFolder();

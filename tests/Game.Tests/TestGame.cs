@@ -49,6 +49,16 @@ namespace Game.Tests
 		// The own character in a match.
 		public static Character Self => Boot.NetGame.SelfPlayer.Character;
 
+		// The bots of a match that have their character.
+		public static IEnumerable<BotPlayer> Bots => Boot.NetGame.OtherPlayers.OfType<BotPlayer>().Where(b => b.Character != null);
+
+		// The stick's drag that walks the own character that way, as the view is turned.
+		public static Vector2 StickTowards(Vector3 way)
+		{
+			float angle = (float)Math.Atan2(way.x, way.z) - Boot.CommonCamera.Horizontal * Mathf.Deg2Rad;
+			return new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 100;
+		}
+
 		// Runs frames, step at a time, until the condition holds (or fails the test after max frames).
 		public static void Until(Func<bool> condition, int max = 3000, int step = 10)
 		{

@@ -13,8 +13,6 @@ namespace Game.Tests
 	// map's centre; the jeep and the tank stand a few metres from it.
 	public class VehicleTests
 	{
-		static IEnumerable<Character> Bots => Boot.NetGame.OtherPlayers.OfType<BotPlayer>().Where(b => b.Character != null).Select(b => b.Character);
-
 		static BaseVehicle Vehicle(string name) => Object.FindObjectsOfType<BaseVehicle>().Single(v => v.name == name);
 
 		// A match from the main menu (after what the menu should do first), down at the map's centre, with the classic
@@ -33,22 +31,15 @@ namespace Game.Tests
 			TestGame.Click("btnParachute");
 			Until(() =>
 			{
-				foreach (Character bot in Bots.Where(b => b.Landed))
-					((BotPlayer)bot.Player).SetState(BotState.Disabled);
-				return Self.Landed && Bots.All(b => b.Landed || b.IsDead);
+				foreach (BotPlayer bot in Bots.Where(b => b.Character.Landed))
+					bot.SetState(BotState.Disabled);
+				return Self.Landed && Bots.All(b => b.Character.Landed || b.Character.IsDead);
 			});
 			int i = 0;
-			foreach (Character bot in Bots)
-				bot.transform.position = new Vector3(-9 + 3 * i++, 0, -30);
+			foreach (BotPlayer bot in Bots)
+				bot.Character.transform.position = new Vector3(-9 + 3 * i++, 0, -30);
 			// Whoever was pushed onto a bot's head is down again.
 			TestGame.Frames(30);
-		}
-
-		// The stick's drag that walks the character that way, as the view is turned.
-		static Vector2 StickTowards(Vector3 way)
-		{
-			float angle = (float)Math.Atan2(way.x, way.z) - Boot.CommonCamera.Horizontal * Mathf.Deg2Rad;
-			return new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * 100;
 		}
 
 		// Steps on the stick towards the vehicle till its get-in button shows.
@@ -93,7 +84,7 @@ namespace Game.Tests
 			// the character got in.
 			Assert.Equal("Tank", Self.Weapon.CurrentWeapon.name);
 			Transform cam = Boot.CamMain.transform;
-			Character bot = Bots.First();
+			Character bot = Bots.First().Character;
 			Vector3 ahead = cam.position + cam.forward * 25;
 			bot.transform.position = new Vector3(ahead.x, 0, ahead.z);
 			Assert.True(UIHost.Drag("UIRotate", new Vector2(0, -20), 5));
@@ -120,7 +111,7 @@ namespace Game.Tests
 			BaseVehicle jeep = Vehicle("Jeep");
 			GetIn(jeep);
 			// Hits as a bot's shots send them: the character in the jeep takes them for it.
-			Character shooter = Bots.First();
+			Character shooter = Bots.First().Character;
 			shooter.NetHit(jeep, 400, false, Vector3.zero, Vector3.zero);
 			TestGame.Frames(2);
 			Assert.Equal(600, jeep.Health);
@@ -145,7 +136,7 @@ namespace Game.Tests
 			LandAtCentre();
 			BaseVehicle jeep = Vehicle("Jeep");
 			GetIn(jeep);
-			Character bot = Bots.First();
+			Character bot = Bots.First().Character;
 			bot.transform.position = jeep.transform.position + 9 * jeep.transform.forward;
 			Assert.True(UIHost.Drag("UIStick", new Vector2(0, 100), 60));
 			Assert.True(bot.Data.Health < bot.Data.maxHealth, "health " + bot.Data.Health);

@@ -29,12 +29,8 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceived;
 
 		public static string persistentDataPath { get { if (s_PersistentDataPath == null) Reset(null); return s_PersistentDataPath; } }
-		public static string dataPath => AppContext.BaseDirectory;
 		public static string version => EngineHost.Version;
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-		public static bool isMobilePlatform => true;
-		public static SystemLanguage systemLanguage => SystemLanguage.English;
-		public static int targetFrameRate { get; set; } = -1;
 
 		public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 		public static void Quit() => Debug.Log("Application.Quit");
@@ -61,14 +57,11 @@ namespace UnityEngine
 		public static void LogError(object message) => Write(LogType.Error, message);
 		public static void LogError(object message, Object context) => Write(LogType.Error, message);
 		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-		public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
-		public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
 		public static void LogException(Exception exception, Object context = null)
 			=> Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace, exception.ToString());
 		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
 		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
 
 		static void Write(LogType type, object message)
 		{
@@ -123,16 +116,14 @@ namespace UnityEngine
 				s_Values = new Dictionary<string, object>();
 				if (File.Exists(s_File))
 					foreach (JProperty p in JObject.Parse(File.ReadAllText(s_File)).Properties())
-						s_Values[p.Name] = p.Value.Type == JTokenType.Integer ? (int)p.Value : p.Value.Type == JTokenType.Float ? (float)p.Value : (object)(string)p.Value;
+						s_Values[p.Name] = p.Value.Type == JTokenType.Integer ? (int)p.Value : (object)(string)p.Value;
 				return s_Values;
 			}
 		}
 
 		public static void SetInt(string key, int value) => Values[key] = value;
-		public static void SetFloat(string key, float value) => Values[key] = value;
 		public static void SetString(string key, string value) => Values[key] = value;
 		public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 		public static void DeleteAll() => Values.Clear();
 

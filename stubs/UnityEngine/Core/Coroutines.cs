@@ -31,49 +31,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public virtual void Reset() { }
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting => !m_Predicate();
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting => m_Predicate();
-	}
-
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float m_WaitTime;
-		double m_Until = -1;
-		public WaitForSecondsRealtime(float time) { m_WaitTime = time; }
-
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (m_Until < 0)
-					m_Until = Time.s_Unscaled + m_WaitTime;
-				if (Time.s_Unscaled < m_Until - Time.Epsilon)
-					return true;
-				m_Until = -1;
-				return false;
-			}
-		}
-	}
 
 	public class AsyncOperation : YieldInstruction
 	{
@@ -116,7 +73,7 @@ namespace UnityEngine
 
 	internal static class Coroutines
 	{
-		internal const int Fixed = 0, Frame = 1, EndOfFrame = 2;
+		internal const int Frame = 1, EndOfFrame = 2;
 		static readonly List<Coroutine> s_Running = new List<Coroutine>();
 		internal static readonly List<AsyncOperation> s_Async = new List<AsyncOperation>();
 		static long s_Tick;
@@ -204,11 +161,10 @@ namespace UnityEngine
 				if (co.m_Done || co.m_Tick >= tick)
 					continue;
 				object w = co.m_Wait;
-				bool ready = phase == Fixed ? w is WaitForFixedUpdate
-					: phase == EndOfFrame ? w is WaitForEndOfFrame
+				bool ready = phase == EndOfFrame ? w is WaitForEndOfFrame
 					: w is WaitForSeconds ? Time.s_Time >= co.m_Until - Time.Epsilon
 					: w is AsyncOperation op ? op.m_Done
-					: !(w is Coroutine || w is WaitForFixedUpdate || w is WaitForEndOfFrame) && co.m_Frame < Time.s_Frame;
+					: !(w is Coroutine || w is WaitForEndOfFrame) && co.m_Frame < Time.s_Frame;
 				if (ready)
 					Step(co);
 			}

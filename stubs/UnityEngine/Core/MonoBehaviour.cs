@@ -32,13 +32,8 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { foreach (Coroutine c in m_Coroutines) if (c.m_Method == methodName) c.m_Done = true; }
 		public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines) c.m_Done = true; m_Coroutines.Clear(); }
 
-		public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time, 0f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => Invokes.Add(this, methodName, time, repeatRate);
-		public void CancelInvoke() => Invokes.Cancel(this, null);
-		public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
-		public bool IsInvoking(string methodName) => Invokes.IsInvoking(this, methodName);
+		public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time);
 
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	// The message methods of one MonoBehaviour type, as compiled calls (null when the type has none).
@@ -118,28 +113,26 @@ namespace UnityEngine
 	// Invoke / InvokeRepeating timers, fired after the coroutines of each frame (also on inactive objects, as in Unity).
 	internal static class Invokes
 	{
-		sealed class Entry { internal MonoBehaviour owner; internal string name; internal double due; internal float repeat; internal long tick; internal bool done; }
+		sealed class Entry { internal MonoBehaviour owner; internal string name; internal double due; internal long tick; internal bool done; }
 		static readonly List<Entry> s_List = new List<Entry>();
 		static long s_Tick;
 
-		internal static void Add(MonoBehaviour mb, string name, float time, float repeat)
+		internal static void Add(MonoBehaviour mb, string name, float time)
 		{
 			if (Messages.Call(mb.GetType(), name) == null)
 			{
 				Debug.LogError($"Trying to Invoke method: {mb.GetType().Name}.{name} couldn't be called.");
 				return;
 			}
-			s_List.Add(new Entry { owner = mb, name = name, due = Time.s_Time + time, repeat = repeat, tick = s_Tick });
+			s_List.Add(new Entry { owner = mb, name = name, due = Time.s_Time + time, tick = s_Tick });
 		}
 
-		internal static void Cancel(MonoBehaviour mb, string name)
+		internal static void Cancel(MonoBehaviour mb)
 		{
 			foreach (Entry e in s_List)
-				if (e.owner == mb && (name == null || e.name == name))
+				if (e.owner == mb)
 					e.done = true;
 		}
-
-		internal static bool IsInvoking(MonoBehaviour mb, string name) => s_List.Exists(e => !e.done && e.owner == mb && e.name == name);
 
 		internal static void Run()
 		{
@@ -154,10 +147,7 @@ namespace UnityEngine
 					e.done = true;
 					continue;
 				}
-				if (e.repeat > 0f)
-					e.due += e.repeat;
-				else
-					e.done = true;
+				e.done = true;
 				Messages.Run(e.owner, Messages.Call(e.owner.GetType(), e.name));
 			}
 			s_List.RemoveAll(e => e.done);

@@ -15,13 +15,10 @@ namespace UnityEngine
 		internal static bool s_InFixed;
 
 		public static float deltaTime => s_InFixed ? fixedDeltaTime : Frame * timeScale;
-		public static float unscaledDeltaTime => Frame;
 		public static float fixedDeltaTime => Frame;
 		public static float time => (float)s_Time;
-		public static float unscaledTime => (float)s_Unscaled;
 		public static float realtimeSinceStartup => (float)s_Unscaled;
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount => s_Frame;
 	}
 
 	public static class EngineHost
@@ -265,7 +262,7 @@ namespace UnityEngine
 			if (c is MonoBehaviour mb)
 			{
 				mb.StopAllCoroutines();
-				Invokes.Cancel(mb, null);
+				Invokes.Cancel(mb);
 				if (c.m_Awoken && c.m_GameObject.m_InScene)
 					Messages.Run(mb, Messages.For(mb.GetType()).OnDestroy);
 			}
@@ -340,7 +337,6 @@ namespace UnityEngine
 				Time.s_InFixed = true;
 				RunMessage(m => m.FixedUpdate);
 				EngineHost.RaisePhysics(Time.fixedDeltaTime);
-				Coroutines.Run(Coroutines.Fixed);
 				Time.s_InFixed = false;
 			}
 			RunMessage(m => m.Update);

@@ -48,17 +48,6 @@ namespace UnityEngine
 				return new Vector2(r * Mathf.Cos(a), r * Mathf.Sin(a));
 			}
 		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				float z = Range(-1f, 1f), a = value * 2f * Mathf.PI, r = Mathf.Sqrt(1f - z * z);
-				return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z);
-			}
-		}
-
-		public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
 	}
 
 	[Serializable]
@@ -70,8 +59,6 @@ namespace UnityEngine
 		public int value { get => m_Mask; set => m_Mask = value; }
 		public static implicit operator int(LayerMask mask) => mask.m_Mask;
 		public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
-
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Names[layer] : "";
 
 		public static int NameToLayer(string layerName)
 		{

@@ -16,8 +16,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(),
-			s_Up = new HashSet<KeyCode>(), s_Tapped = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>(), s_Tapped = new HashSet<KeyCode>();
 		// Each touch with the object UIHost touched, which EventSystem.RaycastAll reports under it.
 		internal static readonly List<(Touch touch, GameObject target)> s_Touches = new List<(Touch, GameObject)>();
 
@@ -28,15 +27,13 @@ namespace UnityEngine
 		}
 
 		public static bool GetKey(KeyCode key) => s_Held.Contains(key);
-		public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
 		public static int touchCount => s_Touches.Count;
 		public static Touch GetTouch(int index) => s_Touches[index].touch;
 
 		internal static void Press(KeyCode key)
 		{
-			if (s_Held.Add(key))
-				s_Down.Add(key);
+			s_Held.Add(key);
 		}
 
 		internal static void Release(KeyCode key)
@@ -60,7 +57,6 @@ namespace UnityEngine
 		{
 			s_Held.ExceptWith(s_Tapped);
 			s_Tapped.Clear();
-			s_Down.Clear();
 			s_Up.Clear();
 			s_Touches.Clear();
 		}
