@@ -32,13 +32,7 @@ namespace Game.Tests
 			TestGame.Click("btnSkip");
 			Until(() => TestGame.Screen.Contains("btnParachute"));
 			TestGame.Click("btnParachute");
-			// Each bot stops where it lands, before it could fire.
-			Until(() =>
-			{
-				foreach (BotPlayer bot in Bots.Where(b => b.Character.Landed))
-					bot.SetState(BotState.Disabled);
-				return Self.Landed && Bots.All(b => b.Character.Landed || b.Character.IsDead);
-			});
+			StopBotsTill(() => Self.Landed, step: 5);
 			waiting = Bots.Select(b => b.Character).Where(b => !b.IsDead).ToList();
 			for (int i = 0; i < waiting.Count; i++)
 				waiting[i].transform.position = Self.transform.position - 20 * Self.transform.forward + 3 * i * Self.transform.right;

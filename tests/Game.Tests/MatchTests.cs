@@ -31,18 +31,6 @@ namespace Game.Tests
 				Until(() => Self.Landed);
 		}
 
-		// Runs frames till the condition holds and every bot is down, each bot stopped where it lands, before it could fire:
-		// then nothing but the test's own hits and the zone touches anyone.
-		static void StopBotsTill(Func<bool> condition)
-		{
-			Until(() =>
-			{
-				foreach (BotPlayer bot in Bots.Where(b => b.BotState == BotState.Active))
-					bot.SetState(BotState.Disabled);
-				return condition() && Bots.All(b => b.Character.Landed || b.Character.IsDead);
-			});
-		}
-
 		// The bots wait in a row behind the own character, out of its way.
 		static void ParkBots(IEnumerable<BotPlayer> bots)
 		{

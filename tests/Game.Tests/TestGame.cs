@@ -52,6 +52,18 @@ namespace Game.Tests
 		// The bots of a match that have their character.
 		public static IEnumerable<BotPlayer> Bots => Boot.NetGame.OtherPlayers.OfType<BotPlayer>().Where(b => b.Character != null);
 
+		// Runs frames, step at a time, till the condition holds and every bot is down, each bot stopped where it lands,
+		// before it could fire: then nothing but the test's own hits and the zone touches anyone.
+		public static void StopBotsTill(Func<bool> condition, int step = 10)
+		{
+			Until(() =>
+			{
+				foreach (BotPlayer bot in Bots.Where(b => b.BotState == BotState.Active))
+					bot.SetState(BotState.Disabled);
+				return condition() && Bots.All(b => b.Character.Landed || b.Character.IsDead);
+			}, step: step);
+		}
+
 		// The stick's drag that walks the own character that way, as the view is turned.
 		public static Vector2 StickTowards(Vector3 way)
 		{

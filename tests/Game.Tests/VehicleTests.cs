@@ -29,12 +29,7 @@ namespace Game.Tests
 			Until(() => Boot.UIRoot.GetGameState == UIRoot.GameState.Parachute);
 			Until(() => Utils.PlaneDistSquared(Self.transform.position, Boot.Stager.transform.position) < 1, step: 1);
 			TestGame.Click("btnParachute");
-			Until(() =>
-			{
-				foreach (BotPlayer bot in Bots.Where(b => b.Character.Landed))
-					bot.SetState(BotState.Disabled);
-				return Self.Landed && Bots.All(b => b.Character.Landed || b.Character.IsDead);
-			});
+			StopBotsTill(() => Self.Landed);
 			int i = 0;
 			foreach (BotPlayer bot in Bots)
 				bot.Character.transform.position = new Vector3(-9 + 3 * i++, 0, -30);
