@@ -48,7 +48,10 @@ namespace Battle_Royale
 		{
 			equipTime = Random.Range(System.minTimeToEquip, System.maxTimeToEquip);
 			destination = _character.transform.position;
-			SetState(BotState.Active);
+			if (!_character.IsDead)
+			{
+				SetState(BotState.Active);
+			}
 		}
 
 		protected override void OnDeath(int killer)

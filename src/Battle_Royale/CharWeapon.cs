@@ -119,7 +119,7 @@ namespace Battle_Royale {
                     playerSlot.SetActive(false);
 
                     if(playerSlot.LackWeapon) {
-                        if(uiEquipment.ContainsUISlot((SlotType)i))
+                        if(character.NotBot && uiEquipment.ContainsUISlot((SlotType)i))
                             uiEquipment.GetPlayerSlot((SlotType)i).SetEmpty();
                         continue;
                     }

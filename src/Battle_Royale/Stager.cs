@@ -6,7 +6,7 @@ namespace Battle_Royale
 {
 	/// <summary>
 	/// The stages of a match on the battle map it belongs to: bots join from the wait on (late ones
-	/// board the helicopter in flight or come down where it left), the players wait,
+	/// board the helicopter in flight or come down from a point of its way), the players wait,
 	/// a countdown, then the helicopter carries everyone across the map and the zone closes in on
 	/// the map's centre. Random radio drops come during the battle.
 	/// </summary>
@@ -30,6 +30,8 @@ namespace Battle_Royale
 		private float zoneRadius;
 		private Coroutine radioDrops;
 		private bool rideOver;
+		private Vector3 start, dir;
+		private float length;
 
 		public BattleStage Stage { get; private set; }
 
@@ -76,7 +78,8 @@ namespace Battle_Royale
 			}
 			else if (rideOver)
 			{
-				// A bot that joins after the ride comes down where the helicopter left the map.
+				// A bot that joins after the ride comes down from a point of the helicopter's way, as a rider jumps.
+				heli.position = start + dir * Random.Range(0.1f, 0.9f) * length;
 				Drop(character);
 			}
 		}
@@ -122,9 +125,9 @@ namespace Battle_Royale
 		/// </summary>
 		private IEnumerator HeliRide()
 		{
-			Vector3 dir = Quaternion.Euler(0, Random.Range(0f, 360f), 0) * Vector3.forward;
-			Vector3 start = transform.position - dir * Boot.Starter.zoneRadius + Vector3.up * Boot.Starter.heliHeight;
-			float length = 2f * Boot.Starter.zoneRadius;
+			dir = Quaternion.Euler(0, Random.Range(0f, 360f), 0) * Vector3.forward;
+			start = transform.position - dir * Boot.Starter.zoneRadius + Vector3.up * Boot.Starter.heliHeight;
+			length = 2f * Boot.Starter.zoneRadius;
 			heli.SetPositionAndRotation(start, Quaternion.LookRotation(dir));
 			heli.gameObject.SetActive(true);
 

@@ -134,6 +134,10 @@ namespace Game.Tests
 			Assert.Equal(40, Slot(SlotType.Rifles).Ammo);
 			Assert.Contains("slotRifles [button] \"40\"", TestGame.Screen);
 			Assert.Contains("btnHeal [button] \"2\"", TestGame.Screen);
+			// A bot that joins now takes its own weapons, not the own slots.
+			PhotonNetwork.InstantiateSceneObject("BotCharacter", Self.transform.position + 30 * Vector3.right, Quaternion.identity, 0, null);
+			Until(() => Bots.Count() == 5);
+			Assert.Contains("slotRifles [button] \"40\"", TestGame.Screen);
 			// The other assault rifle is offered in its slot, the collimator to both weapons.
 			string taken = Slot(SlotType.Automatics).weapon, offered = taken == "AssaultRifle_ak47" ? "AssaultRifle_m16" : "AssaultRifle_ak47";
 			Assert.Contains("pickupAutomatics [button]", TestGame.Screen);

@@ -96,6 +96,8 @@ namespace Game.Tests
 			Play("_btnBattleGround");
 			StopBotsTill(() => Bots.Count() == 12);
 			Assert.Equal(BattleStage.Battle, Boot.Stager.Stage);
+			// Each came down where it could land, none on another's head, and lives.
+			Assert.All(Bots, b => Assert.True(b.Character.Landed && !b.Character.IsDead, b.PlayerName));
 			NoErrors();
 		}
 

@@ -22,6 +22,8 @@ namespace Game.Tests
 		{
 			TestGame.Start(TestGame.NewFolder());
 			inMenu?.Invoke();
+			// As many bots as join before the ride: none comes later to walk in.
+			Boot.Starter.minBots = Boot.Starter.maxBots = 4;
 			Settings.Inst.Controller.SetInt((int)ControllerType.Classic);
 			TestGame.Click("btnPlay");
 			TestGame.Click("_btnBattleGround");
