@@ -14,6 +14,7 @@ namespace Battle_Royale
 		private float lifeTime = 5;
 		private List<ParticleSystem> particles = new List<ParticleSystem>();
 		private List<AudioSource> audios = new List<AudioSource>();
+		private Coroutine lifeTimer;
 
 		public override int PreSpawn {
 			get { return 8; }
@@ -40,11 +41,15 @@ namespace Battle_Royale
 			// A lifeTime of zero or less turns off the automatic despawn, so the owner must
 			// despawn it.
 			if (lifeTime > 0)
-				Boot.WaitTime(lifeTime, () => Despawn());
+				lifeTimer = Boot.WaitTime(lifeTime, () => Despawn());
 		}
 
 		protected override void OnDespawn()
 		{
+			// A despawn before the lifetime ends stops its timer, so it cannot despawn a later spawn.
+			if (lifeTimer != null)
+				Boot.Instance.StopCoroutine(lifeTimer);
+			lifeTimer = null;
 			for (var i = 0; i < particles.Count; i++){
 				// Clearing particles means a reused instance does not start with old particles
 				// left over.

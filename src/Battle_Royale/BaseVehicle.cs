@@ -110,7 +110,7 @@ namespace Battle_Royale {
         public Vector3 Forward { get; set; }
 
         public void Blind( float phase1, float phase2 ) {
-            if ( Character.IsMine ) {
+            if ( HasChar && Character.IsMine ) {
                 Boot.UIRoot.Blind.StartBlind( phase1, phase2 );
             }
         }

@@ -409,7 +409,7 @@ namespace Battle_Royale
                             weaponViewId = grenadeObject.WeaponViewId;
                         }
                     } else {
-                        _grenadeIDCreator.CheckID(grenadeId);
+                        grenadeOwner.GrenadeModule._grenadeIDCreator.CheckID(grenadeId);
                         grenadeOwner.GrenadeModule.ActiveGrenades.Add(grenadeId, new FakeGrenade(grenadeOwnerView.ownerId, grenadeOwnerView.viewID, 
                         grenadeOwner.IsBot, grenadeOwner.Pos, grenadeOwner.transform));
                         grenade = grenadeOwner.GrenadeModule.ActiveGrenades[grenadeId];

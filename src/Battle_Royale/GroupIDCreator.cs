@@ -85,6 +85,7 @@ namespace Battle_Royale
         public void Reset()
         {
             _lastID = 0;
+            ids.Clear();
 
             int id = 1;
             var countOfTypeSquad = squads;
@@ -157,6 +158,7 @@ namespace Battle_Royale
         public void Reset()
         {
             _lastID = Random.Range(0, 2);
+            ids.Clear();
             int id = 0;
             var countOfTypeSquad = squads;
             while (countOfTypeSquad-- > 0)

@@ -104,7 +104,7 @@ namespace Battle_Royale
 			}
 			else 
 			{
-				isVisible = false;
+				isVisible = renderers.Any ( x => x.isVisible );
 			}
 		}
 	}

@@ -51,6 +51,7 @@ namespace Battle_Royale
             }
 
             burningTargetCoroutines.Clear(); 
+            damagedTargets.Clear();
             
             DespawnAll();
         }

@@ -23,9 +23,10 @@ namespace Battle_Royale
 
         protected override void Update()
         {
+			bool falling = dropping >= 0;
 			base.Update();
-			// This is also true before any drop begins, since dropping starts at -1.
-			if (dropping < 0)
+			// Smoke starts when the fall ends, not while the crate waits for its drop to begin.
+			if (falling && dropping < 0)
 			{
                 StartSmoke();
             }
