@@ -44,6 +44,7 @@ namespace Battle_Royale
         /// </summary>
         protected override void OnDespawn()
         {
+            Boot.Get<UIEquipment>().UpdateInputEvent -= OnUpdatePikcup;
             uiEquipment = null;
             weapons = null;
             character = null;
@@ -64,7 +65,7 @@ namespace Battle_Royale
 
             inited = true;
 
-            // Subscribed on every Init; nothing shown removes it on despawn.
+            // Subscribed on every Init and removed on despawn.
             Boot.Get<UIEquipment>().UpdateInputEvent += OnUpdatePikcup;
         }
 
@@ -168,7 +169,8 @@ namespace Battle_Royale
                             // spawned, because the prefab may not exist yet at this point.
                             character.Weapon.OnSpawnWeaponNetView += () =>
                             {
-                                character.Weapon.CurrentWeaponPrefab.SetModules(sldata);
+                                if (character.Weapon.Slot.type == weapon.slot)
+                                    character.Weapon.CurrentWeaponPrefab.SetModules(sldata);
                             };
 
                             item.Data.RemoveAt(i);
@@ -409,7 +411,8 @@ namespace Battle_Royale
                                 empty.weapon = string.Empty;
                                 character.Weapon.PickupWeapon(weapon, ammo);
 
-                                character.Weapon.CurrentWeaponPrefab.SetModules(tmpModules);
+                                if (character.Weapon.CurrentWeaponPrefab != null && character.Weapon.Slot.type == weapon.slot)
+                                    character.Weapon.CurrentWeaponPrefab.SetModules(tmpModules);
                             }
 
                             break;
@@ -428,7 +431,9 @@ namespace Battle_Royale
 
                             n++;
 
-                            // Requires at least one module in the entry.
+                            // An entry whose module was fitted already is left empty.
+                            if (data.modules.Count == 0)
+                                break;
                             module = data.modules[0];
 
                             selectedItem = item;

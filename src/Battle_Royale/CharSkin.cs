@@ -158,6 +158,7 @@ namespace Battle_Royale
             }
 
             rightHand = null;
+            leftHand = null;
             animator = null;
             Boot.Despawn(view);
             view = null;

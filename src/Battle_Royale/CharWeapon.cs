@@ -85,6 +85,7 @@ namespace Battle_Royale {
             uiSlot = null;
             uiEquipment = null;
             weapons = null;
+            character.Skin.OnSkinChanged -= OnSkinChanged;
             character = null;
 
             // Init must have run before despawn, since controllerVar is used here without a null
@@ -935,10 +936,10 @@ namespace Battle_Royale {
                                 BodyLimb bodyLimb = target.GetLimb(ray.origin, d);
                                 if(bodyLimb == BodyLimb.Unknown) {
                                     // A target with no resolved limb is classed by height: a hit
-                                    // at or below the shooter's capsule centre y counts as Leg,
-                                    // anything higher as Body, and the limb picks the damage
-                                    // multiplier.
-                                    if(raycastHit.point.y <= character.Capsule.center.y) {
+                                    // at or below the capsule centre above the target's feet
+                                    // counts as Leg, anything higher as Body, and the limb picks
+                                    // the damage multiplier.
+                                    if(raycastHit.point.y <= target.transform.position.y + character.Capsule.center.y) {
                                         bodyLimb = BodyLimb.Leg;
                                     } else {
                                         bodyLimb = BodyLimb.Body;

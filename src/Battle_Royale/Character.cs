@@ -639,6 +639,7 @@ namespace Battle_Royale
 
 			isZombi = false;
 			inited = true;
+			StartEmodji -= Emodji;
 			StartEmodji += Emodji;
 
 			inHeli = false;
@@ -1204,11 +1205,11 @@ namespace Battle_Royale
 				return;
 			}
 
-			CustomEvents.EventDispatcher.Send(CustomEvents.EventName.RpcHealth, CustomEvents.SendingTargets.ToAll, (short)ViewId, (short)data.Health);
-
 			RemoveMedKits(1);
 			data.SetHealth(data.maxHealth);
 			UpdateUIPlayer();
+
+			CustomEvents.EventDispatcher.Send(CustomEvents.EventName.RpcHealth, CustomEvents.SendingTargets.ToAll, (short)ViewId, (short)data.Health);
 		}
 
 		[PunRPC]
@@ -1245,9 +1246,12 @@ namespace Battle_Royale
 			int newValue = Mathf.Clamp(data.Jacket + val, 0, MaxJacket);
 			data.SetJaket(newValue);
 			float val1 = (float) data.Jacket / (float) MaxJacket;
-			Boot.UIRoot.Player.UpdateJacketIco(data.Jacket > 0);
-			Debug.Log("ADD jacket " + val1 + " " + val);
-			Boot.UIRoot.Player.SetJaket(val1);
+			if (IsMine)
+			{
+				Boot.UIRoot.Player.UpdateJacketIco(data.Jacket > 0);
+				Debug.Log("ADD jacket " + val1 + " " + val);
+				Boot.UIRoot.Player.SetJaket(val1);
+			}
 
 			if (IsMine)
 			{
@@ -1998,7 +2002,8 @@ namespace Battle_Royale
 
 			if (NotBot && weapon != null) weapon.ReselectSlot();
 			UpdateGroup();
-			photonView.RPC("RpcSetEmodjiId", PhotonTargets.AllBufferedViaServer, Boot.Data.Profile.emodji);
+			if (IsMine)
+				photonView.RPC("RpcSetEmodjiId", PhotonTargets.AllBufferedViaServer, Boot.Data.Profile.emodji);
 		}
 
 		private void ResetBody()
@@ -2083,6 +2088,7 @@ namespace Battle_Royale
 
 		public void ClearCars()
 		{
+			IVehicle vehicle = _vehicle;
 			if (_vehicle != null)
 			{
 				RpcLeaveCar(Vector3.zero);
@@ -2099,10 +2105,10 @@ namespace Battle_Royale
 			}
 			_vehicles.Clear();
 
-			if (_vehicle != null)
+			if (vehicle != null)
 			{
-				_vehicle.Reset();
-				_vehicle.GetOut();
+				vehicle.Reset();
+				vehicle.GetOut();
 			}
 			_vehicle = null;
 		}

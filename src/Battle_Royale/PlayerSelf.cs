@@ -98,7 +98,7 @@ namespace Battle_Royale
                 {
                     if (_character.Skin.Jacket.IsActive())
                     {
-                        _character.Skin.Jacket.gameObject.SetActive(true);
+                        _character.Skin.Jacket.gameObject.SetActive(false);
                     }
                 }
             }

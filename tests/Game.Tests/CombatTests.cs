@@ -205,6 +205,8 @@ namespace Game.Tests
 		public void AMedkitHealsTheWoundedCharacterToFull()
 		{
 			Land();
+			short sent = 0;
+			CustomEvents.EventDispatcher.Subscribe(CustomEvents.EventName.RpcHealth, args => sent = args.Get<short>(1));
 			Self.AddMedKits(2);
 			Bots.First().Character.NetHit(Self, 60, false, Vector3.zero, Vector3.zero);
 			Assert.Contains("health \"40\"", TestGame.Screen);
@@ -214,6 +216,8 @@ namespace Game.Tests
 			Assert.Equal(1, Self.Data.MedKits);
 			Assert.Contains("health \"100\"", TestGame.Screen);
 			Assert.Contains("btnHeal [button] \"1\"", TestGame.Screen);
+			// The others are told the health it has after healing.
+			Assert.Equal(100, sent);
 			NoErrors();
 		}
 
@@ -231,10 +235,13 @@ namespace Game.Tests
 			// The scope has its own fire button, shown with the classic controls.
 			Settings.Inst.Controller.SetInt((int)ControllerType.Classic);
 			Hold("Rifle_SVD", SlotType.Rifles);
+			Self.AddJacket(100);
 			TestGame.Click("btnZoom");
 			TestGame.Frames(30);
 			Assert.Contains("_btnFire [button]", TestGame.Screen);
 			Assert.Equal(20, Boot.CamMain.Cam.fieldOfView, 1);
+			// The scope hides the own model, the jacket too.
+			Assert.False(Self.Skin.Jacket.gameObject.activeSelf);
 			TestGame.Click("btnZoom");
 			TestGame.Frames(30);
 			Assert.DoesNotContain("_btnFire", TestGame.Screen);
@@ -381,6 +388,34 @@ namespace Game.Tests
 			Assert.DoesNotContain(drop.Data, item => item.type == ItemType.WeaponModule && item.modules.Count > 0);
 			Assert.Equal("AssaultRifle_m16", drop.Data.Single(item => item.type == ItemType.Weapon).weapon);
 			Assert.Contains("pickupAutomatics [button]", TestGame.Screen);
+			// A step back onto the drop offers the rifle again; the emptied module entry offers nothing.
+			StepOffAndBack();
+			Assert.Contains("pickupAutomatics [button]", TestGame.Screen);
+			Assert.DoesNotContain("moduleAutomatics", TestGame.Screen);
+			NoErrors();
+		}
+
+		[Fact]
+		public void AWeaponTakenIntoAnotherSlotLeavesTheModulesOfTheHeldWeapon()
+		{
+			Land();
+			Slot(SlotType.Automatics).modules.Add(WeaponModule.ColimatorAim);
+			Hold("AssaultRifle_ak47", SlotType.Automatics);
+
+			// A pistol with a silencer goes into its empty slot; the next rifle held keeps the rifle slot's modules.
+			Self.NetPlayerDrop(new List<ItemData> { new ItemData { type = ItemType.Weapon, weapon = "Pistol_glock", name = "Pistol_glock", amount = 14, modules = new List<WeaponModule> { WeaponModule.Silencer } } });
+			TestGame.Frames(3);
+			StepOffAndBack();
+			Assert.Equal("Pistol_glock", Slot(SlotType.Pistols).weapon);
+			Hold("AssaultRifle_m16", SlotType.Automatics);
+			Assert.Equal(new[] { WeaponModule.ColimatorAim }, Self.Weapon.CurrentWeaponPrefab.Modules);
+
+			// Swapping the pistol for another while the rifle is held leaves the rifle's modules too.
+			DropAtFeet(Weapon("Pistol_kolt", 14));
+			TestGame.Click("pickupPistols");
+			TestGame.Frames(5);
+			Assert.Equal("Pistol_kolt", Slot(SlotType.Pistols).weapon);
+			Assert.Equal(new[] { WeaponModule.ColimatorAim }, Self.Weapon.CurrentWeaponPrefab.Modules);
 			NoErrors();
 		}
 
