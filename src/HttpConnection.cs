@@ -85,6 +85,7 @@ public class HttpConnection
 		} else {
 			successCallback (www.downloadHandler);
 		}
+		www.Dispose();
 	}
 	
 	/// <summary>
@@ -105,6 +106,7 @@ public class HttpConnection
 		} else {
 			successCallback (www.downloadHandler);
 		}
+		www.Dispose();
 	}
 
 	public void Load(string url, System.Action<WWW> successCallback, System.Action<string> failedCallback, System.Action<float> progressCallback)

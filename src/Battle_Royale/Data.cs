@@ -240,9 +240,9 @@ namespace Battle_Royale {
 						continue;
 					}
 					var items = kvp.Value.Value.Split(',');
-					// The loop runs over the local slot count. Empty entries count as level 0, and
-					// each slot is saved through SetUpgradeSlot.
-					for(int i = 0; i < Profile.slotsUpgrade.Count; i++) {
+					// The loop runs over the slots both lists hold. Empty entries count as level 0,
+					// and each slot is saved through SetUpgradeSlot.
+					for(int i = 0; i < Profile.slotsUpgrade.Count && i < items.Length; i++) {
 						if(items[i] == null || items[i] == string.Empty) items[i] = "0";
 						Profile.slotsUpgrade[i] = Convert.ToInt32(items[i]);
 						SetUpgradeSlot(i, Convert.ToInt32(items[i]));
@@ -253,7 +253,7 @@ namespace Battle_Royale {
 						continue;
 					}
 					var items = kvp.Value.Value.Split(',');
-					for(int i = 0; i < Profile.achievements.Count; i++) {
+					for(int i = 0; i < Profile.achievements.Count && i < items.Length; i++) {
 						if(items[i] == null || items[i] == string.Empty) items[i] = "0";
 						SetAchievementsStats(i, Convert.ToInt32(items[i]));
 					}
@@ -263,7 +263,7 @@ namespace Battle_Royale {
 						continue;
 					}
 					var items = kvp.Value.Value.Split(',');
-					for(int i = 0; i < Profile.slotsVehiclesUpgrade.Count; i++) {
+					for(int i = 0; i < Profile.slotsVehiclesUpgrade.Count && i < items.Length; i++) {
 						if(items[i] == null || items[i] == string.Empty) items[i] = "0";
 						Profile.slotsVehiclesUpgrade[i] = Convert.ToInt32(items[i]);
 						SetUpgradeVehiclesSlot(i, Convert.ToInt32(items[i]));

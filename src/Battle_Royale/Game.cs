@@ -75,7 +75,7 @@ namespace Battle_Royale {
 
 		public void FailConnection() {
 			Boot.UIRoot.MessageBox.ShowMessage(connectionError, checkInternet, () => {
-				Go(true);
+				Go(false);
 			});
 		}
 

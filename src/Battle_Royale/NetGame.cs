@@ -150,9 +150,7 @@ namespace Battle_Royale
         public void OnDisconnectedFromPhoton()
         {
             Disconecct();
-            // This reconnect passes the raw Application.version, not GetVersion(), so it uses a
-            // different version string from the first connect in Go().
-            PhotonNetwork.ConnectUsingSettings(Application.version);
+            PhotonNetwork.ConnectUsingSettings(GetVersion().ToString());
         }
 
         public void OnJoinedLobby()
@@ -168,11 +166,11 @@ namespace Battle_Royale
             var roomsCount = _rooms.Count();
             if(roomsCount > 0)
             {
-                // A room only matches when it is visible, open, and has the same mode and packed
-                // version as this client. Both keys must be published in
+                // A room only matches when it is visible, open, not full, and has the same mode and
+                // packed version as this client. Both keys must be published in
                 // CustomRoomPropertiesForLobby, or the lobby list will not carry them.
                 var sorted = from room in _rooms
-                where room.IsVisible && room.IsOpen &&
+                where room.IsVisible && room.IsOpen && room.PlayerCount < room.MaxPlayers &&
                       room.CustomProperties.ContainsKey(MODE_KEY) &&
                       (int)room.CustomProperties[MODE_KEY] == (int)Boot.GameModeHandler.GameMode &&
                       room.CustomProperties.ContainsKey(VERSION_KEY) &&
@@ -187,8 +185,7 @@ namespace Battle_Royale
                 }
             }
 
-            // A full room also sends us to CreateRoom, because the fullest room may already be at
-            // MaxPlayers. If it is full, every other match is full too.
+            // With no open matching room that has a free place, a new room is created.
             if(find == null || find.PlayerCount >= find.MaxPlayers || !find.IsOpen)
             {
                 CreateRoom();

@@ -38,9 +38,8 @@ namespace Battle_Royale
 		public SettingVar(string name, float value)
 		{
 			Name = name;
-			// Formatting uses the current culture, so a float saved with a comma may not parse
-			// back on another locale.
-			def = value.ToString();
+			// Floats are written and read with a dot on every locale, as the defaults are.
+			def = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			val = PlayerPrefs.GetString(Name, def);
 		}
 
@@ -69,7 +68,7 @@ namespace Battle_Royale
 			get
 			{
 				float res = 0;
-				if (float.TryParse(val, out res))
+				if (float.TryParse(val, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out res))
 				{
 					return res;
 				}
@@ -110,7 +109,7 @@ namespace Battle_Royale
 
 		public void SetFloat(float _val)
 		{
-			val = _val.ToString();
+			val = _val.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			PlayerPrefs.SetString(Name, val);
 			OnChanged();
 		}

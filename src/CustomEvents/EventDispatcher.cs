@@ -56,13 +56,16 @@ namespace CustomEvents
         private void Awake()
         {
             Instance = this;
-            PhotonNetwork.OnEventCall += OnNetEvent;
+            if (instance == this)
+                PhotonNetwork.OnEventCall += OnNetEvent;
         }
 
         private void OnDestroy()
         {
             PhotonNetwork.OnEventCall -= OnNetEvent;
-            Instance = null;
+            // A refused duplicate leaves the live hub in place.
+            if (instance == this)
+                Instance = null;
         }
 
         private void OnNetEvent(byte eventCode, object content, int senderID)
@@ -197,7 +200,9 @@ namespace CustomEvents
                 Debug.LogError("[EventDispatcher] Excess Unsubscribing: " + eventName.ToString());
                 return;
             }
-            this[eventName].Remove(subscriber);
+            // The entry turns null and a dispatch drops it, so a handler that leaves during a
+            // dispatch makes no later subscriber miss it.
+            this[eventName][this[eventName].IndexOf(subscriber)] = null;
         }
     }
 }

@@ -50,6 +50,35 @@ namespace Game.Tests
 			Assert.Empty(TestGame.Errors);
 		}
 
+		// The defaults are written with a dot; a device whose numbers take a comma reads them as they are.
+		[Fact]
+		public void SettingsReadTheirDefaultsOnALocaleWithADecimalComma()
+		{
+			TestGame.OnACommaLocale(() =>
+			{
+				TestGame.Start(TestGame.NewFolder());
+				Assert.Equal(0.3f, Settings.Inst.Sensitivity.Float);
+				Assert.Equal(1f, Settings.Inst.SoundVolume.Float);
+			});
+		}
+
+		// A handler that leaves while an event is dispatched does not keep the next one from it.
+		[Fact]
+		public void AHandlerLeavingDuringADispatchLetsTheNextHandlerHaveTheEvent()
+		{
+			TestGame.Start(TestGame.NewFolder());
+			int next = 0;
+			Action<CustomEvents.BBParams> leaving = null;
+			leaving = args => CustomEvents.EventDispatcher.Unsubscribe(CustomEvents.EventName.RpcHealth, leaving);
+			CustomEvents.EventDispatcher.Subscribe(CustomEvents.EventName.RpcHealth, leaving);
+			CustomEvents.EventDispatcher.Subscribe(CustomEvents.EventName.RpcHealth, args => next++);
+
+			CustomEvents.EventDispatcher.Send(CustomEvents.EventName.RpcHealth, CustomEvents.SendingTargets.Local, (short)1, (short)1);
+			CustomEvents.EventDispatcher.Send(CustomEvents.EventName.RpcHealth, CustomEvents.SendingTargets.Local, (short)1, (short)1);
+			Assert.Equal(2, next);
+			Assert.Empty(TestGame.Errors);
+		}
+
 		[Fact]
 		public void EveryLanguageHasEveryTextAndChangesTheScreen()
 		{

@@ -16,6 +16,21 @@ namespace Game.Tests
 	{
 		public static string NewFolder() => Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+		// Runs the steps as on a device whose numbers take a decimal comma.
+		public static void OnACommaLocale(Action steps)
+		{
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				steps();
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+		}
+
 		public static void Start(string folder)
 		{
 			Quit();

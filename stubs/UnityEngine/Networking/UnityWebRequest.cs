@@ -34,5 +34,9 @@ namespace UnityEngine.Networking
 		{
 			return null;
 		}
+
+		public void Dispose()
+		{
+		}
 	}
 }
