@@ -8,13 +8,14 @@ public class UIGrenadeShop : BaseUI
     private List<UIGrenadesPanel> grenadePanels = new List<UIGrenadesPanel>();
 
     /// <summary>
-    /// Handlers are added again on every show, so one buy can call OnPanelBuy several times.
+    /// Each show keeps one OnPanelBuy handler on every panel.
     /// </summary>
     protected override void OnShow()
     {
         foreach(var panel in grenadePanels)
         {
             panel.Init();
+            panel.OnPanelBuy -= OnPanelBuy;
             panel.OnPanelBuy += OnPanelBuy;
         }
     }

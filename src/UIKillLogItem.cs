@@ -30,6 +30,8 @@ public class UIKillLogItem : BaseUI
     public void SetKillLogItem(Player killer, Player victim, WeaponView weaponView, BodyLimb limb)
     {
         gameObject.SetActive(true);
+        // A reused row's fade is stopped, so it neither fades nor hides the new entry.
+        dissapearAnimation.Stop();
 
         // Names are green when that player is in the local player's group and red otherwise.
         int selfPlayerGroup = Boot.NetGame.SelfPlayer.Character.GroupID;

@@ -45,7 +45,7 @@ namespace Battle_Royale
             // The next claim time is local now plus one day, minus the UTC epoch, stored as
             // seconds in a string.
             var timestamp = DateTime.Now + TimeSpan.FromDays(1) - Epoch;
-            data.time = timestamp.TotalSeconds.ToString();
+            data.time = timestamp.TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture);
             Boot.Data.Profile.daily = data;
             // The profile is saved straight away so the claim is persisted.
             Boot.Data.Profile.SaveRequest();

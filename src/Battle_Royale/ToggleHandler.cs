@@ -32,14 +32,16 @@ namespace Battle_Royale
 		}
 
 		/// <summary>
-		/// Setting isOn already raises onValueChanged when the value changes, so listeners may run
-		/// twice.
+		/// Listeners run once: setting isOn raises onValueChanged when the value changes, and the
+		/// explicit call covers an unchanged value.
 		/// </summary>
 		public void SetToggle(bool val)
 		{
+			bool changed = this.toggle.isOn != val;
 			this.toggle.isOn = val;
 			SetIndicator(val);
-			this.toggle.onValueChanged.Invoke(this.toggle.isOn);
+			if (!changed)
+				this.toggle.onValueChanged.Invoke(this.toggle.isOn);
 		}
 	}
 }

@@ -53,7 +53,7 @@ namespace Battle_Royale
     {
       // Shows on start only once the stored unlock time, in seconds since the Unix epoch, has
       // passed.
-      if ((DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds > Convert.ToDouble(Boot.Data.Profile.daily.time))
+      if ((DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds > Convert.ToDouble(Boot.Data.Profile.daily.time, System.Globalization.CultureInfo.InvariantCulture))
       {
         this.SetEnabled(true);
         return true;
@@ -67,7 +67,7 @@ namespace Battle_Royale
     {
       // Before the unlock time the collect button is hidden so the same day cannot be claimed
       // twice.
-      if ((DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds < Convert.ToDouble(Boot.Data.Profile.daily.time))
+      if ((DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds < Convert.ToDouble(Boot.Data.Profile.daily.time, System.Globalization.CultureInfo.InvariantCulture))
         this._btnCollect.gameObject.SetActive(false);
       else
         this._btnCollect.gameObject.SetActive(true);
@@ -83,7 +83,7 @@ namespace Battle_Royale
         {
           // The current day before its unlock time shows as already claimed but without the check
           // mark.
-          if ((DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds < Convert.ToDouble(Boot.Data.Profile.daily.time))
+          if ((DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds < Convert.ToDouble(Boot.Data.Profile.daily.time, System.Globalization.CultureInfo.InvariantCulture))
             this._days[index].SetBefore(false);
           else
             this._days[index].SetNow();

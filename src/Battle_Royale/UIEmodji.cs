@@ -104,7 +104,7 @@ namespace Battle_Royale
     {
       this.buyText = this.localization.Get("buy");
       this.selectText = this.localization.Get("select");
-      this.textBuySelect.text = this.selectText;
+      this.textBuySelect.text = this.profile.HasEmodji(this.emodjiData.id) ? this.selectText : this.buyText;
       this.adsAlert.text = this.localization.Get("adsOffAlert");
     }
 
@@ -161,7 +161,8 @@ namespace Battle_Royale
     /// </summary>
     public void SelectedSkin()
     {
-      this.emodjiData = this.emodjis[this.emodjis.IndexOf(this.data.Game.GetEmodji(this.profile.emodji))];
+      this.emodjiIndex = this.emodjis.IndexOf(this.data.Game.GetEmodji(this.profile.emodji));
+      this.emodjiData = this.emodjis[this.emodjiIndex];
       this.UpdateSkin();
     }
   }

@@ -61,7 +61,8 @@ namespace Battle_Royale
         {
             rectTransform = transform as RectTransform;
             sensVar = Settings.Inst.Sensitivity;
-            sensVar.OnChanged += () => UpdateSens();
+            sensVar.OnChanged -= UpdateSens;
+            sensVar.OnChanged += UpdateSens;
             UpdateSens();
         }
 
@@ -147,7 +148,7 @@ namespace Battle_Royale
             if (_target != null && _target.IsDead == false && Boot.NetGame.SelfPlayer.Character != null)
             {
 
-                // After release the drag-based rotation is replaced by the pull toward the target.
+                // After release the pull toward the target is added to what AddDrag brought.
                 if (isDrag == false)
                 {
                     if (Boot.NetGame.SelfPlayer.Character.IsDead)
@@ -204,7 +205,7 @@ namespace Battle_Royale
                     // The pull fades as tweakingCoeff falls by deltaTime, from the full angle to
                     // nothing after roughly one second; it goes below zero and keeps extrapolating
                     // until a new drag resets it to 1.
-                    rotate = Vector3.Lerp(Vector3.zero, maxTweakingRotate, tweakingCoeff);
+                    rotate += (Vector2)Vector3.Lerp(Vector3.zero, maxTweakingRotate, tweakingCoeff);
                     tweakingCoeff -= Time.deltaTime;
                 }
                 else

@@ -307,7 +307,7 @@ namespace Battle_Royale
 		{
 			buyText = localization.Get("buy");
 			selectText = localization.Get("select");
-			textBuySelect.text = selectText;
+			textBuySelect.text = profile.HasSkin(skinData.name) ? selectText : buyText;
 
 			adsAlert.text = localization.Get("adsOffAlert");
 			promoTextDesc.text = localization.Get("btn_race_get_reward");

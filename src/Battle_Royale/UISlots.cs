@@ -53,9 +53,8 @@ namespace Battle_Royale
             Boot.Game.TryBuy(_data.Game.slotPrices[i], name, () => {
                 
                 _profile.AddSlot(i);
-                // The button list offset is the count of default slots, which differs from the
-                // index used at Init.
-                Slots[i - _data.Game.defaultSlots.Count].Unlock();
+                // The button of slot i is Slots[i], as Init set them up.
+                Slots[i].Unlock();
             });
         }
 

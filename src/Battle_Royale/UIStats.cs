@@ -51,9 +51,8 @@ namespace Battle_Royale
             // Example: 30 frames in a 0.5 second period gives 60 fps.
             fps = (int)((float)frames / fpsPeriod);
             frames = 0;
-            // Advancing by the period, not from now, keeps periods evenly spaced even when a frame
-            // overshoots.
-            nextTime += fpsPeriod;
+            // The next period starts now, so a long frame does not leave the deadline behind.
+            nextTime = Time.realtimeSinceStartup + fpsPeriod;
         }
 
         private System.Collections.IEnumerator UpdateFPS()

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Battle_Royale;
 using UnityEngine;
 using Xunit;
@@ -204,6 +205,26 @@ namespace Game.Tests
 			Assert.Contains("UIDaily", TestGame.Screen);
 			Assert.DoesNotContain("_btnCollect", TestGame.Screen);
 			Assert.Equal(1100, (int)Profile.money);
+			Assert.Empty(TestGame.Errors);
+		}
+
+		// Claimed on a device whose numbers take a comma, the next claim times read the same on every device.
+		[Fact]
+		public void ClaimTimesAreKeptInAFormEveryLocaleReads()
+		{
+			TestGame.OnACommaLocale(() =>
+			{
+				TestGame.Start(TestGame.NewFolder());
+				TestGame.Click("btnDaily");
+				TestGame.Click("_btnCollect");
+				TestGame.Click("ChristmasTree");
+				TestGame.Frames(40);
+				TestGame.Click("getButton");
+			});
+
+			double tomorrow = (DateTime.Now.AddDays(1) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+			Assert.InRange(double.Parse(Profile.daily.time, CultureInfo.InvariantCulture), tomorrow - 60, tomorrow);
+			Assert.InRange(double.Parse(Profile.dailyChristmas.time, CultureInfo.InvariantCulture), tomorrow - 60, tomorrow);
 			Assert.Empty(TestGame.Errors);
 		}
 
