@@ -201,6 +201,24 @@ namespace Game.Tests
 			NoErrors();
 		}
 
+		// A drag from the held fire button turns the view, also while the aim holds an enemy it caught before.
+		[Fact]
+		public void ADragFromTheFireButtonTurnsTheViewWhileTheAimHoldsAnEnemy()
+		{
+			Land();
+			Settings.Inst.Controller.SetInt((int)ControllerType.Classic);
+			Hold("AssaultRifle_ak47", SlotType.Automatics);
+			Character bot = PlaceBot(10);
+			UIHost.Drag("UIRotate", new Vector2(0.01f, 0), 2);
+			TestGame.Frames(60);
+
+			Vector3 forward = Self.transform.forward;
+			Assert.True(UIHost.Drag("btnFire", new Vector2(200, 0), 10));
+			Assert.False(bot.IsDead);
+			Assert.True(Vector3.Angle(forward, Self.transform.forward) > 5);
+			NoErrors();
+		}
+
 		[Fact]
 		public void AMedkitHealsTheWoundedCharacterToFull()
 		{
