@@ -1251,10 +1251,7 @@ namespace Battle_Royale
 				Boot.UIRoot.Player.UpdateJacketIco(data.Jacket > 0);
 				Debug.Log("ADD jacket " + val1 + " " + val);
 				Boot.UIRoot.Player.SetJaket(val1);
-			}
 
-			if (IsMine)
-			{
 				if ((Boot.NetGame.SelfPlayer).IsFirstPersonMode)
 				{
 					skin.UpdateJacket(false);
