@@ -421,7 +421,9 @@ namespace Game.Tests
 			Hold("AssaultRifle_ak47", SlotType.Automatics);
 
 			// A pistol with a silencer goes into its empty slot; the next rifle held keeps the rifle slot's modules.
-			Self.NetPlayerDrop(new List<ItemData> { new ItemData { type = ItemType.Weapon, weapon = "Pistol_glock", name = "Pistol_glock", amount = 14, modules = new List<WeaponModule> { WeaponModule.Silencer } } });
+			ItemData pistol = Weapon("Pistol_glock", 14);
+			pistol.modules.Add(WeaponModule.Silencer);
+			Self.NetPlayerDrop(new List<ItemData> { pistol });
 			TestGame.Frames(3);
 			StepOffAndBack();
 			Assert.Equal("Pistol_glock", Slot(SlotType.Pistols).weapon);
