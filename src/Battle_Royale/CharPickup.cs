@@ -44,7 +44,7 @@ namespace Battle_Royale
         /// </summary>
         protected override void OnDespawn()
         {
-            Boot.Get<UIEquipment>().UpdateInputEvent -= OnUpdatePikcup;
+            Boot.Get<UIEquipment>().UpdateInputEvent -= OnUpdatePickup;
             uiEquipment = null;
             weapons = null;
             character = null;
@@ -66,7 +66,7 @@ namespace Battle_Royale
             inited = true;
 
             // Subscribed on every Init and removed on despawn.
-            Boot.Get<UIEquipment>().UpdateInputEvent += OnUpdatePikcup;
+            Boot.Get<UIEquipment>().UpdateInputEvent += OnUpdatePickup;
         }
 
         public void StepOnWorldItem(IWorldItem item)
@@ -145,37 +145,37 @@ namespace Battle_Royale
                     case ItemType.Weapon:
 
                         WeaponData weapon = weapons.GetWeapon(data.weapon);
-                        PlayerSlot empty = character.Data.slots[(int) weapon.slot];
+                        PlayerSlot weaponSlot = character.Data.slots[(int) weapon.slot];
 
                         // Locked slots are skipped, leaving the weapon on the ground.
-                        if (empty.Locked)
+                        if (weaponSlot.Locked)
                         {
                             i++;
                             break;
                         }
 
-                        if (empty.LackWeapon)
+                        if (weaponSlot.LackWeapon)
                         {
                             updateItem = true;
 
                             character.Weapon.PickupWeapon(weapon, data.amount);
 
-                            var sldata = data.modules;
+                            var itemModules = data.modules;
 
-                            character.Data.slots[(int) weapon.slot].modules = sldata;
-                            uiEquipment.GetPlayerSlot(empty.type).SetModules(sldata);
+                            character.Data.slots[(int) weapon.slot].modules = itemModules;
+                            uiEquipment.GetPlayerSlot(weaponSlot.type).SetModules(itemModules);
 
                             // Modules are applied again once the weapon's network view has
                             // spawned, because the prefab may not exist yet at this point.
                             character.Weapon.OnSpawnWeaponNetView += () =>
                             {
                                 if (character.Weapon.Slot.type == weapon.slot)
-                                    character.Weapon.CurrentWeaponPrefab.SetModules(sldata);
+                                    character.Weapon.CurrentWeaponPrefab.SetModules(itemModules);
                             };
 
                             item.Data.RemoveAt(i);
                         }
-                        else if (empty.weapon == data.weapon && data.amount > 0)
+                        else if (weaponSlot.weapon == data.weapon && data.amount > 0)
                         {
                             updateItem = true;
 
@@ -299,7 +299,7 @@ namespace Battle_Royale
             selectedItem = null;
         }
 
-        private void OnUpdatePikcup(object sender, EventArgs e)
+        private void OnUpdatePickup(object sender, EventArgs e)
         {
             UpdatePickup();
         }
@@ -335,8 +335,8 @@ namespace Battle_Royale
             }
 
             int i = 0;
-            int iterations1 = 1000;
-            while (i < items.Count && --iterations1 > 0)
+            int itemIterations = 1000;
+            while (i < items.Count && --itemIterations > 0)
             {
                 IWorldItem item = items[i];
                 i++;
@@ -360,16 +360,16 @@ namespace Battle_Royale
 
                             WeaponData weapon = weapons.GetWeapon(data.weapon);
                             int ammo = data.amount;
-                            PlayerSlot empty = character.Data.slots[(int) weapon.slot];
+                            PlayerSlot weaponSlot = character.Data.slots[(int) weapon.slot];
 
-                            if (empty.Locked)
+                            if (weaponSlot.Locked)
                             {
                                 n++;
                                 break;
                             }
 
                             // Same weapon as equipped is not offered; its ammo was merged on step.
-                            if (empty.weapon == data.weapon)
+                            if (weaponSlot.weapon == data.weapon)
                             {
                                 n++;
                                 break;
@@ -388,31 +388,31 @@ namespace Battle_Royale
                                 // Swap: the ground weapon is taken and the equipped one, with its
                                 // ammo, clip and modules, is dropped in its place.
                                 item.Data.RemoveAt(n);
-                                List<WeaponModule> tmpModules = data.modules;
+                                List<WeaponModule> groundModules = data.modules;
                                 character.NetUpdateWorldItem(item.ViewId, item.Data);
 
                                 character.NetPlayerDrop(new List<ItemData>{
                                     new ItemData
                                     {
                                         type = data.type,
-                                        amount = empty.Ammo + empty.Clip,
-                                        weapon = empty.weapon,
-                                        name = empty.weapon,
+                                        amount = weaponSlot.Ammo + weaponSlot.Clip,
+                                        weapon = weaponSlot.weapon,
+                                        name = weaponSlot.weapon,
                                         modules = character.Data.slots[(int) weapon.slot].modules
                                     }
                                 });
 
-                                character.Data.slots[(int) weapon.slot].modules = tmpModules;
+                                character.Data.slots[(int) weapon.slot].modules = groundModules;
 
-                                uiEquipment.GetPlayerSlot(empty.type).SetModules(tmpModules);
+                                uiEquipment.GetPlayerSlot(weaponSlot.type).SetModules(groundModules);
 
                                 // Clears the slot's weapon before PickupWeapon so it is treated as
                                 // empty.
-                                empty.weapon = string.Empty;
+                                weaponSlot.weapon = string.Empty;
                                 character.Weapon.PickupWeapon(weapon, ammo);
 
                                 if (character.Weapon.CurrentWeaponPrefab != null && character.Weapon.Slot.type == weapon.slot)
-                                    character.Weapon.CurrentWeaponPrefab.SetModules(tmpModules);
+                                    character.Weapon.CurrentWeaponPrefab.SetModules(groundModules);
                             }
 
                             break;
@@ -445,11 +445,11 @@ namespace Battle_Royale
                             {
                                 if (!string.IsNullOrEmpty(slot.weapon))
                                 {
-                                    WeaponData wd = weapons.GetWeapon(slot.weapon);
+                                    WeaponData slotWeapon = weapons.GetWeapon(slot.weapon);
 
                                     // Offered only to equipped weapons that accept this module and
                                     // do not already have it.
-                                    if (wd.View.availableModules.Contains(module) && !slot.modules.Contains(module))
+                                    if (slotWeapon.View.availableModules.Contains(module) && !slot.modules.Contains(module))
                                         uiEquipment.ShowPickupModule(slot.type, module);
                                 }
                             }
@@ -463,13 +463,13 @@ namespace Battle_Royale
                 }
 
                 // Items that are empty, or judged so by the raw data check, stop being tracked.
-                var tmpOut = true;
+                var isEmpty = true;
                 if (item.Data.Count != 0)
                 {
-                    BaseDrop.NetWorldItemDataBase(DataUtils.ItemsDataToRaw(item.Data), out tmpOut);
+                    BaseDrop.NetWorldItemDataBase(DataUtils.ItemsDataToRaw(item.Data), out isEmpty);
                 }
 
-                if (tmpOut)
+                if (isEmpty)
                 {
                     items.RemoveAt(--i);
                 }
