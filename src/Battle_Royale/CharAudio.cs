@@ -131,7 +131,7 @@ namespace Battle_Royale
             weaponAudioSource.PlayOneShot(weaponAudioSource.clip);
         }
 
-        public void PlaySwicthWeaponAudio()
+        public void PlaySwitchWeaponAudio()
         {
             weaponAudioSource.clip = switchSound;
             weaponAudioSource.PlayOneShot(weaponAudioSource.clip);

@@ -228,7 +228,7 @@ namespace Battle_Royale {
             // data must be set here even though it is checked for null above, because the sound
             // setup reads it without a check.
             charAudio.InitWeapon(data.View.shotSound, data.View.reloadSound, data.View.switchSound, data.View.noAmmoSound, data.View.shotSilencerSound);
-            charAudio.PlaySwicthWeaponAudio();
+            charAudio.PlaySwitchWeaponAudio();
         }
 
         public void HideWeapon() {
@@ -458,7 +458,7 @@ namespace Battle_Royale {
             character.Skin.ChangeWeapon();
 
             charAudio.InitWeapon(data.View.shotSound, data.View.reloadSound, data.View.switchSound, data.View.noAmmoSound, data.View.shotSilencerSound);
-            charAudio.PlaySwicthWeaponAudio();
+            charAudio.PlaySwitchWeaponAudio();
 
             if(character.IsMine) {
                 Boot.UIRoot.Battle.SniperFPState.OnChangeWeapon();
