@@ -232,7 +232,7 @@ namespace Battle_Royale
 			return pool;
 		}
 
-		public bool IsInizializedPool(string name)
+		public bool IsInitializedPool(string name)
 		{
 			return pools.ContainsKey(name);
 		}

@@ -43,7 +43,7 @@ namespace Battle_Royale
 					mapItemNamesByItemTypes [allMapItems [i].prefabItemSettings.type].Add ( allMapItems [i].name );
 				}
 
-				if ( !Boot.Instance.IsInizializedPool ( allMapItems [i].name ) )
+				if ( !Boot.Instance.IsInitializedPool ( allMapItems [i].name ) )
 				{
 					GameObject mapItem = ( GameObject )Resources.Load ( "MapItems/" + allMapItems [i].name );
 					Boot.PreSpawn ( mapItem );
