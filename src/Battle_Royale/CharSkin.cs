@@ -28,7 +28,7 @@ namespace Battle_Royale
         private Transform rightHand;
 
         private bool shoot;
-        private bool avtoShoot;
+        private bool autoShoot;
 
         private bool reload;
 
@@ -39,7 +39,7 @@ namespace Battle_Royale
         private bool _lastJump;
         private float _lastSpeed;
         private bool _lastReload;
-        private bool _lastAvtoShoot;
+        private bool _lastAutoShoot;
         private bool _lastShoot;
 
         private bool _dead;
@@ -74,11 +74,11 @@ namespace Battle_Royale
             shoot = val;
         }
 
-        public bool AvtoShoot => avtoShoot;
+        public bool AutoShoot => autoShoot;
 
-        public void SetAvtoShoot(bool val)
+        public void SetAutoShoot(bool val)
         {
-            avtoShoot = val;
+            autoShoot = val;
         }
 
         public bool Reload => reload;
@@ -164,7 +164,7 @@ namespace Battle_Royale
             view = null;
             skin = null;
             shoot = false;
-            avtoShoot = false;
+            autoShoot = false;
             reload = false;
             DisposeBodyColliders();
             ResetStates();
@@ -215,7 +215,7 @@ namespace Battle_Royale
             _lastJump = false;
             _lastSpeed = 0;
             _lastReload = false;
-            _lastAvtoShoot = false;
+            _lastAutoShoot = false;
             _lastShoot = false;
         }
 
@@ -386,7 +386,7 @@ namespace Battle_Royale
             animatorView.SetBool(AnimHash.FullAuto_b, auto);
 
             shoot = val;
-            avtoShoot = auto;
+            autoShoot = auto;
         }
 
         public void ChangeWeapon()
@@ -402,9 +402,9 @@ namespace Battle_Royale
             animatorView.SetBool(AnimHash.Death_b, true);
 
             shoot = false;
-            avtoShoot = false;
+            autoShoot = false;
             reload = false;
-            SetFire(shoot, avtoShoot);
+            SetFire(shoot, autoShoot);
 
             // Cleared so the next skin or respawn resends every value.
             ResetStates();
@@ -439,11 +439,11 @@ namespace Battle_Royale
                 SetJump(doJump);
             }
 
-            if (Shoot != _lastShoot || _lastAvtoShoot != AvtoShoot)
+            if (Shoot != _lastShoot || _lastAutoShoot != AutoShoot)
             {
                 _lastShoot = Shoot;
-                _lastAvtoShoot = AvtoShoot;
-                SetFire(Shoot, AvtoShoot);
+                _lastAutoShoot = AutoShoot;
+                SetFire(Shoot, AutoShoot);
             }
 
             if (_lastReload != Reload)

@@ -154,7 +154,7 @@ namespace Battle_Royale
 		private bool changeGroupIDRequestInited = false;
 
 		private bool shoot = false;
-		private bool shootAvto = false;
+		private bool shootAuto = false;
 		private bool reload = false;
 		 
 		public void SetShoot(bool shootBool)
@@ -162,9 +162,9 @@ namespace Battle_Royale
 			shoot = shootBool;
 		}
 
-		public void SetShootAvto(bool shootAvtoBool)
+		public void SetShootAuto(bool shootAutoBool)
 		{
-			shootAvto = shootAvtoBool;
+			shootAuto = shootAutoBool;
 		}
 
 		public void SetReload(bool reloadBool)
@@ -434,7 +434,7 @@ namespace Battle_Royale
 				stream.SendNext(grounded);
 				stream.SendNext(doJump);
 				stream.SendNext((bool)Skin.Shoot);  
-				stream.SendNext((bool)Skin.AvtoShoot); 
+				stream.SendNext((bool)Skin.AutoShoot); 
 				stream.SendNext((bool)Skin.Reload); 
 			}
 			else
@@ -445,7 +445,7 @@ namespace Battle_Royale
 					grounded = (bool)stream.ReceiveNext();
 					doJump = (bool)stream.ReceiveNext();
 					Skin.SetShoot((bool)stream.ReceiveNext());
-					Skin.SetAvtoShoot((bool)stream.ReceiveNext());
+					Skin.SetAutoShoot((bool)stream.ReceiveNext());
 					Skin.SetReloadVal((bool)stream.ReceiveNext());
 					UpdateSkin();
 				}
