@@ -140,8 +140,8 @@ namespace Battle_Royale
 		public override bool IsMine { get { return base.IsMine && !IsBot; } }
 		public override bool NotMine { get { return base.NotMine && !IsBot; } }
 
-		private bool isMineCashed = false;
-		public bool IsMineCashed { get { return isMineCashed; } }
+		private bool isMineCached = false;
+		public bool IsMineCached { get { return isMineCached; } }
 
 		private bool inCar = false;
 		public bool InCar { get { return inCar; } }
@@ -478,7 +478,7 @@ namespace Battle_Royale
 
 		public void Init(Player _player)
 		{
-			isMineCashed = IsMine;
+			isMineCached = IsMine;
 			if (IsMine)
 			{
 				Boot.UIRoot.HideShiperAim();
@@ -1882,7 +1882,7 @@ namespace Battle_Royale
 					if (dropped && !landed)
 					{
 						landed = true;
-						if (IsMineCashed)
+						if (IsMineCached)
 						{
 							(Boot.UIRoot).SetBattle();
 						}
@@ -1903,7 +1903,7 @@ namespace Battle_Royale
 			}
 			if (skin != null)
 			{
-				if (IsMineCashed)
+				if (IsMineCached)
 				{
 					skin.SetDirection(move.x * moveVal, move.y * moveVal);
 				}
