@@ -433,9 +433,9 @@ namespace Battle_Royale
 				stream.SendNext(speed);
 				stream.SendNext(grounded);
 				stream.SendNext(doJump);
-				stream.SendNext((bool)Skin.Shoot);  
-				stream.SendNext((bool)Skin.AutoShoot); 
-				stream.SendNext((bool)Skin.Reload); 
+				stream.SendNext(Skin.Shoot);  
+				stream.SendNext(Skin.AutoShoot); 
+				stream.SendNext(Skin.Reload); 
 			}
 			else
 			{
@@ -528,7 +528,7 @@ namespace Battle_Royale
 
 			_uiEnemy.Deactivate();
 
-			skin = (CharSkin)Boot.Spawn<CharSkin>(transform);
+			skin = Boot.Spawn<CharSkin>(transform);
 
 			if (IsBot)
 			{
@@ -620,9 +620,9 @@ namespace Battle_Royale
 			StartCoroutine(RequestGroupID());
 
 			parachute = skin.View.transform.Find("SA_Parachute").gameObject;
-			weapon = (CharWeapon)Boot.Spawn<CharWeapon>(transform);
+			weapon = Boot.Spawn<CharWeapon>(transform);
 			weapon.Init(this);
-			pickup = (CharPickup)Boot.Spawn<CharPickup>(transform);
+			pickup = Boot.Spawn<CharPickup>(transform);
 			pickup.Init(this);
 
 			if (grenadeModule == null)
@@ -1241,16 +1241,16 @@ namespace Battle_Royale
 			Boot.UIRoot.Player.SetMedkits(data.MedKits);
 		}
 
-		public void AddJacket(int val)
+		public void AddJacket(int amount)
 		{
-			int newValue = Mathf.Clamp(data.Jacket + val, 0, MaxJacket);
+			int newValue = Mathf.Clamp(data.Jacket + amount, 0, MaxJacket);
 			data.SetJaket(newValue);
-			float val1 = (float) data.Jacket / (float) MaxJacket;
+			float jacketFraction = (float) data.Jacket / MaxJacket;
 			if (IsMine)
 			{
 				Boot.UIRoot.Player.UpdateJacketIco(data.Jacket > 0);
-				Debug.Log("ADD jacket " + val1 + " " + val);
-				Boot.UIRoot.Player.SetJaket(val1);
+				Debug.Log("ADD jacket " + jacketFraction + " " + amount);
+				Boot.UIRoot.Player.SetJaket(jacketFraction);
 
 				if ((Boot.NetGame.SelfPlayer).IsFirstPersonMode)
 				{
@@ -1258,7 +1258,7 @@ namespace Battle_Royale
 				}
 				else
 				{
-					skin.UpdateJacket(val1 > 0);
+					skin.UpdateJacket(jacketFraction > 0);
 				}
 			}
 
@@ -1666,9 +1666,9 @@ namespace Battle_Royale
 				return;
 			}
 
-			_uiEnemy.SetHealth((float) syncHealth/(float) syncMaxHealth);
-			float num = (float) syncJacket / (float) syncMaxJacket;
-			_uiEnemy.SetJacketHealth(num);
+			_uiEnemy.SetHealth((float) syncHealth/syncMaxHealth);
+			float jacketFraction = (float) syncJacket / syncMaxJacket;
+			_uiEnemy.SetJacketHealth(jacketFraction);
 			if (player != null && player.Character != null)
 			{
 				_uiEnemy.SetName(NicknameWithoutPhotonHash());
@@ -1712,12 +1712,12 @@ namespace Battle_Royale
 				return;
 			}
 
-			Boot.UIRoot.Player.SetHealth((float) data.Health/(float) data.maxHealth);
-			float num = (float) data.Jacket/(float) MaxJacket;
+			Boot.UIRoot.Player.SetHealth((float) data.Health/data.maxHealth);
+			float jacketFraction = (float) data.Jacket/MaxJacket;
 
-			Boot.UIRoot.Player.SetJaket(num);
-			bool flag = num > 0f;
-			Boot.UIRoot.Player.UpdateJacketIco(flag);
+			Boot.UIRoot.Player.SetJaket(jacketFraction);
+			bool hasJacket = jacketFraction > 0f;
+			Boot.UIRoot.Player.UpdateJacketIco(hasJacket);
 			if (skin != null)
 			{
 				if ((Boot.NetGame.SelfPlayer).IsFirstPersonMode)
@@ -1726,7 +1726,7 @@ namespace Battle_Royale
 				}
 				else
 				{
-					skin.UpdateJacket(flag);
+					skin.UpdateJacket(hasJacket);
 				}
 			}
 		}
@@ -1866,18 +1866,18 @@ namespace Battle_Royale
 			grounded = false;
 			groundNormal = Vector3.up;
 			RaycastHit hitInfo;
-			bool flag;
+			bool hitGround;
 
 			if (!boarded || dropped)
 			{
-				flag = Physics.SphereCast(new Vector3(transform.position.x, transform.position.y + capsule.height, transform.position.z),
+				hitGround = Physics.SphereCast(new Vector3(transform.position.x, transform.position.y + capsule.height, transform.position.z),
 				                          capsule.radius*(1f - shellOffset),
 				                          Vector3.down,
 				                          out hitInfo,
 				                          capsule.height + groundCheckDistance,
 				                          Boot.LayersAllButPlayer,
 				                          QueryTriggerInteraction.Ignore);
-				if (flag)
+				if (hitGround)
 				{
 					if (dropped && !landed)
 					{
@@ -1929,15 +1929,15 @@ namespace Battle_Royale
 				_emodjiLock = false;
 			}
 
-			float num2 = WalkForce;
-			float num3 = slopeCurveModifier.Evaluate(Vector3.Angle(groundNormal, Vector3.up));
+			float moveForce = WalkForce;
+			float slopeFactor = slopeCurveModifier.Evaluate(Vector3.Angle(groundNormal, Vector3.up));
 
 			if (body == null)
 			{
 				return;
 			}
 
-			Vector3 force = dir*num2*num3*moveVal*Time.deltaTime*skin.SpeedCoeff;
+			Vector3 force = dir*moveForce*slopeFactor*moveVal*Time.deltaTime*skin.SpeedCoeff;
 			body.AddForce(force);
 			if (grounded)
 			{
@@ -1954,14 +1954,14 @@ namespace Battle_Royale
 				body.AddForce(Vector3.down * AirGravity * Time.deltaTime);
 				if (prevGrounded && !jumping)
 				{
-					flag = Physics.SphereCast(new Vector3(transform.position.x, transform.position.y + capsule.height, transform.position.z),
+					hitGround = Physics.SphereCast(new Vector3(transform.position.x, transform.position.y + capsule.height, transform.position.z),
 					                          capsule.radius*(1f - shellOffset),
 					                          Vector3.down,
 					                          out hitInfo,
 					                          capsule.height + stickGroundDistance,
 					                          Physics.DefaultRaycastLayers,
 					                          QueryTriggerInteraction.Ignore);
-					if (flag && Mathf.Abs(Vector3.Angle(hitInfo.normal, Vector3.up)) < stickGroundAngle)
+					if (hitGround && Mathf.Abs(Vector3.Angle(hitInfo.normal, Vector3.up)) < stickGroundAngle)
 					{
 						body.velocity = Vector3.ProjectOnPlane(body.velocity, hitInfo.normal);
 					} 
@@ -2196,9 +2196,9 @@ namespace Battle_Royale
 			_showUIEnemyTime = Boot.Data.Game.enemyBarTime;
 		}
 
-		public void NetMiss(Vector3 point, Vector3 normal, bool isExplosion, int attakerId)
+		public void NetMiss(Vector3 point, Vector3 normal, bool isExplosion, int attackerId)
 		{
-			CustomEvents.EventDispatcher.Send(CustomEvents.EventName.NetMiss, CustomEvents.SendingTargets.ToAll, point, normal, isExplosion, (short)attakerId);
+			CustomEvents.EventDispatcher.Send(CustomEvents.EventName.NetMiss, CustomEvents.SendingTargets.ToAll, point, normal, isExplosion, (short)attackerId);
 		}
 
 		public void OnMiss(BBParams args)
