@@ -1045,9 +1045,9 @@ namespace Battle_Royale {
                                 // The plane passes through the gun position facing along the gun,
                                 // so only targets in front of the barrel take damage; a hit behind
                                 // it is ignored and the loop goes on to the next collider.
-                                Plane p = new Plane(character.ActiveVehicle.GunForward, character.ActiveVehicle.GunPosition);
-                                bool isInSideTank = p.GetSide(target.transform.position);
-                                if(isInSideTank) {
+                                Plane gunPlane = new Plane(character.ActiveVehicle.GunForward, character.ActiveVehicle.GunPosition);
+                                bool inFrontOfGun = gunPlane.GetSide(target.transform.position);
+                                if(inFrontOfGun) {
                                     if(!target.CanBeAttacked(character))
                                         break;
 
@@ -1072,14 +1072,14 @@ namespace Battle_Royale {
             dir = dir.normalized;
 
             var rot = Quaternion.LookRotation(dir, axis);
-            var h2 = height / 2;
-            var planeDepth2 = planeDepth / 2;
+            var halfHeight = height / 2;
+            var halfPlaneDepth = planeDepth / 2;
             // The pyramid starts at mid-height of the capsule, half its height above the base
             // position along the up axis.
             var p0 = basePos + axis * height / 2;
 
-            var angle2 = angle / 2;
-            var anglep = Mathf.Deg2Rad * angle2;
+            var halfAngle = angle / 2;
+            var halfAngleRad = Mathf.Deg2Rad * halfAngle;
             // The melee volume is a row of thin boxes spaced planeStep apart, up to depth; with
             // depth 2 and planeStep 0.5 that gives 4 boxes at 0.5, 1, 1.5 and 2.
             var planeCount = Mathf.FloorToInt(depth / planeStep);
@@ -1091,12 +1091,12 @@ namespace Battle_Royale {
                 // Each box's half-width grows with distance as tan of half the cone angle, so the
                 // boxes fill out a pyramid; a 90 degree angle gives half-width equal to the
                 // distance.
-                planeWidth = planeDist * Mathf.Tan(anglep);
+                planeWidth = planeDist * Mathf.Tan(halfAngleRad);
                 Vector3 planeCenter = p0 + dir * planeDist;
 
                 // meleeColliders holds 8 entries, so each box reports at most 8 colliders and any
                 // beyond that are dropped.
-                hitCount = Physics.OverlapBoxNonAlloc(planeCenter, new Vector3(planeWidth, h2, planeDepth2), meleeColliders, rot, -1, QueryTriggerInteraction.Collide);
+                hitCount = Physics.OverlapBoxNonAlloc(planeCenter, new Vector3(planeWidth, halfHeight, halfPlaneDepth), meleeColliders, rot, -1, QueryTriggerInteraction.Collide);
 
                 ITarget target;
                 for(var h = 0; h < hitCount; h++) {
