@@ -45,11 +45,11 @@ namespace Battle_Royale
             for (int i = 0; i < _steps.Count; i++)
             {
                 for (int j = 0; j < _steps[i].Count; j++) {
-                    IAchievement achievContain = Social.CreateAchievement();
-                    achievContain.id = _steps[i][j].id;
+                    IAchievement socialAchievement = Social.CreateAchievement();
+                    socialAchievement.id = _steps[i][j].id;
                     // Ids must be unique across all three step lists, since Dictionary.Add throws
                     // on a duplicate.
-                    achievement.Add(achievContain.id, achievContain);
+                    achievement.Add(socialAchievement.id, socialAchievement);
                 }
             }
         }

@@ -145,8 +145,8 @@ namespace Battle_Royale
         {
             // The fields are copied and cleared before invoking. This way each pair fires at most
             // once, and a callback that starts another rewarded ad keeps its new pair.
-            var cb1 = completeCB;
-            var cb2 = cancelCB;
+            var complete = completeCB;
+            var cancel = cancelCB;
             completeCB = null;
             cancelCB = null;
 
@@ -155,16 +155,16 @@ namespace Battle_Royale
                 case ShowResult.Finished:
                     Debug.Log("The ad was successfully shown.");
                     // The null check covers a result that arrives when no pair is stored.
-                    cb1?.Invoke();
+                    complete?.Invoke();
                     break;
                 // Only Finished earns the reward. Skipped and Failed both go to cancel.
                 case ShowResult.Skipped:
                     Debug.Log("The ad was skipped before reaching the end.");
-                    cb2?.Invoke();
+                    cancel?.Invoke();
                     break;
                 case ShowResult.Failed:
                     Debug.LogError("The ad failed to be shown.");
-                    cb2?.Invoke();
+                    cancel?.Invoke();
                     break;
             }
         }

@@ -50,7 +50,7 @@ namespace Battle_Royale {
 
             for ( int i = 0; i < count; i++ ) {
                 var type = (ItemType)raw[i * 4];
-                var count1 = raw[i * 4 + 1];
+                var amount = raw[i * 4 + 1];
                 var itemID = raw[i * 4 + 2];
                 // flags for module
                 var flags = raw[i * 4 + 3];
@@ -62,12 +62,12 @@ namespace Battle_Royale {
                         }
                         break;
                     case ItemType.Medkit:
-                        if ( count1 > 0 ) {
+                        if ( amount > 0 ) {
                             empty = false;
                         }
                         break;
                     case ItemType.Jacket:
-                        if ( count1 > 0) {
+                        if ( amount > 0) {
                             empty = false;
                         }
                         break;

@@ -407,7 +407,7 @@ namespace Battle_Royale {
         
         #endregion
 
-        #region ITarget ITarget ITarget
+        #region ITarget
         public int OwnerId {
             get {
                 return photonView.ownerId;

@@ -232,11 +232,11 @@ namespace Battle_Royale
             view.transform.localPosition = Vector3.zero;
             view.transform.localRotation = Quaternion.identity;
 
-            var spv = view.GetComponent<SwitchPersonView>();
+            var switchView = view.GetComponent<SwitchPersonView>();
 
-            if (spv != null)
+            if (switchView != null)
             {
-                spv.ThirdPerson();
+                switchView.ThirdPerson();
             }
 
             animatorView = view.GetComponent<Animator>();
