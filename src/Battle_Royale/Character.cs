@@ -390,13 +390,13 @@ namespace Battle_Royale
 			_activeEmodji = false;
 			if (!inHeli)
 			{
-				if ((Boot.UIRoot).Battle.switchPersonViewButtonChecked)
+				if (Boot.UIRoot.Battle.switchPersonViewButtonChecked)
 				{
-					(Boot.UIRoot).Battle.SniperFPState = new SniperFPFirstPersonActive();
+					Boot.UIRoot.Battle.SniperFPState = new SniperFPFirstPersonActive();
 				}
 				else
 				{
-					(Boot.UIRoot).Battle.SniperFPState = new SniperFPThirdPersonActive();
+					Boot.UIRoot.Battle.SniperFPState = new SniperFPThirdPersonActive();
 				}
 			}
 			weapon.ShowWeapon();
@@ -468,11 +468,11 @@ namespace Battle_Royale
 				_uiEnemy = Boot.Spawn<UIEnemyEx>(transform);
 			}
 			inited = false;
-			(Boot.NetGame).OnCharSpawned(this);
+			Boot.NetGame.OnCharSpawned(this);
 			localization = Boot.Localization;
 			if (IsMine)
 			{
-				(Boot.UIRoot).Battle.SniperFPState = new SniperFPFirstPersonActive();
+				Boot.UIRoot.Battle.SniperFPState = new SniperFPFirstPersonActive();
 			}
 		}
 
@@ -487,7 +487,7 @@ namespace Battle_Royale
 			}
 			else if (!isBot)
 			{
-				(healthbarChecker).gameObject.SetActive(false);
+				healthbarChecker.gameObject.SetActive(false);
 			}
 
 			_isInitedID = false;
@@ -581,7 +581,7 @@ namespace Battle_Royale
 				data.SetHealth(data.maxHealth);
 				data.SetMedKits(0);
 
-				(Boot.UIRoot).Player.Init();
+				Boot.UIRoot.Player.Init();
 				UpdateUIPlayer();
 
 				photonView.RPC("RpcMaxHealth", PhotonTargets.AllBufferedViaServer, data.maxHealth);
@@ -597,7 +597,7 @@ namespace Battle_Royale
 					}
 				);
 
-				(Boot.UIRoot).Equipment.Init();
+				Boot.UIRoot.Equipment.Init();
 
 				SetSkin(Boot.Data.Profile.skin);
 				skin.UpdateJacket(false);
@@ -786,7 +786,7 @@ namespace Battle_Royale
 
 			if (IsMine && !inHeli)
 			{
-				(Boot.UIRoot).Battle.SniperFPState = new SniperFPFirstPersonActive();
+				Boot.UIRoot.Battle.SniperFPState = new SniperFPFirstPersonActive();
 			}
 		}
 
@@ -804,7 +804,7 @@ namespace Battle_Royale
 				Boot.GameModeHandler.UpdateSkin(this);
 				if (IsMine && !inHeli)
 				{
-					(Boot.UIRoot).Battle.SniperFPState = new SniperFPFirstPersonActive();
+					Boot.UIRoot.Battle.SniperFPState = new SniperFPFirstPersonActive();
 				}
 				LockAllWeapon();
 				SetWeapon(SlotType.Melees, 0, "Zombi");
@@ -813,13 +813,13 @@ namespace Battle_Royale
 
 			if (attackerID >= 0)
 			{
-				Player attacker = (Boot.NetGame).Get(attackerID);
+				Player attacker = Boot.NetGame.Get(attackerID);
 				if (attacker != null)
 				{
 					attacker.Character.TakeKill();
 				}
 			}
-			(Boot.NetGame).SwitchSide(requester, idGroup);
+			Boot.NetGame.SwitchSide(requester, idGroup);
 			Boot.NetGame.Reincarnation(this);
 		}
 
@@ -860,7 +860,7 @@ namespace Battle_Royale
 			_vehicle = null;
 			if (IsMine)
 			{
-				(Boot.UIRoot).HideShiperAim();
+				Boot.UIRoot.HideShiperAim();
 				healthbarChecker.Deinit();
 			}
 
@@ -876,7 +876,7 @@ namespace Battle_Royale
 				parachute.SetActive(false);
 			}
 
-			(Boot.NetGame).OnCharDespawned(this);
+			Boot.NetGame.OnCharDespawned(this);
 
 			if (weapon != null)
 			{
@@ -953,13 +953,13 @@ namespace Battle_Royale
 			inHeli = false;
 			if (IsMine)
 			{
-				if ((Boot.UIRoot).Battle.switchPersonViewButtonChecked)
+				if (Boot.UIRoot.Battle.switchPersonViewButtonChecked)
 				{
-					(Boot.UIRoot).Battle.SniperFPState = new SniperFPFirstPersonActive();
+					Boot.UIRoot.Battle.SniperFPState = new SniperFPFirstPersonActive();
 				}
 				else
 				{
-					(Boot.UIRoot).Battle.SniperFPState = new SniperFPThirdPersonActive();
+					Boot.UIRoot.Battle.SniperFPState = new SniperFPThirdPersonActive();
 				}
 			}
 			capsule.enabled = true;
@@ -1167,14 +1167,14 @@ namespace Battle_Royale
 
 			if (killer >= 0)
 			{
-				Player attacker = (Boot.NetGame).Get(killer);
+				Player attacker = Boot.NetGame.Get(killer);
 				if (attacker != null)
 				{
 					attacker.Character.TakeKill();
 				}
 			}
 
-			(Boot.NetGame).OnCharDeath(this, killer);
+			Boot.NetGame.OnCharDeath(this, killer);
 		}
 
 		private IEnumerator Wait(float time, System.Action done)
@@ -1252,7 +1252,7 @@ namespace Battle_Royale
 				Debug.Log("ADD jacket " + jacketFraction + " " + amount);
 				Boot.UIRoot.Player.SetJaket(jacketFraction);
 
-				if ((Boot.NetGame.SelfPlayer).IsFirstPersonMode)
+				if (Boot.NetGame.SelfPlayer.IsFirstPersonMode)
 				{
 					skin.UpdateJacket(false);
 				}
@@ -1283,7 +1283,7 @@ namespace Battle_Royale
 			{
 				playerSelf.IncreaseKills();
 			}
-			(Boot.Achievements).SetAchievements(AchievementType.Kills);
+			Boot.Achievements.SetAchievements(AchievementType.Kills);
 		}
 
 		public void TakeDamage(IAttacker attacker, int damage, bool withKillingLog = false, int weaponID = 0, BodyLimb limb = BodyLimb.Unknown)
@@ -1299,7 +1299,7 @@ namespace Battle_Royale
 				{
 					return;
 				}
-				(Boot.Data.Game).SpawnFlesh(transform.position + Vector3.up*capsule.height/2, (attacker.Pos - Pos + Vector3.forward).normalized);
+				Boot.Data.Game.SpawnFlesh(transform.position + Vector3.up*capsule.height/2, (attacker.Pos - Pos + Vector3.forward).normalized);
 			}
 
 			if (IsMine)
@@ -1454,11 +1454,11 @@ namespace Battle_Royale
 				if (IsMine)
 				{
 					Boot.NetGame.ResetSelfKills();
-					(Boot.UIRoot).HideShiperAim();
-					(Boot.UIRoot).Equipment.Deactivate();
-					(Boot.UIRoot).Battle.SetZombiMode();
-					(Boot.UIRoot).Player.SetZombiMode();
-					(Boot.NetGame).SelfPlayer.SetThirdPerson();
+					Boot.UIRoot.HideShiperAim();
+					Boot.UIRoot.Equipment.Deactivate();
+					Boot.UIRoot.Battle.SetZombiMode();
+					Boot.UIRoot.Player.SetZombiMode();
+					Boot.NetGame.SelfPlayer.SetThirdPerson();
 				}
 				UpdateUIPlayer();
 
@@ -1655,7 +1655,7 @@ namespace Battle_Royale
 
 			GameObject obj = PhotonNetwork.InstantiateSceneObject("RadioDrop", transform.position + Vector3.up * 10000, transform.rotation, 0, null);
 			RadioDrop drop = obj.GetComponent<RadioDrop>();
-			drop.NetWorldItemData(DataUtils.ItemsDataToRaw((Boot.Data).Game.radioDrop));
+			drop.NetWorldItemData(DataUtils.ItemsDataToRaw(Boot.Data.Game.radioDrop));
 			drop.NetRadioDrop(transform.position);
 		}
 
@@ -1720,7 +1720,7 @@ namespace Battle_Royale
 			Boot.UIRoot.Player.UpdateJacketIco(hasJacket);
 			if (skin != null)
 			{
-				if ((Boot.NetGame.SelfPlayer).IsFirstPersonMode)
+				if (Boot.NetGame.SelfPlayer.IsFirstPersonMode)
 				{
 					skin.UpdateJacket(false);
 				}
@@ -1760,9 +1760,9 @@ namespace Battle_Royale
 			else
 			{
 				zoneTime = 1;
-				if (!(Boot.Stager).IsInZone(transform.position))
+				if (!Boot.Stager.IsInZone(transform.position))
 				{
-					TakeDamage(null, (Boot.Stager).ZHealth);
+					TakeDamage(null, Boot.Stager.ZHealth);
 				}
 			}
 		}
@@ -1884,7 +1884,7 @@ namespace Battle_Royale
 						landed = true;
 						if (IsMineCached)
 						{
-							(Boot.UIRoot).SetBattle();
+							Boot.UIRoot.SetBattle();
 						}
 						player.OnLanded();
 					}
@@ -2042,7 +2042,7 @@ namespace Battle_Royale
 			Boot.CameraSetTarget(vehicle.Transform, vehicle.GetConfig());
 			_vehicle = vehicle;
 			photonView.RPC("RpcEnterCar", PhotonTargets.All);
-			(Boot.UIRoot).SetCar();
+			Boot.UIRoot.SetCar();
 
 			if (vehicle.IsShowReticle)
 			{
@@ -2059,7 +2059,7 @@ namespace Battle_Royale
 			try
 			{
 				_vehicles.Remove(vehicle);
-				(Boot.UIRoot).SetBattle();
+				Boot.UIRoot.SetBattle();
 				UpdateUIPlayer();
 				if (_vehicle != null)
 				{
