@@ -57,7 +57,7 @@ namespace Battle_Royale
 		/// <summary>
 		/// Spawn our object
 		/// </summary>
-		public void Spawn(TypedPool _pool = null)
+		public void Spawn(TypedPool pool = null)
 		{
 			spawned = true;
 			OnSpawn();

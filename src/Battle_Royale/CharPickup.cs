@@ -52,11 +52,11 @@ namespace Battle_Royale
             inited = false;
         }
 
-        public void Init(Character _character)
+        public void Init(Character owner)
         {
             items.Clear();
 
-            character = _character;
+            character = owner;
             weapons = Boot.Data.Weapons;
 
             uiEquipment = Boot.UIRoot.Equipment;

@@ -219,13 +219,13 @@ namespace Battle_Royale
             _lastShoot = false;
         }
 
-        public void SetSkin(SkinData _skin)
+        public void SetSkin(SkinData skinData)
         {
             // The old skin and its colliders are disposed first, and new ones are rebuilt through
             // OnSkinChanged.
             DisposeSkin();
 
-            skin = _skin;
+            skin = skinData;
             view = Boot.Spawn(transform, skin.prefab);
             transform.localPosition = Vector3.zero;
             transform.localRotation = Quaternion.identity;
@@ -268,10 +268,10 @@ namespace Battle_Royale
             _dead = false;
         }
 
-        public void SetEmodji(EmodjiData _emodji)
+        public void SetEmodji(EmodjiData emodji)
         {
             animatorView.SetTrigger("Cancel_Emodji");
-            animatorView.SetInteger("Emodji_Id", _emodji.id);
+            animatorView.SetInteger("Emodji_Id", emodji.id);
             animatorView.SetTrigger("Emodji");
         }
 

@@ -96,8 +96,8 @@ namespace Battle_Royale {
             inited = false;
         }
 
-        public void Init(Character _character) {
-            character = _character;
+        public void Init(Character owner) {
+            character = owner;
             IsBot = character.IsBot;
             weapons = Boot.Data.Weapons;
             uiEquipment = Boot.UIRoot.Equipment;

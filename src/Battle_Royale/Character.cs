@@ -476,7 +476,7 @@ namespace Battle_Royale
 			}
 		}
 
-		public void Init(Player _player)
+		public void Init(Player owner)
 		{
 			isMineCached = IsMine;
 			if (IsMine)
@@ -492,7 +492,7 @@ namespace Battle_Royale
 
 			_isInitedID = false;
 			GroupID = DEFAULT_GROUP_ID;
-			player = _player;
+			player = owner;
 			body = GetComponent<Rigidbody>();
 			capsule = GetComponent<CapsuleCollider>();
 			if (NotBot)
@@ -718,11 +718,11 @@ namespace Battle_Royale
 
 		private IEnumerator RequestGroupID()
 		{
-			var tmp = new WaitForSeconds(3);
+			var wait = new WaitForSeconds(3);
 			while (!_isInitedID)
 			{
 				photonView.RPC("RpcRequestGroupID", PhotonTargets.MasterClient, ViewId);
-				yield return tmp;
+				yield return wait;
 			}
 		}
 
@@ -749,11 +749,11 @@ namespace Battle_Royale
 		private IEnumerator ChangeGroupID(int attackerID)
 		{
 			changeGroupIDRequestInited = false;
-			var tmp = new WaitForSeconds(3);
+			var wait = new WaitForSeconds(3);
 			while (!changeGroupIDRequestInited)
 			{
 				photonView.RPC("RpcChangeGroupID", PhotonTargets.MasterClient, ViewId, GroupID, attackerID);
-				yield return tmp;
+				yield return wait;
 			}
 		}
 
@@ -1023,35 +1023,35 @@ namespace Battle_Royale
 		}
 
 		[PunRPC]
-		public void RpcSetSkin(string _skin)
+		public void RpcSetSkin(string skinName)
 		{
 			if (NotMine || NotMasterBot)
 			{
-				SetSkin(_skin);
+				SetSkin(skinName);
 				skin.UpdateJacket(false);
 			}
 		}
 
 		[PunRPC]
-		public void RpcSetWeapon(string _weaponName, short weaponSkinId, int modules)
+		public void RpcSetWeapon(string weaponName, short weaponSkinId, int modules)
 		{
 			if (NotMine || NotMasterBot)
 			{
-				List<WeaponModule> _modules = new List<WeaponModule>();
+				List<WeaponModule> weaponModules = new List<WeaponModule>();
 
 				foreach (byte m in DataUtils.IntTo4bitList(modules))
 				{
-					_modules.Add((WeaponModule) m);
+					weaponModules.Add((WeaponModule) m);
 				}
 
-				weapon.SetWeaponName(_weaponName, weaponSkinId, _modules);
+				weapon.SetWeaponName(weaponName, weaponSkinId, weaponModules);
 			}
 		}
 
-		public void NetSetWeapon(string _weaponName)
+		public void NetSetWeapon(string weaponName)
 		{
 			EndEmodji.SafeRaise(this, EventArgs.Empty);
-			WeaponData weaponData = Boot.Data.Weapons.GetWeapon(_weaponName);
+			WeaponData weaponData = Boot.Data.Weapons.GetWeapon(weaponName);
 			int weaponSkinId = Boot.Data.Profile.GetWeaponSkin(weaponData.weaponID);
 			List<int> modules = new List<int>();
 			foreach (WeaponModule m in data.slots[(int) weaponData.slot].modules)
@@ -1059,31 +1059,31 @@ namespace Battle_Royale
 				modules.Add((int) m);
 			}
 
-			photonView.RPC("RpcSetWeapon", PhotonTargets.OthersBuffered, _weaponName, (short) weaponSkinId, DataUtils.Bit4ListToSingleInt(modules));
+			photonView.RPC("RpcSetWeapon", PhotonTargets.OthersBuffered, weaponName, (short) weaponSkinId, DataUtils.Bit4ListToSingleInt(modules));
 		}
 
 		public void SetNetModules(List<WeaponModule> modules)
 		{
-			List<int> _modules = new List<int>();
+			List<int> moduleIds = new List<int>();
 
 			foreach (WeaponModule m in modules)
 			{
-				_modules.Add((int) m);
+				moduleIds.Add((int) m);
 			}
-			photonView.RPC("RpcSetNetModules", PhotonTargets.OthersBuffered, DataUtils.Bit4ListToSingleInt(_modules));
+			photonView.RPC("RpcSetNetModules", PhotonTargets.OthersBuffered, DataUtils.Bit4ListToSingleInt(moduleIds));
 		}
 
 		[PunRPC]
 		public void RpcSetNetModules(int modules)
 		{
-			List<WeaponModule> _modules = new List<WeaponModule>();
+			List<WeaponModule> weaponModules = new List<WeaponModule>();
 
 			foreach (byte m in DataUtils.IntTo4bitList(modules))
 			{
-				_modules.Add((WeaponModule) m);
+				weaponModules.Add((WeaponModule) m);
 			}
 
-			weapon.CurrentWeaponPrefab.SetModules(_modules);
+			weapon.CurrentWeaponPrefab.SetModules(weaponModules);
 		}
 
 		[PunRPC]
@@ -1731,9 +1731,9 @@ namespace Battle_Royale
 			}
 		}
 
-		private void SetSkin(string _skin)
+		private void SetSkin(string skinName)
 		{
-			skin.SetSkin(Boot.Data.Game.GetSkin(_skin));
+			skin.SetSkin(Boot.Data.Game.GetSkin(skinName));
 		}
 
 		private void UpdateSkin()
@@ -2321,10 +2321,10 @@ namespace Battle_Royale
 		public TargetType Type { get { return TargetType.Character; } }
 		private IEnumerator GroundedDeath()
 		{
-			var tmp = new WaitForSeconds(0.5f);
+			var wait = new WaitForSeconds(0.5f);
 			while (!grounded)
 			{
-				yield return tmp;
+				yield return wait;
 			}
 			body.isKinematic = true;
 			capsule.enabled = false;
