@@ -36,7 +36,7 @@ namespace Battle_Royale {
         private bool inited = false;
         private CharAudio charAudio;
         private bool noAmmo;
-        private bool IsBot = false;
+        private bool isBot = false;
 
         private GunFlash gunFlash;
 
@@ -98,7 +98,7 @@ namespace Battle_Royale {
 
         public void Init(Character owner) {
             character = owner;
-            IsBot = character.IsBot;
+            isBot = character.IsBot;
             weapons = Boot.Data.Weapons;
             uiEquipment = Boot.UIRoot.Equipment;
             
@@ -431,7 +431,7 @@ namespace Battle_Royale {
         private void DoSelectSlot() {
             // Bots use the weapon's default skin, while players use the skin chosen in their
             // profile.
-            if(IsBot)
+            if(isBot)
                 SpawnNewView(data, Boot.Data.Weapons.GetWeaponById(data.weaponID).View.defaultSkinID);
             else
                 SpawnNewView(data, Boot.Data.Profile.GetWeaponSkin(data.weaponID));
@@ -477,7 +477,7 @@ namespace Battle_Royale {
             }
 
             if(CurrentWeapon != null || character.ActiveVehicle != null) {
-                if(!IsBot && data != null) {
+                if(!isBot && data != null) {
                     if(data.mode == WeaponMode.Melee || data.mode == WeaponMode.Tank) {
                         if(noAmmo) {
                             noAmmo = false;
@@ -688,7 +688,7 @@ namespace Battle_Royale {
                 } 
                 else
                 {
-                    Debug.Log(" DESPAWN == " + IsBot);
+                    Debug.Log(" DESPAWN == " + isBot);
                     Destroy(view);
                     
                 }

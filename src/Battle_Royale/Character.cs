@@ -291,8 +291,7 @@ namespace Battle_Royale
 
 		public bool CanBeAttacked(Character character)
 		{
-			bool result = GroupID != character.GroupID && capsule != null && capsule.enabled;
-			return result;
+			return GroupID != character.GroupID && capsule != null && capsule.enabled;
 		}
 
 		private List<IVehicle> _vehicles = new List<IVehicle>();
