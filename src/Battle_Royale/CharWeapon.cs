@@ -336,9 +336,9 @@ namespace Battle_Royale {
             view.gameObject.SetActive(data.View.prefab.activeSelf);
 
             if (data.hasFlush) {
-                Transform gunFlash = view.transform.Find("GunFlash");
-                if(gunFlash != null) {
-                    this.gunFlash.SetFlash(gunFlash.GetComponent<ParticleSystem>());
+                Transform flashTransform = view.transform.Find("GunFlash");
+                if(flashTransform != null) {
+                    gunFlash.SetFlash(flashTransform.GetComponent<ParticleSystem>());
                 }
             }
                 

@@ -1572,14 +1572,14 @@ namespace Battle_Royale
 			}
 		}
 
-		public void NetPlayerDrop(List<ItemData> data)
+		public void NetPlayerDrop(List<ItemData> items)
 		{
-			if (data == null)
+			if (items == null)
 			{
 				return;
 			}
 
-			int[] raw = DataUtils.ItemsDataToRaw(data);
+			int[] raw = DataUtils.ItemsDataToRaw(items);
 			if (raw != null)
 			{
 				photonView.RPC("RpcPlayerDrop", PhotonTargets.AllBufferedViaServer, raw);
@@ -1599,14 +1599,14 @@ namespace Battle_Royale
 			drop.NetWorldItemData(raw);
 		}
 
-		public void NetUpdateWorldItem(int viewId, List<ItemData> data)
+		public void NetUpdateWorldItem(int viewId, List<ItemData> items)
 		{
-			if (data == null)
+			if (items == null)
 			{
 				return;
 			}
 
-			int[] raw = DataUtils.ItemsDataToRaw(data);
+			int[] raw = DataUtils.ItemsDataToRaw(items);
 			if (raw != null)
 			{
 				photonView.RPC("RpcUpdateWorldItem", PhotonTargets.AllBufferedViaServer, viewId, raw);
@@ -2281,10 +2281,10 @@ namespace Battle_Royale
 
 		private void HitLogic(int victimId, int attackerId, int damage, BodyLimb limb = BodyLimb.Unknown)
 		{
-			PhotonView photonView = FindView(victimId);
-			if (photonView != null)
+			PhotonView victimView = FindView(victimId);
+			if (victimView != null)
 			{
-				ITarget target = photonView.GetComponent<ITarget>();
+				ITarget target = victimView.GetComponent<ITarget>();
 				PhotonView attackerPhotonView = FindView(attackerId);
 				IAttacker attacker = null;
 				if (attackerPhotonView != null)
@@ -2296,8 +2296,8 @@ namespace Battle_Royale
 
 				if (attacker != null)
 				{
-					var player = Boot.NetGame.Get(attacker.IsBot ? attacker.ViewId : attacker.OwnerId);
-					weaponID = player.Character.Weapon.CurrentWeapon.weaponID;
+					var attackerPlayer = Boot.NetGame.Get(attacker.IsBot ? attacker.ViewId : attacker.OwnerId);
+					weaponID = attackerPlayer.Character.Weapon.CurrentWeapon.weaponID;
 				}
 				if (target != null)
 				{
