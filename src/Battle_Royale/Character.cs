@@ -355,14 +355,14 @@ namespace Battle_Royale
 		public EventHandler StartEmodji;
 		private EventHandler EndEmodji;
 
-		public void Emodji(object sender, EventArgs e)
+		public void PlayEmodji(object sender, EventArgs e)
 		{
 			if (_emodjiLock)
 			{
 				return;
 			}
 			_activeEmodji = true;
-			StartEmodji -= Emodji;
+			StartEmodji -= PlayEmodji;
 			_fpView = fp;
 			if (fp)
 			{
@@ -371,13 +371,13 @@ namespace Battle_Royale
 			Boot.UIRoot.Battle.SetBattle(false);
 			photonView.RPC("RpcSetEmodji", PhotonTargets.AllBuffered);
 			weapon.HideWeapon();
-			EndEmodji += Battle;
+			EndEmodji += CancelEmodji;
 		}
 
-		public void Battle(object sender, EventArgs e)
+		public void CancelEmodji(object sender, EventArgs e)
 		{
 			photonView.RPC("RpcSetBatlle", PhotonTargets.AllBuffered);
-			EndEmodji -= Battle;
+			EndEmodji -= CancelEmodji;
 		}
 
 		public void OnEndEmodji()
@@ -400,7 +400,7 @@ namespace Battle_Royale
 			}
 			weapon.ShowWeapon();
 			Boot.UIRoot.Battle.SetBattle(Boot.UIRoot.GetGameState == UIRoot.GameState.Battle);
-			StartEmodji += Emodji;
+			StartEmodji += PlayEmodji;
 		}
 
 		[PunRPC]
@@ -638,8 +638,8 @@ namespace Battle_Royale
 
 			isZombi = false;
 			inited = true;
-			StartEmodji -= Emodji;
-			StartEmodji += Emodji;
+			StartEmodji -= PlayEmodji;
+			StartEmodji += PlayEmodji;
 
 			inHeli = false;
 
