@@ -828,7 +828,7 @@ namespace Battle_Royale {
                             // Auto-fire turns on only for ranged modes and only when the
                             // controller setting is not zero; hasTarget also drives the aim-delay
                             // countdown.
-                            autoFire = autoFire || controllerVal != 0;
+                            autoFire = autoFire || controllerVal != (int) ControllerType.Classic;
                         }
                     }
 
@@ -858,7 +858,7 @@ namespace Battle_Royale {
                 target.Point(character);
                 if(!target.IsHostile)
                     continue;
-                autoFire = autoFire || controllerVal != 0;
+                autoFire = autoFire || controllerVal != (int) ControllerType.Classic;
             }
         }
 
