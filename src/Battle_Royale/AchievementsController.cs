@@ -73,7 +73,7 @@ namespace Battle_Royale
         /// The stored count goes up by exactly one per call and is saved before the menu gets the
         /// new total.
         /// </summary>
-        public void SetAchievements(AchievementType type)
+        public void IncrementAchievement(AchievementType type)
         {
             int cur = Boot.Data.Profile.achievements[this._types.IndexOf(type)];
             Boot.Data.Profile.achievements[this._types.IndexOf(type)] = cur + 1;

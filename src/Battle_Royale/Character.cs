@@ -1282,7 +1282,7 @@ namespace Battle_Royale
 			{
 				playerSelf.IncreaseKills();
 			}
-			Boot.Achievements.SetAchievements(AchievementType.Kills);
+			Boot.Achievements.IncrementAchievement(AchievementType.Kills);
 		}
 
 		public void TakeDamage(IAttacker attacker, int damage, bool withKillingLog = false, int weaponID = 0, BodyLimb limb = BodyLimb.Unknown)

@@ -710,7 +710,7 @@ namespace Battle_Royale
                  
                  Boot.Data.AddMoney(reward);
                  
-                 Boot.Achievements.SetAchievements(AchievementType.Rounds);
+                 Boot.Achievements.IncrementAchievement(AchievementType.Rounds);
                  
                  Debug.Log("NotDead " + selfPlayer.Character.NotDead);
 
@@ -719,7 +719,7 @@ namespace Battle_Royale
 
                  if (selfPlayer.Character.NotDead)
                  {
-                     Boot.Achievements.SetAchievements(AchievementType.Wins);
+                     Boot.Achievements.IncrementAchievement(AchievementType.Wins);
                      Boot.LeaderboardManager.UpdatePlayerStatistics(1, "winners");
                      ShowVictory(reward);
                      doReward_flag = true;

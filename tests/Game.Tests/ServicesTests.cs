@@ -133,9 +133,9 @@ namespace Game.Tests
 			string folder = TestGame.NewFolder();
 			TestGame.Start(folder);
 			for (int i = 0; i < 12; i++)
-				Boot.Achievements.SetAchievements(AchievementType.Kills);
-			Boot.Achievements.SetAchievements(AchievementType.Rounds);
-			Boot.Achievements.SetAchievements(AchievementType.Wins);
+				Boot.Achievements.IncrementAchievement(AchievementType.Kills);
+			Boot.Achievements.IncrementAchievement(AchievementType.Rounds);
+			Boot.Achievements.IncrementAchievement(AchievementType.Wins);
 			Assert.Contains("Log: onProcessAuthentication: True", EngineHost.Log);
 
 			TestGame.Click("btnAchievements");
