@@ -58,7 +58,7 @@ namespace Battle_Royale
         private RoomInfo[] _rooms = new RoomInfo[0];
 
         private bool canStart = true;
-        private bool doReward_flag = false;
+        private bool victoryShown = false;
 
         public bool IsOfflineBotGame{get{return _isOfflineBotGame;}}
 
@@ -81,8 +81,7 @@ namespace Battle_Royale
             // Packs major and minor into one int, e.g. 2.15 becomes 2000015. Minor must stay below
             // 1000000 or it runs into the major part. Build and revision are dropped, so builds
             // differing only there share rooms.
-            var version = appVersion.Major * 1000000 + appVersion.Minor;
-            return version;
+            return appVersion.Major * 1000000 + appVersion.Minor;
         }
 
         protected override void OnSpawn()
@@ -149,7 +148,7 @@ namespace Battle_Royale
 
         public void OnDisconnectedFromPhoton()
         {
-            Disconecct();
+            Disconnect();
             PhotonNetwork.ConnectUsingSettings(GetVersion().ToString());
         }
 
@@ -158,9 +157,9 @@ namespace Battle_Royale
             canStart = true;
         }
 
-        private void Test()
+        private void JoinOrCreateRoom()
         {
-            RoomInfo find = null;
+            RoomInfo bestRoom = null;
             var version = GetVersion();
             
             var roomsCount = _rooms.Count();
@@ -169,7 +168,7 @@ namespace Battle_Royale
                 // A room only matches when it is visible, open, not full, and has the same mode and
                 // packed version as this client. Both keys must be published in
                 // CustomRoomPropertiesForLobby, or the lobby list will not carry them.
-                var sorted = from room in _rooms
+                var matching = from room in _rooms
                 where room.IsVisible && room.IsOpen && room.PlayerCount < room.MaxPlayers &&
                       room.CustomProperties.ContainsKey(MODE_KEY) &&
                       (int)room.CustomProperties[MODE_KEY] == (int)Boot.GameModeHandler.GameMode &&
@@ -177,26 +176,26 @@ namespace Battle_Royale
                       (int)room.CustomProperties[VERSION_KEY] == version
                 select room;
                 
-                if(sorted.Count() > 0)
+                if(matching.Count() > 0)
                 {
                     // Picks the fullest matching room so that matches fill up before new rooms
                     // open. On equal counts the later room wins.
-                    find = sorted.Aggregate((room, nextRoom) => room.PlayerCount > nextRoom.PlayerCount ? room : nextRoom);
+                    bestRoom = matching.Aggregate((room, nextRoom) => room.PlayerCount > nextRoom.PlayerCount ? room : nextRoom);
                 }
             }
 
             // With no open matching room that has a free place, a new room is created.
-            if(find == null || find.PlayerCount >= find.MaxPlayers || !find.IsOpen)
+            if(bestRoom == null || bestRoom.PlayerCount >= bestRoom.MaxPlayers || !bestRoom.IsOpen)
             {
                 CreateRoom();
             }
             else
             {
-                PhotonNetwork.JoinRoom(find.Name);
+                PhotonNetwork.JoinRoom(bestRoom.Name);
             }
             
             // Leaving the lobby stops further room list updates. canStart only resets in
-            // OnJoinedLobby, so Test runs once per lobby join.
+            // OnJoinedLobby, so JoinOrCreateRoom runs once per lobby join.
             PhotonNetwork.LeaveLobby();
         }
 
@@ -225,7 +224,7 @@ namespace Battle_Royale
             Debug.LogError("Photon Join Room Failed " + codeAndMsg[0] + " " + codeAndMsg[1]);
         }
         
-        public void UpdateAlianceUI()
+        public void UpdateAllianceUI()
         {
             for(int i = 0; i < allies.Count; i++)
             {
@@ -363,22 +362,22 @@ namespace Battle_Royale
         public void StartAddBots()
         {
             _isOfflineBotGame = true;
-            borCoroutine = StartCoroutine(AddBots());
+            addBotsCoroutine = StartCoroutine(AddBots());
         }
         
         public void StopAddBots()
         {
             _isOfflineBotGame = false;
-            if(borCoroutine != null)
+            if(addBotsCoroutine != null)
             {
-                StopCoroutine(borCoroutine);
+                StopCoroutine(addBotsCoroutine);
             }
         }
 
         
 
          private bool _isOfflineBotGame = false;
-        private Coroutine borCoroutine;
+        private Coroutine addBotsCoroutine;
 
         private System.Collections.IEnumerator AddBots()
         {
@@ -459,7 +458,7 @@ namespace Battle_Royale
                         byId.Add(character.OwnerId, player);
                     }
 
-                    selfPlayer = player as PlayerSelf;
+                    selfPlayer = player;
 
                     player.SetChar(character);
                     Boot.WaitFrames(10, () => { Boot.Get<UIBlack>().Deactivate(); } );
@@ -476,11 +475,11 @@ namespace Battle_Royale
                 
                 // Bots are keyed by view id and humans by owner id. Bot view ids and player ids
                 // share one dictionary, so lookups by killer id depend on these not colliding.
-                int viewId = character.IsBot ? character.ViewId : character.OwnerId; 
+                int key = character.IsBot ? character.ViewId : character.OwnerId; 
                 
-                if(!byId.ContainsKey(viewId))
+                if(!byId.ContainsKey(key))
                 {
-                    byId.Add(viewId, player);
+                    byId.Add(key, player);
                 }
                 
                 otherPlayers.Add(player);
@@ -521,8 +520,6 @@ namespace Battle_Royale
                 Boot.UIRoot.HideShiperAim();
             }
 
-            Player killerObj = Boot.NetGame.Get(killer);
-            
             if (character.Player.IsSelf)
             {
                 DoReward(killer);
@@ -684,9 +681,9 @@ namespace Battle_Royale
                      return;
                  }
                  
-                 // doReward_flag is set only on a win, so a defeat result could be shown again.
-                 // The flag is cleared in Leave and Disconecct.
-                 if(doReward_flag)
+                 // victoryShown is set only on a win, so a defeat result could be shown again.
+                 // The flag is cleared in Leave and Disconnect.
+                 if(victoryShown)
                  {
                      return;
                  }
@@ -695,9 +692,7 @@ namespace Battle_Royale
 
                  int reward = 0;
                  
-                 // Despite its name, this increments CountPlay, the rounds-played count used by
-                 // the rate prompt, not kills.
-                 IncrementSelfPlayerKills();
+                 IncrementSelfRoundsPlayed();
                  if(selfPlayer.Character.IsZombi)
                  {
                      reward = Boot.GameModeHandler.GetRewardByKill(GetSelfPlayerKills());
@@ -722,7 +717,7 @@ namespace Battle_Royale
                      Boot.Achievements.IncrementAchievement(AchievementType.Wins);
                      Boot.LeaderboardManager.UpdatePlayerStatistics(1, "winners");
                      ShowVictory(reward);
-                     doReward_flag = true;
+                     victoryShown = true;
                  }
                  else
                  {
@@ -829,13 +824,13 @@ namespace Battle_Royale
 
                 int countRate = 1;
                 
-                bool isNotShowDialog = false;
+                bool rateDialogQueued = false;
                 // The rate prompt appears only after more than one counted round, and only while
                 // IsShowRateUs is set. The flag is cleared before the dialog opens, so it shows
                 // once.
                 if(count > countRate && selfPlayer.Character.Data.IsShowRateUs)
                 {
-                    isNotShowDialog = true;
+                    rateDialogQueued = true;
                     var data = selfPlayer.Character.Data;
                     
                     Boot.WaitTime(2f, () =>
@@ -862,7 +857,7 @@ namespace Battle_Royale
                 
                 // The offer is shown on alternate leaves. The counter goes 0 to 1, then shows and
                 // resets to 0, and it only advances when the rate dialog was not queued.
-                if(!isNotShowDialog)
+                if(!rateDialogQueued)
                 {
                     var currentCountLeaves = Settings.LeavesForOffer;
                     var resultCount = 0;
@@ -881,11 +876,11 @@ namespace Battle_Royale
 
 
             
-            doReward_flag = false;
+            victoryShown = false;
             if(Boot.Stager != null)
             {
                 Boot.Stager.DeInitHeli();
-                Boot.Stager.StopBotCorutine();
+                Boot.Stager.StopBotCoroutine();
                 Boot.Stager.StopRandomRadioDropCountdown();
             }
 
@@ -940,7 +935,7 @@ namespace Battle_Royale
             rateLowDialog.ShowQuestion();
         }
 
-        public void Disconecct()
+        public void Disconnect()
         {
             Debug.LogWarning("Disconnect");
 
@@ -951,11 +946,11 @@ namespace Battle_Royale
                 Boot.CommonCamera.DeactivatePseudoFog();
             }
 
-            doReward_flag = false;
+            victoryShown = false;
             if(Boot.Stager != null)
             {
                 Boot.Stager.DeInitHeli();
-                Boot.Stager.StopBotCorutine();
+                Boot.Stager.StopBotCoroutine();
             }
 
             Boot.UIRoot.SetOffline(true);
@@ -1064,7 +1059,7 @@ namespace Battle_Royale
             if(canStart)
             {
                 canStart = false;
-                Test();
+                JoinOrCreateRoom();
             }
             Debug.Log("COUNT ROOMS " + _rooms.Count());
         }
@@ -1110,7 +1105,7 @@ namespace Battle_Royale
             return 0;
         }
 
-        public void IncrementSelfPlayerKills()
+        public void IncrementSelfRoundsPlayed()
         {
             if(selfPlayer != null && selfPlayer.Character != null)
             {

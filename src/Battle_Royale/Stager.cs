@@ -231,7 +231,7 @@ namespace Battle_Royale
 			heli.gameObject.SetActive(false);
 		}
 
-		public void StopBotCorutine()
+		public void StopBotCoroutine()
 		{
 			Boot.NetGame.StopAddBots();
 		}
