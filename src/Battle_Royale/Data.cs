@@ -22,7 +22,7 @@ namespace Battle_Royale {
 		public event ProfileHandler OnNickChanged = delegate { };
 		public event ProfileHandler OnMoneyChanged = delegate { };
 		public event ProfileHandler OnRadiosChanged = delegate { };
-		public event ProfileHandler OnUpgardeSlotsChanged = delegate { };
+		public event ProfileHandler OnUpgradeSlotsChanged = delegate { };
 		public event ProfileHandler OnGrenadesChanged = delegate { };
 		public event ProfileHandler OnSmokeGrenadeChanged = delegate { };
 		public event ProfileHandler OnFlashGrenadeChanged = delegate { };
@@ -424,9 +424,9 @@ namespace Battle_Royale {
 		public void SetUpgradeVehiclesSlot(int index, int lvl) {
 			Profile.slotsVehiclesUpgrade[index] = lvl;
 			Profile.SaveRequest();
-			// Only the vehicle setter raises OnUpgardeSlotsChanged. The increment methods and the
+			// Only the vehicle setter raises OnUpgradeSlotsChanged. The increment methods and the
 			// weapon slot setters do not.
-			OnUpgardeSlotsChanged();
+			OnUpgradeSlotsChanged();
 		}
 
 		public void UpgradeVehiclesSlot(int index) {

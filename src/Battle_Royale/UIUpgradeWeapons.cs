@@ -37,7 +37,7 @@ namespace Battle_Royale
 
             // Subscribe and read the price lists before the first refresh, since
             // UpgardeSlotsChanged reads both price lists.
-            Boot.Data.OnUpgardeSlotsChanged += UpgardeSlotsChanged;
+            Boot.Data.OnUpgradeSlotsChanged += UpgardeSlotsChanged;
 
             this.slotUpgradeWeaponsPrices = Boot.Data.Game.slotUpgradeWeaponsPrices;
             this.slotUpgradeVehiclesPrices = Boot.Data.Game.slotUpgradeVehiclesPrices;
