@@ -1243,7 +1243,7 @@ namespace Battle_Royale
 		public void AddJacket(int amount)
 		{
 			int newValue = Mathf.Clamp(data.Jacket + amount, 0, MaxJacket);
-			data.SetJaket(newValue);
+			data.SetJacket(newValue);
 			float jacketFraction = (float) data.Jacket / MaxJacket;
 			if (IsMine)
 			{

@@ -44,7 +44,7 @@ public class PlayerData
         get{ return _jacket; }
     }
 
-    public void SetJaket(int val)
+    public void SetJacket(int val)
     {
         _jacket = val;
     }

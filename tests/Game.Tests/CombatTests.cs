@@ -337,7 +337,7 @@ namespace Game.Tests
 			Character bot = PlaceBot(10);
 			bot.GetComponent<Rigidbody>().isKinematic = true;
 			bot.transform.position += 0.25f * Vector3.down;
-			bot.Data.SetJaket(50);
+			bot.Data.SetJacket(50);
 
 			UIHost.PointerDown("btnFire");
 			for (int n = 0; n < 120 && bot.Data.Health == 100; n++)
