@@ -303,7 +303,7 @@ namespace Battle_Royale {
             } else {
                 zoneTime = 1f;
                 if ( Boot.Stager != null && !Boot.Stager.IsInZone( transform.position ) ) {
-                    TakeDamage( null, Boot.Stager.ZHealth, false );
+                    TakeDamage( null, Boot.Stager.ZoneDamage, false );
                 }
             }
         }

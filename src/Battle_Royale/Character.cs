@@ -1761,7 +1761,7 @@ namespace Battle_Royale
 				zoneTime = 1;
 				if (!Boot.Stager.IsInZone(transform.position))
 				{
-					TakeDamage(null, Boot.Stager.ZHealth);
+					TakeDamage(null, Boot.Stager.ZoneDamage);
 				}
 			}
 		}

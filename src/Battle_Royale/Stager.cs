@@ -38,7 +38,7 @@ namespace Battle_Royale
 		/// <summary>
 		/// Damage the zone deals outside it.
 		/// </summary>
-		public int ZHealth { get { return zoneDamage; } }
+		public int ZoneDamage { get { return zoneDamage; } }
 
 		private void Awake()
 		{

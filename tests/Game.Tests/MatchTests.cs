@@ -217,7 +217,7 @@ namespace Game.Tests
 			TestGame.Frames(35);
 			health = Self.Health;
 			TestGame.Frames(60);
-			Assert.Equal(health - 2 * Boot.Stager.ZHealth, Self.Health);
+			Assert.Equal(health - 2 * Boot.Stager.ZoneDamage, Self.Health);
 			Assert.Contains("health \"" + Self.Health + "\"", TestGame.Screen);
 			NoErrors();
 		}
