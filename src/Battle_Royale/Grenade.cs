@@ -149,7 +149,7 @@ namespace Battle_Royale
                         continue;
                     }
 
-                    var value = FULL_DAMAGE_PERCENT;
+                    var damagePercent = FULL_DAMAGE_PERCENT;
                     var distance = Vector3.Distance(transform.position, target.transform.position);
                     var fullDamageDistance = weaponData.effectiveRange / 2f;
 
@@ -158,15 +158,15 @@ namespace Battle_Royale
                         var damageOffset = fullDamageDistance / 3f;
                         if (distance <= fullDamageDistance + damageOffset) //half large
                         {
-                            value = HALF_LARGE_DAMAGE_PERCENT;
+                            damagePercent = HALF_LARGE_DAMAGE_PERCENT;
                         }
                         else if (distance <= fullDamageDistance + damageOffset * 2f) //half middle
                         {
-                            value = HALF_MIDDLE_DAMAGE_PERCENT;
+                            damagePercent = HALF_MIDDLE_DAMAGE_PERCENT;
                         }
                         else //half small
                         {
-                            value = HALF_SMALL_DAMAGE_PERCENT;
+                            damagePercent = HALF_SMALL_DAMAGE_PERCENT;
                         }
                     }
                     // Values are sent as shorts, so view ids, damage and ids above 32767 wrap
@@ -174,7 +174,7 @@ namespace Battle_Royale
                     var sendData = new object[] {
                     (short)_character.ViewId,
                     (short)target.ViewId,
-                    (short)System.Math.Round(target.MaxHealth * value, 0),
+                    (short)System.Math.Round(target.MaxHealth * damagePercent, 0),
                     (short)Id};
 
                     CustomEvents.EventDispatcher.Send(CustomEvents.EventName.UseGrenade, CustomEvents.SendingTargets.ToAll, new object[] { GrenadeNetActionType.GrenadeDamage, sendData });

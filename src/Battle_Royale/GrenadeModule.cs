@@ -201,14 +201,14 @@ namespace Battle_Royale
             
             var content = (object[]) args.Array[1];
             var characterViewId = (short) content[0];
-            var verticalAnge = (float) content[1];
+            var verticalAngle = (float) content[1];
             if (characterViewId != _character.ViewId)
             {
                 return;
             }
 
             var horizontalForward = _character.transform.forward;
-            var direction = new Vector3(horizontalForward.x, verticalAnge, horizontalForward.z);
+            var direction = new Vector3(horizontalForward.x, verticalAngle, horizontalForward.z);
 
             var grenade = Boot.Spawn<Grenade>("Grenades/SmokeGrenade");
             ThrowGrenade(grenade, direction);
@@ -258,14 +258,14 @@ namespace Battle_Royale
 
             var content = (object[]) args.Array[1];
             var characterViewId = (short) content[0];
-            var verticalAnge = (float) content[1];
+            var verticalAngle = (float) content[1];
             if (characterViewId != _character.ViewId)
             {
                 return;
             }
 
             var horizontalForward = _character.transform.forward;
-            var direction = new Vector3(horizontalForward.x, verticalAnge, horizontalForward.z);
+            var direction = new Vector3(horizontalForward.x, verticalAngle, horizontalForward.z);
 
             var grenade = Boot.Spawn<Grenade>("Grenades/Molotov");
             ThrowGrenade(grenade, direction);
@@ -315,14 +315,14 @@ namespace Battle_Royale
             
             var content = (object[]) args.Array[1];
             var characterViewId = (short) content[0];
-            var verticalAnge = (float) content[1];
+            var verticalAngle = (float) content[1];
             if (characterViewId != _character.ViewId)
             {
                 return;
             }
 
             var horizontalForward = _character.transform.forward;
-            var direction = new Vector3(horizontalForward.x, verticalAnge, horizontalForward.z);
+            var direction = new Vector3(horizontalForward.x, verticalAngle, horizontalForward.z);
 
             var grenade = Boot.Spawn<Grenade>("Grenades/FlashGrenade");
             ThrowGrenade(grenade, direction);
@@ -362,12 +362,12 @@ namespace Battle_Royale
         private void SpawnGrenadeView(string name)
         {
             DespawnGrenadeView();
-            var grenade = Boot.Data.Weapons.GetView(name);
+            var grenadeView = Boot.Data.Weapons.GetView(name);
 
-            view = Boot.Spawn(grenade.prefab);
+            view = Boot.Spawn(grenadeView.prefab);
             view.transform.SetParent(_character.Skin.RightHand);
-            view.transform.localPosition = grenade.offset;
-            view.transform.localRotation = Quaternion.Euler(grenade.rotation.x, grenade.rotation.y, grenade.rotation.z);
+            view.transform.localPosition = grenadeView.offset;
+            view.transform.localRotation = Quaternion.Euler(grenadeView.rotation.x, grenadeView.rotation.y, grenadeView.rotation.z);
         }
 
         private void OnGrenadeDamageEvent(CustomEvents.BBParams args)

@@ -131,7 +131,7 @@ namespace Battle_Royale
                     var target = col.GetComponent<ITarget>();
                     if (target == null)
                     {
-                        continue;;
+                        continue;
                     }
                     BurnTarget(target);
                 }
