@@ -87,12 +87,12 @@ namespace Battle_Royale {
 					item.name = item.weapon;
 
 					item.modules = new List<WeaponModule>();
-					var bit4 = IntTo4bitList(raw[i * 4 + 3]);
-					foreach(byte val in bit4) {
+					var weaponNibbles = IntTo4bitList(raw[i * 4 + 3]);
+					foreach(byte nibble in weaponNibbles) {
 						// Zero marks an empty module slot, so a module whose value is 0 cannot be
 						// sent.
-						if(val != 0) {
-							item.modules.Add((WeaponModule)val);
+						if(nibble != 0) {
+							item.modules.Add((WeaponModule)nibble);
 						}
 					}
 					dest.Add(item);
@@ -114,10 +114,10 @@ namespace Battle_Royale {
 					break;
 					case ItemType.WeaponModule:
 					item.modules = new List<WeaponModule>();
-					var bit41 = IntTo4bitList(raw[i * 4 + 3]);
-					foreach(byte val in bit41) {
-						if(val != 0) {
-							item.modules.Add((WeaponModule)val);
+					var moduleNibbles = IntTo4bitList(raw[i * 4 + 3]);
+					foreach(byte nibble in moduleNibbles) {
+						if(nibble != 0) {
+							item.modules.Add((WeaponModule)nibble);
 						}
 					}
 					dest.Add(item);
@@ -162,9 +162,7 @@ namespace Battle_Royale {
 				resultBits.Add(ConvertToByte(new BitArray(bits.ToArray())));
 			}
 
-			int res = 0;
-			res = BitConverter.ToInt32(resultBits.ToArray(), 0);
-			return res;
+			return BitConverter.ToInt32(resultBits.ToArray(), 0);
 		}
 
 		/// <summary>
@@ -175,30 +173,21 @@ namespace Battle_Royale {
 			var raw = BitConverter.GetBytes(value);
 
 			var res = new List<byte>();
-			foreach(var val in raw) {
-				var bits = new BitArray(new byte[] { val });
+			foreach(var rawByte in raw) {
+				var bits = new BitArray(new byte[] { rawByte });
 
-				string s = string.Empty;
-				foreach(var b in bits) {
-					s += b;
-				}
-
-				string s1 = string.Empty;
-				var bits1 = new BitArray(new bool[8]);
+				var lowNibble = new BitArray(new bool[8]);
 				for(int i = 0; i < 4; i++) {
-					bits1.Set(i, bits.Get(i));
-					bits1.Set(i + 4, false);
-					s1 += bits.Get(i);
+					lowNibble.Set(i, bits.Get(i));
+					lowNibble.Set(i + 4, false);
 				}
-				res.Add(ConvertToByte(bits1));
-				string s2 = string.Empty;
-				var bits2 = new BitArray(new bool[8]);
+				res.Add(ConvertToByte(lowNibble));
+				var highNibble = new BitArray(new bool[8]);
 				for(int i = 0; i < 4; i++) {
-					bits2.Set(i, bits.Get(i + 4));
-					bits2.Set(i + 4, false);
-					s2 += bits.Get(i + 4);
+					highNibble.Set(i, bits.Get(i + 4));
+					highNibble.Set(i + 4, false);
 				}
-				res.Add(ConvertToByte(bits2));
+				res.Add(ConvertToByte(highNibble));
 			}
 			return res;
 		}

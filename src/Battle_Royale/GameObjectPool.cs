@@ -19,11 +19,10 @@ namespace Battle_Royale
 		
 		public bool Ready{ get; private set; }
 
-		public void Init(GameObject _orig, string _objName)
+		public void Init(GameObject original, string objectName)
 		{
-			orig = _orig;
-			objName = _objName;
-			orig = _orig;
+			orig = original;
+			objName = objectName;
 			Enlarge();
 
 			Ready = true;
@@ -45,12 +44,12 @@ namespace Battle_Royale
 			// The loop limit means one growth step adds no more than 999 instances.
 			var iterations = 1000;
 			while (list.Count < newCapacity && --iterations > 0) {
-				var res = (GameObject)Instantiate (orig, this.transform, false);
-				res.name = objName;
+				var instance = Instantiate (orig, this.transform, false);
+				instance.name = objName;
 				// New instances start inactive and ready to hand out.
-				res.gameObject.SetActive(false);
-				list.Add(res);
-				free.Push (res);
+				instance.gameObject.SetActive(false);
+				list.Add(instance);
+				free.Push (instance);
 			}
 		}
 

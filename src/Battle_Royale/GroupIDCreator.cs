@@ -16,7 +16,7 @@ namespace Battle_Royale
         }
 
         public int GetID(int currentID) {
-            return currentID = currentID + 1;
+            return currentID + 1;
         }
 
         public void SetLastID(int id) {
@@ -57,8 +57,7 @@ namespace Battle_Royale
         public int GetID(int currentID) {
             currentID ++;
             currentID = CheckID(currentID);
-            var group = GetGroup(currentID);
-            return group;
+            return GetGroup(currentID);
         }
 
         public void SetLastID(int lastID) {
@@ -71,8 +70,7 @@ namespace Battle_Royale
 
         private int GetGroup(int currentID)
         {
-            int id = ids[currentID];
-            return id;
+            return ids[currentID];
         }
 
         private int CheckID(int id)
@@ -135,16 +133,14 @@ namespace Battle_Royale
 
         private int GetGroup(int currentID)
         {
-            int id = ids[currentID];
-            return id;
+            return ids[currentID];
         }
 
         public int GetID(int currentID)
         {
             currentID++;
             currentID = CheckID(currentID);
-            var group = GetGroup(currentID);
-            return group;
+            return GetGroup(currentID);
         }
 
         private int CheckID(int id)
