@@ -79,18 +79,18 @@ namespace Battle_Royale
 
 		void InitializeSpawner () 
 		{
-			List<MapItemSpawnPoint> _spawnPoints = new List<MapItemSpawnPoint> ();
+			List<MapItemSpawnPoint> freeSpawnPoints = new List<MapItemSpawnPoint> ();
 
 			foreach ( var spawnPoint in spawnPoints ) 
 			{
-				_spawnPoints.Add ( spawnPoint );
+				freeSpawnPoints.Add ( spawnPoint );
 
 				spawnPoint.gameObject.SetActive ( false );
 
 				spawnPoint.isSpawned = false;
 			}
 
-			var spawnPointsCount = _spawnPoints.Count;
+			var spawnPointsCount = freeSpawnPoints.Count;
 			var spawnMapItemCount = 0;
 
 			foreach ( var mapItem in spawnerSettings.GetMapItemCounts() ) 
@@ -99,15 +99,15 @@ namespace Battle_Royale
 				{
 					spawnMapItemCount ++;
 
-					if ( _spawnPoints.Count == 0 )
+					if ( freeSpawnPoints.Count == 0 )
 						continue;
 
-					var index = Random.Range ( 0, _spawnPoints.Count );
-					var spawnPoint = _spawnPoints [ index ];
+					var index = Random.Range ( 0, freeSpawnPoints.Count );
+					var spawnPoint = freeSpawnPoints [ index ];
 					
 					spawnPoint.mapItemName = mapItem.Key;
 					spawnPoint.gameObject.SetActive ( true );
-					_spawnPoints.RemoveAt( index );
+					freeSpawnPoints.RemoveAt( index );
 				}
 			}
 
@@ -129,8 +129,8 @@ namespace Battle_Royale
 		[PunRPC]
 		public void InstantiateMapItem ( Vector3 position, string mapItemName, int photonViewId )
 		{
-			GameObject gameObject = Boot.Spawn ( mapItemName );
-			MapItem mapItem = gameObject.GetComponent<MapItem> ();
+			GameObject itemObject = Boot.Spawn ( mapItemName );
+			MapItem mapItem = itemObject.GetComponent<MapItem> ();
 
 			spawnedMapItems.Add ( mapItem );
 

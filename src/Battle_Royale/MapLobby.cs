@@ -17,13 +17,13 @@ namespace Battle_Royale
 
 		[SerializeField] List<GameObject> _objects = new List<GameObject> ();
 
-		LobbyObjectEventController _lb_object;
+		LobbyObjectEventController _lobbyObject;
 
 	    [SerializeField] string NameIntLobbyObjectAnimator = "Lobby_choice";
 
-	    int _random;
+	    int _lobbyObjectIndex;
 
-	    Animator _am_skin;
+	    Animator _skinAnimator;
 
 		WeaponPrefab currentWeapon;
 
@@ -33,16 +33,16 @@ namespace Battle_Royale
 
 			Settings.Inst.MusicActive.OnChanged += OnMusicActiveChanged;
 
-	        _random = UnityEngine.Random.Range( 0, _objects.Count );
+	        _lobbyObjectIndex = UnityEngine.Random.Range( 0, _objects.Count );
 
-	        _lb_object = _objects[_random].GetComponent<LobbyObjectEventController>();
+	        _lobbyObject = _objects[_lobbyObjectIndex].GetComponent<LobbyObjectEventController>();
 
 	        for ( int i = 0; i < _objects.Count; i++ )
 	        {
 	            _objects[i].SetActive(false);
 	        }
 
-	        _lb_object.gameObject.SetActive ( true );
+	        _lobbyObject.gameObject.SetActive ( true );
 
 	        base.OnLoad ();
 
@@ -156,27 +156,27 @@ namespace Battle_Royale
 
 	    private void InitSkin ( )
 	    {
-	        if( _lb_object == null )
+	        if( _lobbyObject == null )
 			{
 	            return;
 			}
 
-	        _am_skin = skin.Animator;
+	        _skinAnimator = skin.Animator;
 
-			_am_skin.SetBool( "InGame", false );
+			_skinAnimator.SetBool( "InGame", false );
 
-			_am_skin.SetInteger ( NameIntLobbyObjectAnimator, _random );
+			_skinAnimator.SetInteger ( NameIntLobbyObjectAnimator, _lobbyObjectIndex );
 
-			_lb_object.SetMain_Person ( skin.View );
+			_lobbyObject.SetMain_Person ( skin.View );
 
-	        _lb_object.GetComponent<LobbyObjectEventController>().Init();
+	        _lobbyObject.GetComponent<LobbyObjectEventController>().Init();
 	    }
 
 		protected override void OnUnload ()
 		{
-			_am_skin = null;
-			_random = 0;
-			_lb_object = null;
+			_skinAnimator = null;
+			_lobbyObjectIndex = 0;
+			_lobbyObject = null;
 
 			base.OnUnload ();
 
@@ -192,7 +192,7 @@ namespace Battle_Royale
 
 	    public void StartRandomScene (Action callback)
 	    {
-	        _lb_object.LobbyAnimatorAction(callback);
+	        _lobbyObject.LobbyAnimatorAction(callback);
         }
 
 	    public void SkipScene()
