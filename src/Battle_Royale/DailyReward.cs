@@ -30,16 +30,16 @@ namespace Battle_Royale
             }
 
             // The day wraps to 0 past the last entry, e.g. with 7 rewards, day 6 becomes day 0.
-            int nextValue = Boot.Data.Profile.daily.day + 1;
-            Debug.Log($"nextReward {nextValue} ## {Boot.Data.Game.dailyRewards.Count}");
-            if (nextValue >= Boot.Data.Game.dailyRewards.Count)
+            int nextDay = Boot.Data.Profile.daily.day + 1;
+            Debug.Log($"nextReward {nextDay} ## {Boot.Data.Game.dailyRewards.Count}");
+            if (nextDay >= Boot.Data.Game.dailyRewards.Count)
             {
-                nextValue = 0;
+                nextDay = 0;
             }
 
             DailyData data = new DailyData
             {
-                day = nextValue,
+                day = nextDay,
             };
 
             // The next claim time is local now plus one day, minus the UTC epoch, stored as

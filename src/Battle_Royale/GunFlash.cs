@@ -15,8 +15,8 @@ namespace Battle_Royale
             _battle = Boot.Get<UIBattle>(null);
         }
 
-        public void SetFlash(ParticleSystem falsh) {
-            _flash = falsh;
+        public void SetFlash(ParticleSystem flash) {
+            _flash = flash;
         }
         public void Show()
         {

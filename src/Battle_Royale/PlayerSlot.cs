@@ -60,9 +60,9 @@ public class PlayerSlot
         ammo += val;
         if (ammo  > ammoMax)
         {
-            int r = ammo - ammoMax;
+            int overflow = ammo - ammoMax;
             ammo = ammoMax;
-            return r;
+            return overflow;
         }
         return 0;
     }
@@ -73,7 +73,7 @@ public class PlayerSlot
     /// </summary>
     public WeaponModule AddModule(WeaponModule module)
     {
-        var currentModule = WeaponModule.Unknown;
+        var replacedModule = WeaponModule.Unknown;
         var dict = new Dictionary<WeaponModule, WeaponModule>
         {
             { WeaponModule.ColimatorAim,WeaponModule.OpticAim }
@@ -83,13 +83,13 @@ public class PlayerSlot
             if (module == pair.Key && modules.Contains(pair.Value))
             {
                 modules.Remove(pair.Value);
-                currentModule = pair.Value;
+                replacedModule = pair.Value;
             }
 
             if (module == pair.Value && modules.Contains(pair.Key))
             {
                 modules.Remove(pair.Key);
-                currentModule = pair.Key;
+                replacedModule = pair.Key;
             }
         }
 
@@ -98,7 +98,7 @@ public class PlayerSlot
             modules.Add(module);
         }
 
-        return currentModule;
+        return replacedModule;
     }
 
     public bool ContainsModule(WeaponModule module)

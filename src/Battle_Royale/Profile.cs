@@ -196,14 +196,14 @@ public class Profile:SaveController
 
     public WeaponSkinData GetVacantWeaponSkin()
     {
-        List<WeaponSkinData> wsdata = new List<WeaponSkinData>();
+        List<WeaponSkinData> allWeaponSkins = new List<WeaponSkinData>();
         foreach(WeaponData weapon in Boot.Data.Weapons.weapons)
         {
-            wsdata.AddRange(weapon.View.weaponSkins);
+            allWeaponSkins.AddRange(weapon.View.weaponSkins);
         }
         // Skin ID 0 is excluded from the pool. HasWeaponSkin may add a default entry to
         // weaponSkins for each weapon it checks.
-        List<WeaponSkinData> list = wsdata.Where((s) => (s.SkinID != 0 && !this.HasWeaponSkin(s.weaponID,s.SkinID))).ToList();
+        List<WeaponSkinData> list = allWeaponSkins.Where((s) => (s.SkinID != 0 && !this.HasWeaponSkin(s.weaponID,s.SkinID))).ToList();
         if (list.Count > 0)
             return list[UnityEngine.Random.Range(0, list.Count)];
         else
@@ -355,7 +355,7 @@ public class Profile:SaveController
         adsOff = val;
     }
 
-    public void SetAchivementProgress(int id, int val)
+    public void SetAchievementProgress(int id, int val)
     {
         // This throws if id is outside the achievements list.
         achievements[id] = val;

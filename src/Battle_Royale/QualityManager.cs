@@ -41,10 +41,10 @@ namespace Battle_Royale
             // setting of 2 is high, 1 is medium, and any other value is low.
             if (Boot.UIRoot.GetMainState == UIRoot.MainState.Game)
             {
-                int val = Settings.Inst.Quality.Int;
+                int quality = Settings.Inst.Quality.Int;
 
-                if (val == 2) q = HQ;
-                else if (val == 1) q = MQ;
+                if (quality == 2) q = HQ;
+                else if (quality == 1) q = MQ;
                 else q = LQ;
             }
             else

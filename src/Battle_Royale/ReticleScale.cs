@@ -36,7 +36,7 @@ namespace Battle_Royale
         [SerializeField]
         private AnimationCurve _curve;
         private bool _active;
-        private bool currentColor = false;
+        private bool isRedColor = false;
 
         public void Scale()
         {
@@ -97,11 +97,11 @@ namespace Battle_Royale
 
         internal void SetColor(bool isRed)
         {
-            // currentColor starts as false, so the first call with false leaves the inspector
+            // isRedColor starts as false, so the first call with false leaves the inspector
             // colours unchanged.
-            if (currentColor != isRed)
+            if (isRedColor != isRed)
             {
-                currentColor = isRed;
+                isRedColor = isRed;
                 var target = isRed ? Color.red : Color.white;
                 elementTop.color = target;
                 elementBottom.color = target;

@@ -86,30 +86,30 @@ namespace Battle_Royale
 			OnChanged();
 		}
 
-		public void SetStr(string _val)
+		public void SetStr(string value)
 		{
-			val = _val;
+			val = value;
 			PlayerPrefs.SetString(Name, val);
 			OnChanged();
 		}
 
-		public void SetBool(bool _val)
+		public void SetBool(bool value)
 		{
-			val = (_val) ? "1" : "0";
+			val = (value) ? "1" : "0";
 			PlayerPrefs.SetString(Name, val);
 			OnChanged();
 		}
 
-		public void SetInt(int _val)
+		public void SetInt(int value)
 		{
-			val = _val.ToString();
+			val = value.ToString();
 			PlayerPrefs.SetString(Name, val);
 			OnChanged();
 		}
 
-		public void SetFloat(float _val)
+		public void SetFloat(float value)
 		{
-			val = _val.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			val = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			PlayerPrefs.SetString(Name, val);
 			OnChanged();
 		}
