@@ -103,8 +103,8 @@ namespace Battle_Royale
         /// CustomEvents Grenade Handlers
         private void OnThrowGrenade(CustomEvents.BBParams args)
         {
-            var grenadeType = args.Get<GrenadeNetActionType>(0);
-            if (grenadeType != GrenadeNetActionType.GrenadeThrow)
+            var actionType = args.Get<GrenadeNetActionType>(0);
+            if (actionType != GrenadeNetActionType.GrenadeThrow)
             {
                 return;
             }
@@ -136,8 +136,8 @@ namespace Battle_Royale
 
         private void OnGrenadeThrowMirrorAction(CustomEvents.BBParams args)
         {
-            var grenadeType = args.Get<GrenadeNetActionType>(0);
-            if (grenadeType != GrenadeNetActionType.GrenadeThrowMirrorAction)
+            var actionType = args.Get<GrenadeNetActionType>(0);
+            if (actionType != GrenadeNetActionType.GrenadeThrowMirrorAction)
             {
                 return;
             }
@@ -160,8 +160,8 @@ namespace Battle_Royale
 
         private void OnThrowSmokeGrenade(CustomEvents.BBParams args)
         {
-            var grenadeType = args.Get<GrenadeNetActionType>(0);
-            if (grenadeType != GrenadeNetActionType.SmokeGrenadeThrow)
+            var actionType = args.Get<GrenadeNetActionType>(0);
+            if (actionType != GrenadeNetActionType.SmokeGrenadeThrow)
             {
                 return;
             }
@@ -193,8 +193,8 @@ namespace Battle_Royale
 
         private void OnSmokeGrenadeThrowMirrorAction(CustomEvents.BBParams args)
         {
-            var grenadeType = args.Get<GrenadeNetActionType>(0);
-            if (grenadeType != GrenadeNetActionType.SmokeGrenadeThrowMirrorAction)
+            var actionType = args.Get<GrenadeNetActionType>(0);
+            if (actionType != GrenadeNetActionType.SmokeGrenadeThrowMirrorAction)
             {
                 return;
             }
@@ -216,8 +216,8 @@ namespace Battle_Royale
 
         private void OnThrowMolotov(CustomEvents.BBParams args)
         {
-            var grenadeType = args.Get<GrenadeNetActionType>(0);
-            if (grenadeType != GrenadeNetActionType.MolotovThrow)
+            var actionType = args.Get<GrenadeNetActionType>(0);
+            if (actionType != GrenadeNetActionType.MolotovThrow)
             {
                 return;
             }
@@ -250,8 +250,8 @@ namespace Battle_Royale
 
         private void OnMolotovThrowMirrorAction(CustomEvents.BBParams args)
         {
-            var grenadeType = args.Get<GrenadeNetActionType>(0);
-            if (grenadeType != GrenadeNetActionType.MolotovThrowMirrorAction)
+            var actionType = args.Get<GrenadeNetActionType>(0);
+            if (actionType != GrenadeNetActionType.MolotovThrowMirrorAction)
             {
                 return;
             }
@@ -273,8 +273,8 @@ namespace Battle_Royale
 
         private void OnThrowFlashGrenade(CustomEvents.BBParams args)
         {
-            var grenadeType = args.Get<GrenadeNetActionType>(0);
-            if (grenadeType != GrenadeNetActionType.FlashGrenadeThrow)
+            var actionType = args.Get<GrenadeNetActionType>(0);
+            if (actionType != GrenadeNetActionType.FlashGrenadeThrow)
             {
                 return;
             }
@@ -307,8 +307,8 @@ namespace Battle_Royale
 
         private void OnFlashGrenadeThrowMirrorAction(CustomEvents.BBParams args)
         {
-            var grenadeType = args.Get<GrenadeNetActionType>(0);
-            if (grenadeType != GrenadeNetActionType.FlashGrenadeThrowMirror)
+            var actionType = args.Get<GrenadeNetActionType>(0);
+            if (actionType != GrenadeNetActionType.FlashGrenadeThrowMirror)
             {
                 return;
             }
@@ -372,8 +372,8 @@ namespace Battle_Royale
 
         private void OnGrenadeDamageEvent(CustomEvents.BBParams args)
         {
-            var grenadeType = args.Get<GrenadeNetActionType>(0);
-            if (grenadeType != GrenadeNetActionType.GrenadeDamage)
+            var actionType = args.Get<GrenadeNetActionType>(0);
+            if (actionType != GrenadeNetActionType.GrenadeDamage)
             {
                 return;
             }

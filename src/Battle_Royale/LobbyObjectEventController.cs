@@ -13,7 +13,7 @@ namespace Battle_Royale
 		private Animator mainPerson;
 		private Action onEnd;
 
-		public void SetMain_Person(GameObject skinView)
+		public void SetMainPerson(GameObject skinView)
 		{
 			mainPerson = skinView.GetComponent<Animator>();
 		}

@@ -167,7 +167,7 @@ namespace Battle_Royale
 
 			_skinAnimator.SetInteger ( NameIntLobbyObjectAnimator, _lobbyObjectIndex );
 
-			_lobbyObject.SetMain_Person ( skin.View );
+			_lobbyObject.SetMainPerson ( skin.View );
 
 	        _lobbyObject.GetComponent<LobbyObjectEventController>().Init();
 	    }

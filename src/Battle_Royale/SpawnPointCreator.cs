@@ -49,9 +49,9 @@ namespace Battle_Royale
 				var spawnPoint = go.GetComponent<MapItemSpawnPoint>();
 
 				go.AddComponent<SphereCollider>();
-				var spawnPointColider = go.GetComponent<SphereCollider>();
-				spawnPointColider.radius = 50;
-				spawnPointColider.isTrigger = true;
+				var spawnPointCollider = go.GetComponent<SphereCollider>();
+				spawnPointCollider.radius = 50;
+				spawnPointCollider.isTrigger = true;
 			}
 
 			RecacheSpawnPoints();
