@@ -127,7 +127,7 @@ namespace Battle_Royale {
 					// then cleared so the same rewards are not offered again.
 					Boot.UIRoot.MessageBox.ShowMessage(Boot.Localization.Get("tops_rewards_title"), message, ()=> {
 						AddRadios(radioPrize);
-						GetTopsPrize();
+						ClaimTopsPrize();
 					});
 				},
 				(error) => { },
@@ -135,7 +135,7 @@ namespace Battle_Royale {
 				);
 		}
 
-		public void GetTopsPrize() {
+		public void ClaimTopsPrize() {
 			var request = new UpdateUserDataRequest();
 			// Radios is written after AddRadios, so the server gets the count with the prize
 			// included. Failures are ignored.

@@ -80,18 +80,18 @@ namespace Battle_Royale
 		/// The caller must pass an instance from this pool that is currently spawned; CanDespawn
 		/// checks this.
 		/// </summary>
-		public void Despawn(GameObject res)
+		public void Despawn(GameObject instance)
 		{
-			res.gameObject.SetActive(false);
+			instance.gameObject.SetActive(false);
 			// Moves the instance back under the pool so it stays attached to the pool object.
-			res.transform.SetParent(transform, false);
-			free.Push(res);
-			spawned.Remove(res);
+			instance.transform.SetParent(transform, false);
+			free.Push(instance);
+			spawned.Remove(instance);
 		}
 
-		public bool CanDespawn(GameObject res)
+		public bool CanDespawn(GameObject instance)
 		{
-			return spawned.Contains(res);
+			return spawned.Contains(instance);
 		}
 	}
 }

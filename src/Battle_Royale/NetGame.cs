@@ -860,7 +860,6 @@ namespace Battle_Royale
                 if(!rateDialogQueued)
                 {
                     var currentCountLeaves = Settings.LeavesForOffer;
-                    var resultCount = 0;
                     if(currentCountLeaves == 1)
                     {
                         Boot.WaitTime(2, () => { Boot.UIRoot.ShowSpecialOffer(); });
@@ -868,8 +867,7 @@ namespace Battle_Royale
                     }
                     else
                     {
-                        resultCount = currentCountLeaves + 1;
-                        Settings.LeavesForOffer = resultCount;
+                        Settings.LeavesForOffer = currentCountLeaves + 1;
                     }
                 }
             }

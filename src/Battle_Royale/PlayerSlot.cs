@@ -74,11 +74,11 @@ public class PlayerSlot
     public WeaponModule AddModule(WeaponModule module)
     {
         var replacedModule = WeaponModule.Unknown;
-        var dict = new Dictionary<WeaponModule, WeaponModule>
+        var exclusiveSights = new Dictionary<WeaponModule, WeaponModule>
         {
             { WeaponModule.ColimatorAim,WeaponModule.OpticAim }
         };
-        foreach (var pair in dict)
+        foreach (var pair in exclusiveSights)
         {
             if (module == pair.Key && modules.Contains(pair.Value))
             {

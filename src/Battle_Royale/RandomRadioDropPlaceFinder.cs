@@ -17,7 +17,6 @@ namespace Battle_Royale
         public Vector3 FindFreePlaceByCircle(float radius, Vector2 center)
 		{
 			var communicationCenter = new Vector3(center.x, transform.position.y, center.y);
-			var original = communicationCenter;
 			var result = Vector3.zero;
 
 			var allRandoms = fixedRandoms.GetComponentsInChildren<Transform>();
@@ -34,7 +33,7 @@ namespace Battle_Royale
 			for (var i = 0; i < 150; i++)
 			{
 				var randomPosShift = new Vector3(Random.Range(-1f, 1f), 0, Random.Range(-1f, 1f));
-				result = original + randomPosShift * Random.Range(0, radius);
+				result = communicationCenter + randomPosShift * Random.Range(0, radius);
 
 				if (IsRightPlace(result))
 				{

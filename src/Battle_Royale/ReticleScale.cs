@@ -64,11 +64,11 @@ namespace Battle_Royale
             while (dt < 1f)
             {
                 dt = (Time.time - time) / speed;
-                float val = _curve.Evaluate(dt) * scaleCoeff;
-                elementTop.transform.localPosition += new Vector3(0, val, 0);
-                elementBottom.transform.localPosition += new Vector3(0, -val, 0);
-                elementRight.transform.localPosition += new Vector3(val, 0, 0);
-                elementLeft.transform.localPosition += new Vector3(-val, 0, 0);
+                float offset = _curve.Evaluate(dt) * scaleCoeff;
+                elementTop.transform.localPosition += new Vector3(0, offset, 0);
+                elementBottom.transform.localPosition += new Vector3(0, -offset, 0);
+                elementRight.transform.localPosition += new Vector3(offset, 0, 0);
+                elementLeft.transform.localPosition += new Vector3(-offset, 0, 0);
                 yield return null;
             }
 
@@ -78,11 +78,11 @@ namespace Battle_Royale
             while (dt < 1f)
             {
                 dt = (Time.time - time) / speed;
-                float val = _curve.Evaluate(dt) * scaleCoeff;
-                elementTop.transform.localPosition += new Vector3(0, -val, 0);
-                elementBottom.transform.localPosition += new Vector3(0, val, 0);
-                elementRight.transform.localPosition += new Vector3(-val, 0, 0);
-                elementLeft.transform.localPosition += new Vector3(val, 0, 0);
+                float offset = _curve.Evaluate(dt) * scaleCoeff;
+                elementTop.transform.localPosition += new Vector3(0, -offset, 0);
+                elementBottom.transform.localPosition += new Vector3(0, offset, 0);
+                elementRight.transform.localPosition += new Vector3(-offset, 0, 0);
+                elementLeft.transform.localPosition += new Vector3(offset, 0, 0);
                 yield return null;
             }
 
