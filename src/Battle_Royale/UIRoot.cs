@@ -231,9 +231,9 @@ namespace Battle_Royale
 		private bool inited = false;
 		private bool _isFirstPerson;
 
-		public void AssignParent(Transform obj)
+		public void AssignParent(Transform child)
 		{
-			obj.SetParent(transform, false);
+			child.SetParent(transform, false);
 		}
 
 		public void Init()
@@ -341,7 +341,7 @@ namespace Battle_Royale
 				PlayerPrefs.SetInt("Restored", 1);
 				main.btnRestorePurchasing.gameObject.SetActive(false);
 			};
-			main.BtnLeaderBoard.OnClick += OnOnBtnLeaderboard;
+			main.BtnLeaderBoard.OnClick += OnBtnLeaderboard;
 			main.BtnAchievements.OnClick += OnBtnAchievements;
             main.BtnDaily.OnClick += OnBtnDaily;
 
@@ -417,14 +417,14 @@ namespace Battle_Royale
 			SetMenuCashShop();
 		}
 
-		public void SetOffline(bool val)
+		public void SetOffline(bool offline)
 		{
 			// Going offline forces the main menu before the flag reaches the main screen.
-			if (val)
+			if (offline)
 			{
 				SetMenuMain();
 			}
-			main.SetOffline(val);
+			main.SetOffline(offline);
 		}
 		
 		
@@ -483,7 +483,7 @@ namespace Battle_Royale
 			Boot.Data.GetMessages();
 		}
 
-		public void SetAchievemnets()
+		public void SetAchievements()
 		{
 			mainState = MainState.Menu;
 			menuState = MenuState.Achievements;
@@ -573,7 +573,7 @@ namespace Battle_Royale
 			UpdateState();
 		}
 		
-		public void SetMenuSlosts()
+		public void SetMenuSlots()
 		{
 			mainState = MainState.Menu;
 			menuState = MenuState.Slots;
@@ -738,7 +738,7 @@ namespace Battle_Royale
 		
 		private void OnBtnSlots(ButtonAdvanced btn)
 		{
-			SetMenuSlosts();
+			SetMenuSlots();
 		}
 		
 		private void OnBtnShop(ButtonAdvanced btn)
@@ -772,14 +772,14 @@ namespace Battle_Royale
 			SetUpgradeWeapons();
 		}
 
-		private void OnOnBtnLeaderboard(ButtonAdvanced btn)
+		private void OnBtnLeaderboard(ButtonAdvanced btn)
 		{
 			SetLeaderBoard();
 		}
 
 		private void OnBtnAchievements(ButtonAdvanced btn)
 		{
-			SetAchievemnets();
+			SetAchievements();
 		}
 
         private void OnBtnDaily(ButtonAdvanced btn)
@@ -1067,18 +1067,18 @@ namespace Battle_Royale
 
         private bool OffersEnable()
         {
-            bool value = false;
+            bool anyAccessible = false;
             // Checks every offer type with no early exit. Returns true if at least one is
             // accessible.
-            foreach (UIOfferBase.OfferType result in Enum.GetValues(typeof(UIOfferBase.OfferType)))
+            foreach (UIOfferBase.OfferType offerType in Enum.GetValues(typeof(UIOfferBase.OfferType)))
             {
-                if (Boot.Data.Profile.GetOfferAccess(result))
+                if (Boot.Data.Profile.GetOfferAccess(offerType))
                 {
-                    value = true;
+                    anyAccessible = true;
                 }
                 
             }
-            return value;
+            return anyAccessible;
         }
 
         /// <summary>
@@ -1088,7 +1088,7 @@ namespace Battle_Royale
         /// anything larger. Positions follow the Enum.GetValues order, not the enum's numeric
         /// values.
         /// </summary>
-        private UIOfferBase.OfferType GetFirsEnabledOfferTurn(int index)
+        private UIOfferBase.OfferType GetFirstEnabledOfferTurn(int index)
         {
             int offerCount = Enum.GetNames(typeof(UIOfferBase.OfferType)).Length;
             UIOfferBase.OfferType returnOffer = UIOfferBase.OfferType.SpecialOffer;
@@ -1122,7 +1122,7 @@ namespace Battle_Royale
             {
                 return;
             }
-            UIOfferBase.OfferType currentOffer = GetFirsEnabledOfferTurn(Settings.Inst.CurrentOfferTurn.Int);
+            UIOfferBase.OfferType currentOffer = GetFirstEnabledOfferTurn(Settings.Inst.CurrentOfferTurn.Int);
             if (!UIOfferBase.offers[currentOffer].IsActualOffer())
             {
                 return;
@@ -1136,7 +1136,7 @@ namespace Battle_Royale
                 var offer = (UIOfferBase)GameObject.Instantiate(resourceRequest.asset, Boot.UIRoot.transform, false);
                 offer.Spawn();
                 // Advances past the offer just shown, but only once the prefab has loaded. The
-                // stored value can reach the type count, and GetFirsEnabledOfferTurn wraps that
+                // stored value can reach the type count, and GetFirstEnabledOfferTurn wraps that
                 // back to 0.
                 Settings.Inst.CurrentOfferTurn.SetInt(Settings.Inst.CurrentOfferTurn.Int + 1);
                 
