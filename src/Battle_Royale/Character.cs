@@ -46,7 +46,7 @@ namespace Battle_Royale
 			isZombi = true;
 			if (IsMine)
 			{
-				Boot.UIRoot.HideShiperAim();
+				Boot.UIRoot.HideSniperAim();
 				Boot.UIRoot.Equipment.Deactivate();
 				Boot.UIRoot.Battle.SetZombiMode();
 				Boot.UIRoot.Player.SetZombiMode();
@@ -480,7 +480,7 @@ namespace Battle_Royale
 			isMineCached = IsMine;
 			if (IsMine)
 			{
-				Boot.UIRoot.HideShiperAim();
+				Boot.UIRoot.HideSniperAim();
 				Boot.UIRoot.Battle.ResetZombiMode();
 				healthbarChecker.Init(this);
 			}
@@ -859,7 +859,7 @@ namespace Battle_Royale
 			_vehicle = null;
 			if (IsMine)
 			{
-				Boot.UIRoot.HideShiperAim();
+				Boot.UIRoot.HideSniperAim();
 				healthbarChecker.Deinit();
 			}
 
@@ -1453,7 +1453,7 @@ namespace Battle_Royale
 				if (IsMine)
 				{
 					Boot.NetGame.ResetSelfKills();
-					Boot.UIRoot.HideShiperAim();
+					Boot.UIRoot.HideSniperAim();
 					Boot.UIRoot.Equipment.Deactivate();
 					Boot.UIRoot.Battle.SetZombiMode();
 					Boot.UIRoot.Player.SetZombiMode();

@@ -517,7 +517,7 @@ namespace Battle_Royale
             
             if(character.IsMine)
             {
-                Boot.UIRoot.HideShiperAim();
+                Boot.UIRoot.HideSniperAim();
             }
 
             if (character.Player.IsSelf)
@@ -815,7 +815,7 @@ namespace Battle_Royale
         public void Leave()
         {
             Debug.Log("HERE");
-            Boot.UIRoot.HideShiperAim();
+            Boot.UIRoot.HideSniperAim();
             Boot.IDCreator.Reset();
             
             if((selfPlayer != null) && (selfPlayer.Character != null) && (selfPlayer.Character.Data != null))

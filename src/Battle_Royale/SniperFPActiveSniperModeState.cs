@@ -24,15 +24,15 @@ namespace Battle_Royale
             Boot.UIRoot.Battle.BtnZoom.SetChecked(true);
             if (isOpticAim)
             {
-                Boot.UIRoot.ShowShiperAim(false, SniperAimType.Acog);
+                Boot.UIRoot.ShowSniperAim(false, SniperAimType.Acog);
             }
             else if (isCollimator)
             {
-                Boot.UIRoot.ShowShiperAim(false, SniperAimType.Collimator);
+                Boot.UIRoot.ShowSniperAim(false, SniperAimType.Collimator);
             }
             else
             {
-                Boot.UIRoot.ShowShiperAim(false, Boot.Data.Weapons.GetView(character.Data.slots[(int) character.Weapon.CurrentWeapon.slot].weapon).sniperAimType);
+                Boot.UIRoot.ShowSniperAim(false, Boot.Data.Weapons.GetView(character.Data.slots[(int) character.Weapon.CurrentWeapon.slot].weapon).sniperAimType);
             }
             Boot.NetGame.SelfPlayer.HideModel();
         }

@@ -13,7 +13,7 @@ namespace Battle_Royale
         {
             Boot.UIRoot.Battle.RectileScale.gameObject.SetActive(true);
             Character character = Boot.NetGame.SelfPlayer.Character;
-            Boot.UIRoot.HideShiperAim();
+            Boot.UIRoot.HideSniperAim();
             // Moves the field of view smoothly toward 50, using 10 as the smoothing argument.
             Boot.CamMain.SetFovSmoothly(50, 10);
             character.Skin.RightHand.gameObject.SetActive(true);

@@ -19,7 +19,7 @@ namespace Battle_Royale
             // The reticle shows only while the game is in the Battle state.
             Boot.UIRoot.Battle.RectileScale.gameObject.SetActive(Boot.UIRoot.GetGameState == UIRoot.GameState.Battle);
             Boot.UIRoot.Battle.RectileScale.UpdateByModules(character.Data.slots[(int) character.Weapon.CurrentWeapon.slot].modules);
-            Boot.UIRoot.HideShiperAim();
+            Boot.UIRoot.HideSniperAim();
             Boot.UIRoot.Battle.BtnZoom.SetChecked(false);
         }
 

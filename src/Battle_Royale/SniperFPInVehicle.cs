@@ -23,7 +23,7 @@ namespace Battle_Royale
                 Boot.UIRoot.Battle.RectileScale.gameObject.SetActive(false);
             }
 
-            Boot.UIRoot.HideShiperAim();
+            Boot.UIRoot.HideSniperAim();
         }
 
         public override void OnOutVehicle()

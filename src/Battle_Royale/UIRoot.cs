@@ -518,7 +518,7 @@ namespace Battle_Royale
 			UpdateState();
 		}
 
-		public void ShowShiperAim(bool isCar, SniperAimType sniperAimType)
+		public void ShowSniperAim(bool isCar, SniperAimType sniperAimType)
 		{
 			_sniperAim.Activate();
 			_sniperAim.UpdateZoom(true, sniperAimType);
@@ -530,7 +530,7 @@ namespace Battle_Royale
 			Boot.NetGame.SelfPlayer.SetFirstPerson();
 		}
 
-		public void HideShiperAim()
+		public void HideSniperAim()
 		{
 			_sniperAim.UpdateZoom(false, SniperAimType.Acog);
 			_sniperAim.Deactivate();
