@@ -116,7 +116,7 @@ namespace Battle_Royale
         {
             Boot.LoadMapMenu((map) =>
                              {
-                                 Boot.UIRoot.BlackHideGints();
+                                 Boot.UIRoot.BlackHideHints();
                                  if(!Boot.Data.Profile.adsOff && isShowAds)
                                  {
                                      Boot.Get<PeriodicAdShower>().CheckShow();

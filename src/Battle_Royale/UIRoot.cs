@@ -445,7 +445,7 @@ namespace Battle_Royale
 			
 			UpdateState();
 		}
-		public void BlackHideGints()
+		public void BlackHideHints()
 		{
 			black.HideHints();
 		}
