@@ -191,7 +191,7 @@ namespace Battle_Royale {
 				Boot.Get<UIMenuMoney>().DisableAdsOff();
 			}
 			Boot.UIRoot.AchievementsMenu.UpdateAchievments();
-			Boot.UIRoot.UpgradeWeapons.UpgardeSlotsChanged();
+			Boot.UIRoot.UpgradeWeapons.UpgradeSlotsChanged();
 			// This pushes the merged profile back and switches later saves to include PlayFab.
 			SavePlayFab();
 		}

@@ -36,13 +36,13 @@ namespace Battle_Royale
             this.brakeManager = Boot.BrakeManager;
 
             // Subscribe and read the price lists before the first refresh, since
-            // UpgardeSlotsChanged reads both price lists.
-            Boot.Data.OnUpgradeSlotsChanged += UpgardeSlotsChanged;
+            // UpgradeSlotsChanged reads both price lists.
+            Boot.Data.OnUpgradeSlotsChanged += UpgradeSlotsChanged;
 
             this.slotUpgradeWeaponsPrices = Boot.Data.Game.slotUpgradeWeaponsPrices;
             this.slotUpgradeVehiclesPrices = Boot.Data.Game.slotUpgradeVehiclesPrices;
 
-            UpgardeSlotsChanged();
+            UpgradeSlotsChanged();
 
             this.localization = Boot.Localization;
             this.localization.OnLanguageChanged += InitLocalization;
@@ -210,7 +210,7 @@ namespace Battle_Royale
             SetSlotUpgradeVehiclesData(Boot.Data.Profile.slotsVehiclesUpgrade[index], data);
         }
 
-        public void UpgardeSlotsChanged()
+        public void UpgradeSlotsChanged()
         {
             List<int> upgrades = Boot.Data.Profile.slotsUpgrade;
 
