@@ -190,7 +190,7 @@ namespace Battle_Royale {
 			if(Profile.adsOff) {
 				Boot.Get<UIMenuMoney>().DisableAdsOff();
 			}
-			Boot.UIRoot.AchievementsMenu.UpdateAchievments();
+			Boot.UIRoot.AchievementsMenu.UpdateAchievements();
 			Boot.UIRoot.UpgradeWeapons.UpgradeSlotsChanged();
 			// This pushes the merged profile back and switches later saves to include PlayFab.
 			SavePlayFab();

@@ -44,7 +44,7 @@ namespace Battle_Royale
             _lines[index].SetProgress(points);
         }
 
-        public void UpdateAchievments()
+        public void UpdateAchievements()
         {
             for (int i = 0; i < Boot.Data.Profile.achievements.Count; i++)
             {
