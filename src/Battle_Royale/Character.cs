@@ -1249,7 +1249,7 @@ namespace Battle_Royale
 			{
 				Boot.UIRoot.Player.UpdateJacketIco(data.Jacket > 0);
 				Debug.Log("ADD jacket " + jacketFraction + " " + amount);
-				Boot.UIRoot.Player.SetJaket(jacketFraction);
+				Boot.UIRoot.Player.SetJacket(jacketFraction);
 
 				if (Boot.NetGame.SelfPlayer.IsFirstPersonMode)
 				{
@@ -1714,7 +1714,7 @@ namespace Battle_Royale
 			Boot.UIRoot.Player.SetHealth((float) data.Health/data.maxHealth);
 			float jacketFraction = (float) data.Jacket/MaxJacket;
 
-			Boot.UIRoot.Player.SetJaket(jacketFraction);
+			Boot.UIRoot.Player.SetJacket(jacketFraction);
 			bool hasJacket = jacketFraction > 0f;
 			Boot.UIRoot.Player.UpdateJacketIco(hasJacket);
 			if (skin != null)

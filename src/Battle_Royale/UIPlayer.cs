@@ -27,7 +27,7 @@ namespace Battle_Royale
 		{
 			jacket.SetActive(true);
 			SetHealth(1);
-			SetJaket(0);
+			SetJacket(0);
 			UpdateJacketIco(false);
 			SetMedkits(0);
 		}
@@ -41,7 +41,7 @@ namespace Battle_Royale
 			health.text = Mathf.Round(value * 100).ToString();
 		}
 
-		public void SetJaket(float value)
+		public void SetJacket(float value)
 		{
 			jacketBar.fillAmount = value;
 		}
