@@ -267,12 +267,12 @@ namespace Battle_Royale
 
             if (character.IsMine && character.Weapon.Slot.type == slotType)
             {
-                Boot.UIRoot.Battle.RectileScale.UpdateByModules(modules);
+                Boot.UIRoot.Battle.ReticleScale.UpdateByModules(modules);
             }
 
             if (character.IsMine && character.Weapon.Slot.type == slotType)
             {
-                Boot.UIRoot.Battle.RectileScale.SetLaser(modules.Contains(WeaponModule.Lcu));
+                Boot.UIRoot.Battle.ReticleScale.SetLaser(modules.Contains(WeaponModule.Lcu));
             }
 
             selectedItem.Data.First(d => d.type == ItemType.WeaponModule && d.modules.Contains(module)).modules = new List<WeaponModule>();

@@ -13,7 +13,7 @@ namespace Battle_Royale
         /// </summary>
         public override void InitState()
         {
-            Boot.UIRoot.Battle.RectileScale.gameObject.SetActive(false);
+            Boot.UIRoot.Battle.ReticleScale.gameObject.SetActive(false);
             Character character = Boot.NetGame.SelfPlayer.Character;
             character.Skin.RightHand.gameObject.SetActive(false);
             bool isCollimator =

@@ -11,7 +11,7 @@ namespace Battle_Royale
     {
         public override void InitState()
         {
-            Boot.UIRoot.Battle.RectileScale.gameObject.SetActive(true);
+            Boot.UIRoot.Battle.ReticleScale.gameObject.SetActive(true);
             Character character = Boot.NetGame.SelfPlayer.Character;
             Boot.UIRoot.HideSniperAim();
             // Moves the field of view smoothly toward 50, using 10 as the smoothing argument.

@@ -17,8 +17,8 @@ namespace Battle_Royale
             character.Skin.RightHand.gameObject.SetActive(true);
             Boot.UIRoot.SniperAim.SetEnabled(false);
             // The reticle shows only while the game is in the Battle state.
-            Boot.UIRoot.Battle.RectileScale.gameObject.SetActive(Boot.UIRoot.GetGameState == UIRoot.GameState.Battle);
-            Boot.UIRoot.Battle.RectileScale.UpdateByModules(character.Data.slots[(int) character.Weapon.CurrentWeapon.slot].modules);
+            Boot.UIRoot.Battle.ReticleScale.gameObject.SetActive(Boot.UIRoot.GetGameState == UIRoot.GameState.Battle);
+            Boot.UIRoot.Battle.ReticleScale.UpdateByModules(character.Data.slots[(int) character.Weapon.CurrentWeapon.slot].modules);
             Boot.UIRoot.HideSniperAim();
             Boot.UIRoot.Battle.BtnZoom.SetChecked(false);
         }
@@ -48,8 +48,8 @@ namespace Battle_Royale
             // SetLaser is skipped when modules is null, but UpdateByModules below still receives
             // that null.
             if(playerSlot.modules != null)
-                    Boot.UIRoot.Battle.RectileScale.SetLaser(playerSlot.modules.Contains(WeaponModule.Lcu));
-            Boot.UIRoot.Battle.RectileScale.UpdateByModules(playerSlot.modules);
+                    Boot.UIRoot.Battle.ReticleScale.SetLaser(playerSlot.modules.Contains(WeaponModule.Lcu));
+            Boot.UIRoot.Battle.ReticleScale.UpdateByModules(playerSlot.modules);
         }
 
         public override void OnInVehicle()

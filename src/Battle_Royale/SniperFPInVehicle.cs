@@ -16,11 +16,11 @@ namespace Battle_Royale
                 character.Weapon.CurrentWeapon.slot == SlotType.JeepMachineGun ||
                 character.Weapon.CurrentWeapon.slot == SlotType.APC)
             {
-                Boot.UIRoot.Battle.RectileScale.gameObject.SetActive(true);
+                Boot.UIRoot.Battle.ReticleScale.gameObject.SetActive(true);
             }
             else
             {
-                Boot.UIRoot.Battle.RectileScale.gameObject.SetActive(false);
+                Boot.UIRoot.Battle.ReticleScale.gameObject.SetActive(false);
             }
 
             Boot.UIRoot.HideSniperAim();

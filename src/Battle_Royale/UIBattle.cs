@@ -68,7 +68,7 @@ namespace Battle_Royale
         public bool switchPersonViewButtonChecked;
         [SerializeField] private ReticleScale _rectileScale;
 
-        public ReticleScale RectileScale
+        public ReticleScale ReticleScale
         {
             get { return _rectileScale; }
         }
