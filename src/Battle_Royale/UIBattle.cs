@@ -152,20 +152,20 @@ namespace Battle_Royale
         protected override void OnSpawn()
         {
             rectTransform = transform as RectTransform;
-            btnJump.OnDown += (ButtonAdvanced ButtonAdvanced) => { jump = true; };
-            btnReload.OnDown += (ButtonAdvanced ButtonAdvanced) => { reload = true; };
+            btnJump.OnDown += (ButtonAdvanced btn) => { jump = true; };
+            btnReload.OnDown += (ButtonAdvanced btn) => { reload = true; };
 
-            btnJumpBig.OnDown += (ButtonAdvanced ButtonAdvanced) => { jump = true; };
+            btnJumpBig.OnDown += (ButtonAdvanced btn) => { jump = true; };
 
-            btnGetOut.OnDown += (ButtonAdvanced ButtonAdvanced) =>
+            btnGetOut.OnDown += (ButtonAdvanced btn) =>
             {
                 Boot.NetGame.SelfPlayer.Character.InputGetOut();
             };
 
-            btnFire.OnDown += (ButtonAdvanced ButtonAdvanced) => { OnFireDown.SafeRaise(this, System.EventArgs.Empty); };
-            btnFire.OnUp += (ButtonAdvanced ButtonAdvanced) => { OnFireUp.SafeRaise(this, System.EventArgs.Empty); };
+            btnFire.OnDown += (ButtonAdvanced btn) => { OnFireDown.SafeRaise(this, System.EventArgs.Empty); };
+            btnFire.OnUp += (ButtonAdvanced btn) => { OnFireUp.SafeRaise(this, System.EventArgs.Empty); };
 
-            btnEmodji.OnClick += (ButtonAdvanced ButtonAdvanced) => { Emodji(); };
+            btnEmodji.OnClick += (ButtonAdvanced btn) => { Emodji(); };
 
             controllerVar = Settings.Inst.Controller;
             controllerVar.OnChanged += () => { UpdateState(); };
@@ -224,23 +224,23 @@ namespace Battle_Royale
             }
         }
 
-        public void SetBattle(bool val)
+        public void SetBattle(bool show)
         {
-            showBattle = val;
+            showBattle = show;
 
             UpdateState();
         }
 
-        public void SetEmodji(bool val)
+        public void SetEmodji(bool show)
         {
-            showEmodji = val;
+            showEmodji = show;
 
             UpdateState();
         }
 
-        public void SetParachute(bool val)
+        public void SetParachute(bool show)
         {
-            showParachute = val;
+            showParachute = show;
 
             UpdateState();
         }
@@ -251,15 +251,15 @@ namespace Battle_Royale
             shootingAimProgressBar.gameObject.SetActive(false);
         }
 
-        public void ShootingAimProgressBarEnabled(bool val)
+        public void ShootingAimProgressBarEnabled(bool show)
         {
-            shootingAimProgressBar.gameObject.SetActive(val);
-            shootingAimProgressBar.fillAmount = val ? 1f : 0f;
+            shootingAimProgressBar.gameObject.SetActive(show);
+            shootingAimProgressBar.fillAmount = show ? 1f : 0f;
         }
 
-        public void ShootingAimProgressBarValue(float val)
+        public void ShootingAimProgressBarValue(float progress)
         {
-            shootingAimProgressBar.fillAmount = val;
+            shootingAimProgressBar.fillAmount = progress;
         }
 
         internal void SetReticleColor(bool isRed)
@@ -267,16 +267,16 @@ namespace Battle_Royale
             _rectileScale.SetColor(isRed);
         }
 
-        public void SetCar(bool val)
+        public void SetCar(bool show)
         {
-            showCar = val;
+            showCar = show;
 
             UpdateState();
         }
 
-        public void NoAmmo(bool val)
+        public void NoAmmo(bool show)
         {
-            noAmmo.SetActive(val);
+            noAmmo.SetActive(show);
         }
 
         public void ShowReticle(bool isShow)
@@ -429,12 +429,12 @@ namespace Battle_Royale
         {
             if (!dragFire) return;
 
-            var delta = Utils.GetDragWorldPos(rectTransform, eventData);
+            var dragPos = Utils.GetDragWorldPos(rectTransform, eventData);
             Boot.UIRoot.Rotate.AddDrag(new Vector2(
-                delta.x - prevDrag.x,
-                delta.y - prevDrag.y)
+                dragPos.x - prevDrag.x,
+                dragPos.y - prevDrag.y)
             );
-            prevDrag = delta;
+            prevDrag = dragPos;
         }
 
         public void OnEndDrag(PointerEventData eventData)
