@@ -145,12 +145,12 @@ namespace Battle_Royale
 		{
 			SetGroupButtonsDefault();
 			buttons.SetActive(false);
-			ClearTempates();
+			ClearTemplates();
 			UpdateSkinButtonsPanel(SkinData.SkinGroupType.Simple);
 			groupSimpleBtn.SetSelected(true);
 		}
 
-		private void ClearTempates()
+		private void ClearTemplates()
 		{
 			templates = new List<UISkinButton>(scrollAreaRoot.transform.GetComponentsInChildren<UISkinButton>());
 			foreach (var template in templates)
@@ -193,21 +193,21 @@ namespace Battle_Royale
 
 			UpdateSkin();
 
-			btnPrev.OnClick += ButtonAdvanced =>
+			btnPrev.OnClick += btn =>
 			{
 				skinIndex = skinIndex > 0 ? skinIndex - 1 : skins.Count - 1;
 				skinData = skins[skinIndex];
 				UpdateSkin();
 			};
 
-			btnNext.OnClick += ButtonAdvanced =>
+			btnNext.OnClick += btn =>
 			{
 				skinIndex = skinIndex < skins.Count - 1 ? skinIndex + 1 : 0;
 				skinData = skins[skinIndex];
 				UpdateSkin();
 			};
 
-			btnFB.OnClick += ButtonAdvanced =>
+			btnFB.OnClick += btn =>
 			{
 				profile.AddSkin(skinData.name);
 				data.SetSkin(skinData.name);
@@ -216,7 +216,7 @@ namespace Battle_Royale
 				Application.OpenURL("https://www.facebook.com/ExampleGamePage/");
 			};
 
-			BtnVK.OnClick += ButtonAdvanced =>
+			BtnVK.OnClick += btn =>
 			{
 				profile.AddSkin(skinData.name);
 				data.SetSkin(skinData.name);
@@ -279,7 +279,7 @@ namespace Battle_Royale
 
 			promoTextPrice.text = reward.ToString();
 
-			btnBuySkin.OnClick += ButtonAdvanced =>
+			btnBuySkin.OnClick += btn =>
 			{
 				if (profile.HasSkin(skinData.name))
 				{
@@ -380,10 +380,9 @@ namespace Battle_Royale
 						textPrice.text = str.S(Boot.Purchaser.GetPrice(skinData.purchase_code, true)).ToString();
 						break;
 					case SkinData.PurchaseType.Promo:
-						bool val = true;
 						HideAllPurchasingButtons();
-						promoBtn.gameObject.SetActive(val);
-						buyBtn.gameObject.SetActive(!val);
+						promoBtn.gameObject.SetActive(true);
+						buyBtn.gameObject.SetActive(false);
 						textPrice.text = str.S((int) skinData.price).ToString();
 						promoIcon.sprite = skinData.adsSkinData.skinButtuonIcon;
 						break;
@@ -423,13 +422,13 @@ namespace Battle_Royale
 			promoBtn.gameObject.SetActive(val);
 		}
 
-		private void ShowPerk(List<PerksStats> data)
+		private void ShowPerk(List<PerksStats> perks)
 		{
 			HidePerks();
-			for (int c = 0; c < data.Count; c++)
+			for (int c = 0; c < perks.Count; c++)
 			{
-				perkData[data[c].index].perk.gameObject.SetActive(true);
-				perkData[data[c].index].per.text = "+" + data[c].per.ToString() + "%";
+				perkData[perks[c].index].perk.gameObject.SetActive(true);
+				perkData[perks[c].index].per.text = "+" + perks[c].per.ToString() + "%";
 			}
 		}
 

@@ -120,13 +120,13 @@ namespace Battle_Royale
         public void UpdateBuyButtons()
         {
             buttons.SetActive(true);
-            bool equiped = Boot.Data.Profile.GetWeaponSkin(currentWeaponID) == currentWeaponSkinData.SkinID;
+            bool equipped = Boot.Data.Profile.GetWeaponSkin(currentWeaponID) == currentWeaponSkinData.SkinID;
             bool bought = Boot.Data.Profile.HasWeaponSkin(currentWeaponID, currentWeaponSkinData.SkinID);
 
-            btnBuy.gameObject.SetActive(currentWeaponSkinData.PurchaseType == SkinData.PurchaseType.InGameCurrency && !bought && !equiped);
-            btnBuyDonate.gameObject.SetActive(currentWeaponSkinData.PurchaseType == SkinData.PurchaseType.IAP && !bought && !equiped);
-            btnSelect.gameObject.SetActive(bought && !equiped);
-            inUse.SetActive(equiped);
+            btnBuy.gameObject.SetActive(currentWeaponSkinData.PurchaseType == SkinData.PurchaseType.InGameCurrency && !bought && !equipped);
+            btnBuyDonate.gameObject.SetActive(currentWeaponSkinData.PurchaseType == SkinData.PurchaseType.IAP && !bought && !equipped);
+            btnSelect.gameObject.SetActive(bought && !equipped);
+            inUse.SetActive(equipped);
 
             switch (currentWeaponSkinData.PurchaseType)
             {
@@ -219,9 +219,9 @@ namespace Battle_Royale
         {
             foreach (UIWeaponGroupTab tab in weaponGroups)
             {
-                tab.OnClick += (tab_) =>
+                tab.OnClick += (clickedTab) =>
                 {
-                    SetAllGroupTabsIncactive();
+                    SetAllGroupTabsInactive();
                 };
             }
 
@@ -229,7 +229,7 @@ namespace Battle_Royale
             // afterwards.
             Boot.WaitFrames(1, () =>
             {
-                SetAllGroupTabsIncactive();
+                SetAllGroupTabsInactive();
             });
 
 
@@ -282,7 +282,7 @@ namespace Battle_Royale
             base.OnShow();
             SetDefaultState();
 
-            ClearTempates();
+            ClearTemplates();
 
             buttons.SetActive(false);
         }
@@ -296,7 +296,7 @@ namespace Battle_Royale
         }
 
 
-        private void ClearTempates()
+        private void ClearTemplates()
         {
             // Only active children are found here, unlike UpdateWeaponSkinsPanel.
             templates = new List<UIWeaponSkinButton>(scrollAreaRoot.transform.GetComponentsInChildren<UIWeaponSkinButton>());
@@ -322,7 +322,7 @@ namespace Battle_Royale
 
 
 
-        private void SetAllGroupTabsIncactive()
+        private void SetAllGroupTabsInactive()
         {
             foreach (UIWeaponGroupTab tab in weaponGroups)
             {
