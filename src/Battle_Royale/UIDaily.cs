@@ -37,10 +37,10 @@ namespace Battle_Royale
     {
       base.OnSpawn();
       this._localization = Boot.Localization;
-      this._localization.OnLanguageChanged += new Localization.LocalizationHandler(this.OnUpdateLocalization);
+      this._localization.OnLanguageChanged += this.OnUpdateLocalization;
       // Reads the day when clicked, not when subscribed, so it always claims the current day.
-      this._btnCollect.OnClick += (ButtonHandler) (ButtonAdvanced => this.GetDailyBonus(Boot.Data.Profile.daily.day));
-      this._bgClose.OnClick += (ButtonHandler) (ButtonAdvanced => this.SetEnabled(false));
+      this._btnCollect.OnClick += btn => this.GetDailyBonus(Boot.Data.Profile.daily.day);
+      this._bgClose.OnClick += btn => this.SetEnabled(false);
     }
 
     protected override void OnShow()

@@ -42,11 +42,11 @@ namespace Battle_Royale
     protected override void OnSpawn()
     {
       this.localization = Boot.Localization;
-      this.localization.OnLanguageChanged += new Localization.LocalizationHandler(this.InitLocalization);
+      this.localization.OnLanguageChanged += this.InitLocalization;
       this.container.gameObject.SetActive(false);
-      this.btnUnder.OnClick += new ButtonHandler(this.BtnUnder_OnClick);
-      this.btnDouble.OnClick += new ButtonHandler(this.BtnDouble_OnClick);
-      this.btnLeave.OnClick += new ButtonHandler(this.BtnLeave_OnClick);
+      this.btnUnder.OnClick += this.BtnUnder_OnClick;
+      this.btnDouble.OnClick += this.BtnDouble_OnClick;
+      this.btnLeave.OnClick += this.BtnLeave_OnClick;
       this.gameObject.SetActive(false);
     }
 
@@ -86,7 +86,7 @@ namespace Battle_Royale
       this.btnDouble.gameObject.SetActive(Boot.AdsManager.IsReady());
       this.container.gameObject.SetActive(true);
       this.currentReward = reward;
-      this.textTitle.text = string.IsNullOrEmpty(killer) ? this.localization.Get("youAreDead") : string.Format(this.localization.Get("killedYou"), (object) killer);
+      this.textTitle.text = string.IsNullOrEmpty(killer) ? this.localization.Get("youAreDead") : string.Format(this.localization.Get("killedYou"), killer);
       this.textPlace.text = place.ToString();
       this.textReward.text = this.currentReward.ToString();
       this.textMulti.text = "x" + Boot.Data.Game.adRewardMultiplier.ToString();
@@ -99,23 +99,23 @@ namespace Battle_Royale
 
     private void BtnDouble_OnClick(ButtonAdvanced button)
     {
-      Boot.AdsManager.ShowRewarded((Action) (() =>
+      Boot.AdsManager.ShowRewarded(() =>
       {
         // Only the extra amount is added, since the base reward is assumed already granted. For
         // example, 50 with a multiplier of 3 adds 100 and shows 150.
-        int num = this.currentReward * Boot.Data.Game.adRewardMultiplier;
-        Boot.Data.AddMoney(num - this.currentReward);
-        this.textReward.text = num.ToString();
+        int multipliedReward = this.currentReward * Boot.Data.Game.adRewardMultiplier;
+        Boot.Data.AddMoney(multipliedReward - this.currentReward);
+        this.textReward.text = multipliedReward.ToString();
         // Hiding the button stops the bonus from being claimed a second time through this screen.
         this.btnDouble.gameObject.SetActive(false);
         this.btnLeave.gameObject.SetActive(true);
-      }), (Action) (() => { }));
+      }, () => { });
     }
 
     private IEnumerator CountCloseFreeze()
     {
       this.canClose = false;
-      yield return (object) new WaitForSeconds(3f);
+      yield return new WaitForSeconds(3f);
       this.canClose = true;
     }
   }

@@ -39,8 +39,8 @@ namespace Battle_Royale
     private int emodjiIndex;
     private string buyText;
     private string selectText;
-    public Action<int> OnEmodjiChanged = (Action<int>) (a => { });
-    public Action OnEmodjiSelected = (Action) (() => { });
+    public Action<int> OnEmodjiChanged = a => { };
+    public Action OnEmodjiSelected = () => { };
     private StringFast str = new StringFast(32);
 
     public ButtonAdvanced BtnPrev => this.btnPrev;
@@ -54,7 +54,7 @@ namespace Battle_Royale
     protected override void OnSpawn()
     {
       this.localization = Boot.Localization;
-      this.localization.OnLanguageChanged += new Localization.LocalizationHandler(this.InitLocalization);
+      this.localization.OnLanguageChanged += this.InitLocalization;
       this.data = Boot.Data;
       this.profile = this.data.Profile;
       this.textEmodji.text = this.profile.skin;
@@ -64,20 +64,20 @@ namespace Battle_Royale
       this.emodjiIndex = this.emodjis.IndexOf(this.data.Game.GetEmodji(this.profile.emodji));
       this.emodjiData = this.emodjis[this.emodjiIndex];
       this.UpdateSkin();
-      this.btnPrev.OnClick += (ButtonHandler) (ButtonAdvanced =>
+      this.btnPrev.OnClick += btn =>
       {
         // Prev and next wrap around the ends of the list.
         this.emodjiIndex = this.emodjiIndex > 0 ? this.emodjiIndex - 1 : this.emodjis.Count - 1;
         this.emodjiData = this.emodjis[this.emodjiIndex];
         this.UpdateSkin();
-      });
-      this.btnNext.OnClick += (ButtonHandler) (ButtonAdvanced =>
+      };
+      this.btnNext.OnClick += btn =>
       {
         this.emodjiIndex = this.emodjiIndex < this.emodjis.Count - 1 ? this.emodjiIndex + 1 : 0;
         this.emodjiData = this.emodjis[this.emodjiIndex];
         this.UpdateSkin();
-      });
-      this.btnBuyEmodji.OnClick += (ButtonHandler) (ButtonAdvanced =>
+      };
+      this.btnBuyEmodji.OnClick += btn =>
       {
         // Owned emojis are selected for free; the button's meaning follows the text set by
         // UpdateSkin.
@@ -89,13 +89,13 @@ namespace Battle_Royale
         else if (this.emodjiData.purchase_code != string.Empty)
           Boot.Purchaser.BuyProductID(this.emodjiData.purchase_code);
         else
-          Boot.Game.TryBuy((int) this.emodjiData.price, this.emodjiData.name + " emodji", (Action) (() =>
+          Boot.Game.TryBuy((int) this.emodjiData.price, this.emodjiData.name + " emodji", () =>
           {
             this.profile.AddEmodji(this.emodjiData.id);
             this.data.SetEmodji(this.emodjiData.id);
             this.OnEmodjiSelected();
-          }));
-      });
+          });
+      };
     }
 
     public void OnUpdateInShow() => this.UpdateSkin();

@@ -36,22 +36,22 @@ namespace Battle_Royale
 
     public void SetProgressColor(Color color) => this.healthImage.color = color;
 
-    public void SetName(string val) => this._playerName.text = val;
+    public void SetName(string playerName) => this._playerName.text = playerName;
 
-    public void SetHealth(float val)
+    public void SetHealth(float health)
     {
-      this.healthImage.fillAmount = val;
+      this.healthImage.fillAmount = health;
       // Exactly zero hides the bar, so any health above zero keeps it visible.
-      if ((double) val != 0.0)
+      if (health != 0f)
         return;
       this.Deactivate();
     }
 
-    public void SetJacketHealth(float val)
+    public void SetJacketHealth(float health)
     {
-      this.jacketHealth.fillAmount = val;
+      this.jacketHealth.fillAmount = health;
       // The armor bar is hidden when its value is zero.
-      this._barJacketHealth.gameObject.SetActive((double) val != 0.0);
+      this._barJacketHealth.gameObject.SetActive(health != 0f);
     }
 
     public override void Activate() => base.Activate();

@@ -32,23 +32,23 @@ namespace Battle_Royale
     {
       this._pool = Boot.Instance.GetTypedPool(typeof (UIChatMessage), "UIChatMessage");
       this.localization = Boot.Localization;
-      this.localization.OnLanguageChanged += new Localization.LocalizationHandler(this.InitLocalization);
-      this.psedoBtn.OnClick += (ButtonHandler) (ButtonAdvanced =>
+      this.localization.OnLanguageChanged += this.InitLocalization;
+      this.psedoBtn.OnClick += btn =>
       {
-        Debug.Log((object)"keyboard");
+        Debug.Log("keyboard");
         // The done flag makes Update send the native keyboard's text only once per opening.
         this.done = false;
         this.keyboard = TouchScreenKeyboard.Open(this.inputChat.text);
-      });
-      this.btnChat.OnClick += (ButtonHandler) (ButtonAdvanced => this.chatPrefab.SetActive(!this.chatPrefab.activeSelf));
-      this.btnSend.OnClick += (ButtonHandler) (ButtonAdvanced =>
+      };
+      this.btnChat.OnClick += btn => this.chatPrefab.SetActive(!this.chatPrefab.activeSelf);
+      this.btnSend.OnClick += btn =>
       {
         // Messages that are only whitespace are ignored.
         if (this.inputChat.text.Trim().Length == 0)
           return;
         Boot.NetGame.SelfPlayer.Character.SendChatMessage(this.inputChat.text);
         this.inputChat.text = string.Empty;
-      });
+      };
     }
 
     private void Update()
@@ -76,6 +76,6 @@ namespace Battle_Royale
     /// </summary>
     public void ClearChat() => this._pool.DespawnAll();
 
-    public void ShowChat(bool val) => this.chatPrefab.SetActive(val);
+    public void ShowChat(bool show) => this.chatPrefab.SetActive(show);
   }
 }

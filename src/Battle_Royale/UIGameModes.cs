@@ -33,7 +33,7 @@ namespace Battle_Royale
     {
       base.OnSpawn();
       this._localization = Boot.Localization;
-      this._localization.OnLanguageChanged += new Localization.LocalizationHandler(this.InitLocalization);
+      this._localization.OnLanguageChanged += this.InitLocalization;
     }
 
     public void InitLocalization()

@@ -15,11 +15,11 @@ namespace Battle_Royale
 
     protected override void OnSpawn()
     {
-      this.btnGetIn.OnDown += new ButtonHandler(this.OnInputGetIn);
+      this.btnGetIn.OnDown += this.OnInputGetIn;
       this.Deactivate();
     }
 
-    private void OnInputGetIn(ButtonAdvanced tmp)
+    private void OnInputGetIn(ButtonAdvanced btn)
     {
       // Needs a live local character, a vehicle with no driver, and the brake manager's
       // permission.
@@ -32,11 +32,11 @@ namespace Battle_Royale
     {
       if (this._vehicle != null)
       {
-        this._vehicle.InVehicle -= new System.EventHandler(this.OnInCar);
-        this._vehicle.OutVehicle -= new System.EventHandler(this.OnOutCar);
+        this._vehicle.InVehicle -= this.OnInCar;
+        this._vehicle.OutVehicle -= this.OnOutCar;
       }
-      this._vehicle = (IVehicle) null;
-      this.btnGetIn.OnDown -= new ButtonHandler(this.OnInputGetIn);
+      this._vehicle = null;
+      this.btnGetIn.OnDown -= this.OnInputGetIn;
     }
 
     public void SetVehicle(IVehicle vehicle)
@@ -44,27 +44,27 @@ namespace Battle_Royale
       // The handlers leave the vehicle set before, so they are never on two vehicles or twice on one.
       if (this._vehicle != null)
       {
-        this._vehicle.InVehicle -= new System.EventHandler(this.OnInCar);
-        this._vehicle.OutVehicle -= new System.EventHandler(this.OnOutCar);
+        this._vehicle.InVehicle -= this.OnInCar;
+        this._vehicle.OutVehicle -= this.OnOutCar;
       }
       this._vehicle = vehicle;
       if (this._vehicle == null)
         return;
-      this._vehicle.InVehicle += new System.EventHandler(this.OnInCar);
-      this._vehicle.OutVehicle += new System.EventHandler(this.OnOutCar);
+      this._vehicle.InVehicle += this.OnInCar;
+      this._vehicle.OutVehicle += this.OnOutCar;
     }
 
     /// <summary>
     /// The input is unsubscribed while the player is inside the vehicle and subscribed again when
     /// the player leaves.
     /// </summary>
-    public void OnInCar(object sender, System.EventArgs e) => this.btnGetIn.OnDown -= new ButtonHandler(this.OnInputGetIn);
+    public void OnInCar(object sender, System.EventArgs e) => this.btnGetIn.OnDown -= this.OnInputGetIn;
 
     public void OnOutCar(object sender, System.EventArgs e)
     {
       // A vehicle also raises OutVehicle with nobody in it (destroyed by the zone): on once only.
-      this.btnGetIn.OnDown -= new ButtonHandler(this.OnInputGetIn);
-      this.btnGetIn.OnDown += new ButtonHandler(this.OnInputGetIn);
+      this.btnGetIn.OnDown -= this.OnInputGetIn;
+      this.btnGetIn.OnDown += this.OnInputGetIn;
     }
 
     private void Update()
