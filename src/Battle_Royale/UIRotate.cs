@@ -38,7 +38,7 @@ namespace Battle_Royale
         /// spot rather than the target's pivot.
         /// </summary>
         private Vector3 lastTargetHitPointDirection;
-        private float lastTargetHitPointMagnitute;
+        private float lastTargetHitPointMagnitude;
         private Quaternion lastTargetHitDirectionRotation;
         private Vector3 characterPosition = Vector3.zero;
         private Vector3 _pos = Vector3.zero;
@@ -53,8 +53,8 @@ namespace Battle_Royale
 
 
 
-        public void AddDrag(Vector2 val) {
-            addDrag += val;
+        public void AddDrag(Vector2 delta) {
+            addDrag += delta;
         }
 
         protected override void OnSpawn()
@@ -167,18 +167,18 @@ namespace Battle_Royale
 
                     // The camera is pointed at the target only to read the pitch it would need,
                     // then restored, so this frame shows no visible jump.
-                    var rot = Boot.CamMain.transform.transform.rotation;
+                    var rot = Boot.CamMain.transform.rotation;
                     var oldXangles = rot.eulerAngles.x;
                     Boot.CamMain.transform.LookAt(_target.transform.position + lastTargetHitPointDirection);
                     // Euler angles come back in 0..360; mapping above 180 to negative makes 350
                     // read as -10, so the pitch difference has the right sign.
                     if (oldXangles > 180) oldXangles -= 360;
-                    var newXAngles = Boot.CamMain.transform.transform.rotation.eulerAngles.x;
+                    var newXAngles = Boot.CamMain.transform.rotation.eulerAngles.x;
                     if (newXAngles > 180) newXAngles -= 360;
-                    var deltaDir = oldXangles - newXAngles;
+                    var pitchDelta = oldXangles - newXAngles;
                     
                     
-                    Boot.CamMain.transform.transform.rotation = rot;
+                    Boot.CamMain.transform.rotation = rot;
                     
                     
                     // Yaw is measured on the horizontal plane only, and the cross product's y sign
@@ -199,7 +199,7 @@ namespace Battle_Royale
                         maxTweakingRotate.x = -angle;
                     }
 
-                    maxTweakingRotate.y = deltaDir;
+                    maxTweakingRotate.y = pitchDelta;
                     
 
                     // The pull fades as tweakingCoeff falls by deltaTime, from the full angle to
@@ -245,7 +245,7 @@ namespace Battle_Royale
             if (n > 0)
             {
                 ITarget target = null;
-                bool isBreak = false;
+                bool targetFound = false;
                 Utils.SortHitsByDistance(_hits, n);
 
                 
@@ -299,17 +299,17 @@ namespace Battle_Royale
                                 // The hit offset is refreshed only while dragging, so after
                                 // release the assist keeps aiming at the last touched spot.
                                 lastTargetHitPointDirection = hit.point - target.transform.position;
-                                lastTargetHitPointMagnitute = lastTargetHitPointDirection.magnitude;
+                                lastTargetHitPointMagnitude = lastTargetHitPointDirection.magnitude;
 
                             }
 
-                            isBreak = true;
+                            targetFound = true;
                             break;
                         }
                     }
                 }
 
-                if (isBreak)
+                if (targetFound)
                 {
                     _target = target;
                 }

@@ -47,7 +47,7 @@ namespace Battle_Royale
             this.localization = Boot.Localization;
             this.localization.OnLanguageChanged += InitLocalization;
 
-            weaponsTabBtn.OnClick += (ButtonAdvanced) =>
+            weaponsTabBtn.OnClick += (btn) =>
             {
                 weaponsTab.gameObject.SetActive(true);
                 weaponTabButtonView.SetActive(true);
@@ -56,7 +56,7 @@ namespace Battle_Royale
                 vehiclesTabButtonView.SetActive(false);
             };
 
-            vehiclesTabBtn.OnClick += (ButtonAdvanced) =>
+            vehiclesTabBtn.OnClick += (btn) =>
             {
                 weaponsTab.gameObject.SetActive(false);
                 weaponTabButtonView.SetActive(false);
@@ -67,7 +67,7 @@ namespace Battle_Royale
 
             foreach(var data in dataWeapons)
             {
-                data.SlotWeaponData.btn.OnClick += (ButtonAdvanced) =>
+                data.SlotWeaponData.btn.OnClick += (btn) =>
                 {
                     // The index in the inspector list must match the slot index in the profile's
                     // upgrade levels.
@@ -86,7 +86,7 @@ namespace Battle_Royale
 
             foreach(var data in dataVehicles)
             {
-                data.SlotVehiclesData.btn.OnClick += (ButtonAdvanced) =>
+                data.SlotVehiclesData.btn.OnClick += (btn) =>
                 {
                     int index = dataVehicles.IndexOf(data);
 
@@ -151,8 +151,8 @@ namespace Battle_Royale
             data.lightObj.SetActive(!isActive);
 
             // A list with a single price divides by zero here.
-            float progressValue = (float)lvl / (float)(slotUpgradePrices.Count - 1);
-            float progressValuePlus = lvl < slotUpgradePrices.Count - 1 ? (float)(lvl + 1) / (float)(slotUpgradePrices.Count - 1) : 1f;
+            float progressValue = (float)lvl / (slotUpgradePrices.Count - 1);
+            float progressValuePlus = lvl < slotUpgradePrices.Count - 1 ? (float)(lvl + 1) / (slotUpgradePrices.Count - 1) : 1f;
 
             data.progress.fillAmount = progressValue;
             data.progressPlus.fillAmount = progressValuePlus;
@@ -187,8 +187,8 @@ namespace Battle_Royale
             data.buttonSector.SetActive(isActive);
 
             // Example: level 3 fills to 0.6 with the preview at 0.8; at level 5 both are full.
-            float progressValue = (float)lvl / (float)maxIndex;
-            float progressValuePlus = lvl < maxIndex ? (float)(lvl + 1) / (float)maxIndex : 1f;
+            float progressValue = (float)lvl / maxIndex;
+            float progressValuePlus = lvl < maxIndex ? (float)(lvl + 1) / maxIndex : 1f;
 
             data.progress.fillAmount = progressValue;
             data.progressPlus.fillAmount = progressValuePlus;
@@ -214,25 +214,25 @@ namespace Battle_Royale
         {
             List<int> upgrades = Boot.Data.Profile.slotsUpgrade;
 
-            foreach (var el in dataWeapons)
+            foreach (var sector in dataWeapons)
             {
-                int id = dataWeapons.IndexOf(el);
+                int id = dataWeapons.IndexOf(sector);
 
                 // The weapon refresh is skipped while the profile has no levels; the vehicle loop
                 // below has no such guard and expects one level per sector.
                 if(id >= 0 && upgrades.Count > 0)
                 {
-                    SetSlotUpgradeData(upgrades[id], el.SlotWeaponData, slotUpgradeWeaponsPrices);
+                    SetSlotUpgradeData(upgrades[id], sector.SlotWeaponData, slotUpgradeWeaponsPrices);
                 }
             }
 
-            List<int> upgradesvech = Boot.Data.Profile.slotsVehiclesUpgrade;
+            List<int> vehicleUpgrades = Boot.Data.Profile.slotsVehiclesUpgrade;
 
-            foreach (var el in dataVehicles)
+            foreach (var sector in dataVehicles)
             {
-                int id = dataVehicles.IndexOf(el);
+                int id = dataVehicles.IndexOf(sector);
 
-                SetSlotUpgradeVehiclesData(upgradesvech[id], el.SlotVehiclesData);
+                SetSlotUpgradeVehiclesData(vehicleUpgrades[id], sector.SlotVehiclesData);
             }
         }
 
@@ -311,9 +311,9 @@ namespace Battle_Royale
             /// The active tab is drawn at full scale and opacity; an inactive one uses the
             /// inspector scale and alpha.
             /// </summary>
-            public void SetActive(bool val)
+            public void SetActive(bool active)
             {
-                if (val)
+                if (active)
                 {
                     rectTransform.localScale = Vector3.one;
                     icon.color = new Color(1f, 1f, 1f, 1f);
