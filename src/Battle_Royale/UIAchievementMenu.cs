@@ -92,7 +92,7 @@ namespace Battle_Royale
         public void Init()
         {
             localization = Boot.Localization;
-            localization.OnLanguageChanged += InitLoclalization;
+            localization.OnLanguageChanged += InitLocalization;
 
             _data = Boot.Data.Game.AchievementsData[type];
 
@@ -102,7 +102,7 @@ namespace Battle_Royale
             }
         }
 
-        private void InitLoclalization()
+        private void InitLocalization()
         {
             SetAchievementUiData(_lvl);
         }

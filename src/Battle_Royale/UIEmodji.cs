@@ -49,7 +49,7 @@ namespace Battle_Royale
 
     public ButtonAdvanced BtnBuyEmodji => this.btnBuyEmodji;
 
-    public int EmodiIndex => this.emodjiIndex;
+    public int EmodjiIndex => this.emodjiIndex;
 
     protected override void OnSpawn()
     {
@@ -63,24 +63,24 @@ namespace Battle_Royale
       // throw.
       this.emodjiIndex = this.emodjis.IndexOf(this.data.Game.GetEmodji(this.profile.emodji));
       this.emodjiData = this.emodjis[this.emodjiIndex];
-      this.UpdateSkin();
+      this.UpdateEmodji();
       this.btnPrev.OnClick += btn =>
       {
         // Prev and next wrap around the ends of the list.
         this.emodjiIndex = this.emodjiIndex > 0 ? this.emodjiIndex - 1 : this.emodjis.Count - 1;
         this.emodjiData = this.emodjis[this.emodjiIndex];
-        this.UpdateSkin();
+        this.UpdateEmodji();
       };
       this.btnNext.OnClick += btn =>
       {
         this.emodjiIndex = this.emodjiIndex < this.emodjis.Count - 1 ? this.emodjiIndex + 1 : 0;
         this.emodjiData = this.emodjis[this.emodjiIndex];
-        this.UpdateSkin();
+        this.UpdateEmodji();
       };
       this.btnBuyEmodji.OnClick += btn =>
       {
         // Owned emojis are selected for free; the button's meaning follows the text set by
-        // UpdateSkin.
+        // UpdateEmodji.
         if (this.profile.HasEmodji(this.emodjiData.id))
         {
           this.data.SetEmodji(this.emodjiData.id);
@@ -98,7 +98,7 @@ namespace Battle_Royale
       };
     }
 
-    public void OnUpdateInShow() => this.UpdateSkin();
+    public void OnUpdateInShow() => this.UpdateEmodji();
 
     public void InitLocalization()
     {
@@ -108,7 +108,7 @@ namespace Battle_Royale
       this.adsAlert.text = this.localization.Get("adsOffAlert");
     }
 
-    private void UpdateSkin()
+    private void UpdateEmodji()
     {
       // Listeners are told of every browse, not only of a purchase.
       this.OnEmodjiChanged(this.emodjiData.id);
@@ -159,11 +159,11 @@ namespace Battle_Royale
     /// Resets the carousel to the emoji the profile has selected, discarding the current browse
     /// position.
     /// </summary>
-    public void SelectedSkin()
+    public void SelectedEmodji()
     {
       this.emodjiIndex = this.emodjis.IndexOf(this.data.Game.GetEmodji(this.profile.emodji));
       this.emodjiData = this.emodjis[this.emodjiIndex];
-      this.UpdateSkin();
+      this.UpdateEmodji();
     }
   }
 }
