@@ -20,26 +20,26 @@ namespace Battle_Royale
 		{
 			// Matches the indicator to the starting value before listening for changes.
 			SetIndicator(this.toggle.isOn);
-			this.toggle.onValueChanged.AddListener((val) => {
-				SetIndicator(val);
+			this.toggle.onValueChanged.AddListener((isOn) => {
+				SetIndicator(isOn);
 			});
 		}
 
-		void SetIndicator(bool val)
+		void SetIndicator(bool isOn)
 		{
-			this.active.SetActive(val);
-			this.notActive.SetActive(!val);
+			this.active.SetActive(isOn);
+			this.notActive.SetActive(!isOn);
 		}
 
 		/// <summary>
 		/// Listeners run once: setting isOn raises onValueChanged when the value changes, and the
 		/// explicit call covers an unchanged value.
 		/// </summary>
-		public void SetToggle(bool val)
+		public void SetToggle(bool isOn)
 		{
-			bool changed = this.toggle.isOn != val;
-			this.toggle.isOn = val;
-			SetIndicator(val);
+			bool changed = this.toggle.isOn != isOn;
+			this.toggle.isOn = isOn;
+			SetIndicator(isOn);
 			if (!changed)
 				this.toggle.onValueChanged.Invoke(this.toggle.isOn);
 		}

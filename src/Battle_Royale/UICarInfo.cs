@@ -37,9 +37,9 @@ namespace Battle_Royale
 			_vehicle = vehicle;
 		}
 
-		public void SetHealth(float val)
+		public void SetHealth(float health)
 		{
-			imageHealth.fillAmount = Mathf.Clamp01(val);
+			imageHealth.fillAmount = Mathf.Clamp01(health);
 		}
 
 		public void StartShow()

@@ -19,7 +19,7 @@ namespace Battle_Royale
     [SerializeField]
     private Text _description;
 
-    public void SetDescription(int val) => this._description.text = val.ToString();
+    public void SetDescription(int reward) => this._description.text = reward.ToString();
 
     public void SetAfter()
     {

@@ -32,16 +32,16 @@ namespace Battle_Royale
 			Deactivate();
 		}
 
-		public void SetChar(Character _character)
+		public void SetChar(Character character)
 		{
-			character = _character;
+			this.character = character;
 		}
 
-		public void SetHealth(float val)
+		public void SetHealth(float health)
 		{
-			imageHealth.fillAmount = Mathf.Clamp01(val);
+			imageHealth.fillAmount = Mathf.Clamp01(health);
 			// A health value of exactly zero hides the bar at once, without waiting for the timer.
-			if (val == 0) Deactivate();
+			if (health == 0) Deactivate();
 		}
 
 		public void SetName(string val)
@@ -70,18 +70,18 @@ namespace Battle_Royale
 		void UpdatePos()
 		{
 			if (character == null) return;
-			var vec = Boot.CamMain.Cam.WorldToScreenPoint(character.transform.position + Vector3.up * (character.Capsule.height + Boot.Data.Game.enemyBarBias));
+			var screenPos = Boot.CamMain.Cam.WorldToScreenPoint(character.transform.position + Vector3.up * (character.Capsule.height + Boot.Data.Game.enemyBarBias));
 
 			// A point behind the camera gets z <= 0 and would be mirrored onto the screen, so the
 			// bar is moved far off screen.
-			if (vec.z <= 0)
+			if (screenPos.z <= 0)
 			{
 				//workaround: set far away from screen
 				transform.position = defaultPosition;
 			}
 			else
 			{
-				transform.position = vec;
+				transform.position = screenPos;
 			}
 		}
 	}

@@ -50,63 +50,63 @@ namespace Battle_Royale
             localization.OnLanguageChanged += InitLocalization;
 
             //En
-            btnEn.OnClick += ButtonAdvanced => {
+            btnEn.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.English);
             };
             //Ru
-            btnRu.OnClick += ButtonAdvanced => {
+            btnRu.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.Russian);
             };
 
 
             //spanish ua
-            btnSp.OnClick += ButtonAdvanced => {
+            btnSp.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.SpanishUA);
             };
 
             //spanish lat
-            btnSpLat.OnClick += ButtonAdvanced => {
+            btnSpLat.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.SpanishLAT);
             };
 
 
             //PortuguesePT
-            btnPt.OnClick += ButtonAdvanced => {
+            btnPt.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.PortugueseEU);
             };
 
             //PortugueseBR
-            btnPtBr.OnClick += ButtonAdvanced => {
+            btnPtBr.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.PortugueseBR);
             };
 
             //French
-            btnFr.OnClick += ButtonAdvanced => {
+            btnFr.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.French);
             };
 
             //Deutsch
-            btnDe.OnClick += ButtonAdvanced => {
+            btnDe.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.German);
             };
 
             //Japanese
-            btnJa.OnClick += ButtonAdvanced => {
+            btnJa.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.Japanese);
             };
 
 
             //Korean
-            btnKr.OnClick += ButtonAdvanced => {
+            btnKr.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.Korean);
             };
@@ -114,14 +114,14 @@ namespace Battle_Royale
 
 
             //chinese SwitchLang cn
-            btnCn.OnClick += ButtonAdvanced => {
+            btnCn.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.ChineseCN);
             };
 
 
             //chinese SwitchLang tw
-            btnCnt.OnClick += ButtonAdvanced => {
+            btnCnt.OnClick += btn => {
 
                 SwitchLanguage(Localization.PseudoLanguage.ChineseTW);
             };
@@ -129,18 +129,18 @@ namespace Battle_Royale
 
 
 
-            btnFB.OnClick += ButtonAdvanced => {
+            btnFB.OnClick += btn => {
 
                 Application.OpenURL("https://www.facebook.com/ExampleGameStudio/");
             };
 
-            btnVK.OnClick += ButtonAdvanced => {
+            btnVK.OnClick += btn => {
 
                 Application.OpenURL("https://vk.com/examplegamestudio");
             };
 
 
-            btnMail.OnClick += ButtonAdvanced => {
+            btnMail.OnClick += btn => {
 
                 Application.OpenURL("mailto:support@gamestudio.example");
             };

@@ -70,7 +70,6 @@ namespace Battle_Royale {
         /// One reusable builder of capacity 32 formats the ammo text on every call.
         /// </summary>
         private StringFast str = new StringFast(32);
-        private static UISlotHandler lt;
 
         public Image IconWeaponShadow { get { return iconWeaponShadow; } }
         public SlotType Type { get { return type; } }
@@ -107,12 +106,12 @@ namespace Battle_Royale {
             silencerModuleIcon.gameObject.SetActive(weaponModules.Contains(WeaponModule.Silencer));
         }
 
-        public void SetLocked(bool val) {
-            lockImage.gameObject.SetActive(val);
+        public void SetLocked(bool locked) {
+            lockImage.gameObject.SetActive(locked);
         }
 
-        public void SetSelected(bool val) {
-            if(val) {
+        public void SetSelected(bool selected) {
+            if(selected) {
                 // Every slot is set inactive first so that only this slot plays the equip
                 // animation.
                 Boot.UIRoot.Equipment.SetSlotsInactive();

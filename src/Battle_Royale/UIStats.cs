@@ -49,7 +49,7 @@ namespace Battle_Royale
                 return;
 
             // Example: 30 frames in a 0.5 second period gives 60 fps.
-            fps = (int)((float)frames / fpsPeriod);
+            fps = (int)(frames / fpsPeriod);
             frames = 0;
             // The next period starts now, so a long frame does not leave the deadline behind.
             nextTime = Time.realtimeSinceStartup + fpsPeriod;

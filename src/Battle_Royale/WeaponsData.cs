@@ -159,9 +159,9 @@ namespace Battle_Royale
         /// </summary>
         [JsonIgnore] public WeaponView View => view;
 
-        public void SetView(WeaponView _view)
+        public void SetView(WeaponView weaponView)
         {
-            view = _view;
+            view = weaponView;
         }
     }
 
@@ -186,7 +186,6 @@ namespace Battle_Royale
         [NonSerialized] private Dictionary<WeaponModule, WeaponModuleData> weaponModulesData = new Dictionary<WeaponModule, WeaponModuleData>();
         [NonSerialized] private bool inited;
 
-        static Action tr;
         
         /// <summary>
         /// Returns false and logs an error when the weapon or the skin is missing.
