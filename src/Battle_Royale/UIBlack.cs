@@ -59,7 +59,7 @@ namespace Battle_Royale
             MAP.text = localization.Get("hintMap");
             TAP_THE_VEHICLE.text = localization.Get("hintVechileToStart");
             TRY_AGAIN_IF.text = localization.Get("hintTryAgainToHijack");
-            UPGRADE_TO_INCREASE.text = localization.Get("hintUpgradeToIncrease"); ;
+            UPGRADE_TO_INCREASE.text = localization.Get("hintUpgradeToIncrease");
 		}
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Battle_Royale
 		public class UIOperationLoaderSettings
 		{
 			public Func<bool> nextTryActionCondition;
-			public Action succesAction;
+			public Action successAction;
 			public float nextTryTime;
 		}
 
@@ -29,7 +29,7 @@ namespace Battle_Royale
 				yield return new WaitForSeconds(settings.nextTryTime);
 			}
 			Deactivate();
-			settings.succesAction();
+			settings.successAction();
 		}
 	}
 }

@@ -362,7 +362,7 @@ namespace Battle_Royale
 				{
 					UIOperationLoader.UIOperationLoaderSettings settings = new UIOperationLoader.UIOperationLoaderSettings();
 					settings.nextTryActionCondition = () => Boot.AdsManager.IsReady();
-					settings.succesAction = () => ShowRadioAds();
+					settings.successAction = () => ShowRadioAds();
 					settings.nextTryTime = 1f;
 					Boot.UIRoot.OperationLoader.StartTrier(settings);
 				}

@@ -266,7 +266,7 @@ namespace Battle_Royale
 
 					uiSettings.nextTryActionCondition = () => { return Boot.AdsManager.IsReady(); };
 
-					uiSettings.succesAction = () =>
+					uiSettings.successAction = () =>
 					{
 						ShowAds();
 					};

@@ -29,11 +29,11 @@ namespace Battle_Royale
             localization.OnLanguageChanged += InitLocalization;
 
 
-            Slots.ForEachI((sl, i) =>
+            Slots.ForEachI((slot, i) =>
             {
                 // The index i is the list position and is used both for ownership and price; the
                 // increment on i is local and has no effect.
-                sl.Init(_profile.HasSlot(i) ? 0 : _data.Game.slotPrices[i], i, OnBuySlotClick);
+                slot.Init(_profile.HasSlot(i) ? 0 : _data.Game.slotPrices[i], i, OnBuySlotClick);
                 i++;
             });
             
