@@ -1798,7 +1798,7 @@ namespace Battle_Royale
 			}
 
 			move = (move + Boot.UIRoot.Stick.Input).normalized;
-			moveVal = Boot.UIRoot.Stick.Val;
+			moveVal = Boot.UIRoot.Stick.Deflection;
 			if (grounded && !doJump && Boot.UIRoot.Battle.JumpPressed)
 			{
 				doJump = true;

@@ -8,7 +8,7 @@ namespace Battle_Royale
 
     /// <summary>
     /// On-screen stick that appears where a drag begins; Input holds the stick offset plus any held
-    /// WASD keys, and Val the stick deflection, full while a key is held.
+    /// WASD keys, and Deflection how far the stick is pushed, full while a key is held.
     /// </summary>
     public class UIStick : BaseUI, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
@@ -27,7 +27,7 @@ namespace Battle_Royale
         private Vector3 dir;
 
         private float len;
-        private float val;
+        private float deflection;
         private Vector3 tar;
         private Vector3 set;
         private Vector2 drag;
@@ -38,9 +38,9 @@ namespace Battle_Royale
             get { return this.input; }
         }
 
-        public float Val
+        public float Deflection
         {
-            get { return this.val; }
+            get { return this.deflection; }
         }
 
         protected override void OnSpawn()
@@ -77,11 +77,11 @@ namespace Battle_Royale
             this.dir = this.vec.normalized;
 
             this.len = this.vec.magnitude;
-            // Val is clamped to 0..1, so dragging past the contour still gives a unit-length
+            // Deflection is clamped to 0..1, so dragging past the contour still gives a unit-length
             // offset. Example: radius 50, finger 80 away gives 1, 25 away gives 0.5.
-            this.val = Mathf.Clamp01(this.len / this.radius);
+            this.deflection = Mathf.Clamp01(this.len / this.radius);
 
-            this.tar = this.dir * this.val;
+            this.tar = this.dir * this.deflection;
 
             // The knob sits at the clamped offset, so it never leaves the contour.
             this.set = this.start + this.tar * this.radius;
@@ -128,7 +128,7 @@ namespace Battle_Royale
 
             if (this.input != this.drag)
             {
-                this.val = 1;
+                this.deflection = 1;
             }
 
             // Raised every frame, even when the input has not changed.
