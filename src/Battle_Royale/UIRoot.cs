@@ -20,7 +20,7 @@ namespace Battle_Royale
 		private UIStick stick;
 		private UIMain main;
 		private UISkins skins;
-		private UIEmodji emodjis;
+		private UIEmodji emodji;
 		private UIMenuMoney menuMoney;
 		private UIMenuBack menuBack;
 		private UIIndicators indicators;
@@ -76,7 +76,7 @@ namespace Battle_Royale
 		public UIStats Stats { get { return stats; } }
 		public UISkins Skins { get { return skins; } }
 		public UIWeaponSkins WeaponSkins { get { return weaponSkins; } }
-		public UIEmodji Emodji { get { return emodjis; } }
+		public UIEmodji Emodji { get { return emodji; } }
 		public UIPause Pause { get { return pause; } }
 		public UIMessageBox MessageBox { get { return messageBox; } }
 		public UIAchievementMenu AchievementsMenu { get { return achievements; } }
@@ -267,7 +267,7 @@ namespace Battle_Royale
 			cashShop = Boot.Create<UICashShop>(transform);
 
 			skins = Boot.Create<UISkins>(transform);
-			emodjis = Boot.Create<UIEmodji>(transform);
+			emodji = Boot.Create<UIEmodji>(transform);
 			
 
 			radioShop = Boot.Create<UIRadio>(transform);
@@ -382,7 +382,7 @@ namespace Battle_Royale
 
 			// Picking a skin or an emoji acts like the back button.
 			skins.OnSkinSelected += () => OnBtnBack(null);
-			emodjis.OnEmodjiSelected += () => OnBtnBack(null);
+			emodji.OnEmodjiSelected += () => OnBtnBack(null);
 
 			menuBack = Boot.Create<UIMenuBack>(transform);
 			menuBack.BtnBack.OnClick += OnBtnBack;
@@ -730,10 +730,10 @@ namespace Battle_Royale
 			SetMenuSkins();
 		}
 		
-		private void OnBtnEmodjis(ButtonAdvanced btn)
+		private void OnBtnEmodji(ButtonAdvanced btn)
 		{
 			SetMenuEmodji();
-			emodjis.OnUpdateInShow();
+			emodji.OnUpdateInShow();
 		}
 		
 		private void OnBtnSlots(ButtonAdvanced btn)
@@ -965,7 +965,7 @@ namespace Battle_Royale
 			skins.SetEnabled(mainState == MainState.Menu && menuState == MenuState.Skins);
 			weaponSkins.SetEnabled(mainState == MainState.Menu && menuState == MenuState.WeaponSkins);
 			_grenadeShop.SetEnabled(mainState == MainState.Menu && menuState == MenuState.GrenadesShop);
-			emodjis.SetEnabled(mainState == MainState.Menu && menuState == MenuState.Emodji);
+			emodji.SetEnabled(mainState == MainState.Menu && menuState == MenuState.Emodji);
 
 			menuMoney.SetEnabled(mainState == MainState.Menu && !(menuState == MenuState.Scene));
 			_grenadesTab.SetEnabled(mainState == MainState.Menu && !(menuState == MenuState.Scene) && !(menuState == MenuState.Emodji) && !(menuState == MenuState.WeaponSkins) && !(menuState == MenuState.Skins) && !(menuState == MenuState.CashShop));
