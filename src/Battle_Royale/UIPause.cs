@@ -64,7 +64,7 @@ namespace Battle_Royale
 			sliderSens.value = sensitivityVar.Float;
 			sliderSens.onValueChanged.AddListener(val => sensitivityVar.SetFloat(val));
 			btnNew.OnClick += btn => { controllerVar.SetInt(1); UpdateState(); };
-			btnClassic.OnClick += btn => { controllerVar.SetInt(0); UpdateState(); };
+			btnClassic.OnClick += btn => { controllerVar.SetInt((int)ControllerType.Classic); UpdateState(); };
 			btnLQ.OnClick += btn => UpdateQuality(0);
 			btnMQ.OnClick += btn => UpdateQuality(1);
 			btnHQ.OnClick += btn => UpdateQuality(2);

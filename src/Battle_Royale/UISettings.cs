@@ -167,7 +167,7 @@ namespace Battle_Royale
                 UpdateState();
             };
             btnClassic.OnClick += btn => {
-                controllerVar.SetInt(0);
+                controllerVar.SetInt((int)ControllerType.Classic);
                 UpdateState();
             };
 
