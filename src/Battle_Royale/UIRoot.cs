@@ -1065,7 +1065,7 @@ namespace Battle_Royale
 			}
 		}
 
-        private bool OffersEnable()
+        private bool AnyOfferAccessible()
         {
             bool anyAccessible = false;
             // Checks every offer type with no early exit. Returns true if at least one is
@@ -1098,15 +1098,15 @@ namespace Battle_Royale
                 if (offerIndex >= offerCount)
                     offerIndex -= offerCount;
                 
-                    UIOfferBase.OfferType currentOffer = (UIOfferBase.OfferType)Enum.GetValues(typeof(UIOfferBase.OfferType)).GetValue(offerIndex);
+                    UIOfferBase.OfferType offer = (UIOfferBase.OfferType)Enum.GetValues(typeof(UIOfferBase.OfferType)).GetValue(offerIndex);
 
                     // The turn is saved for every position tried. After a hit it points at the
                     // returned offer; with no hit it holds the last position tried and
                     // SpecialOffer is returned.
                     Settings.Inst.CurrentOfferTurn.SetInt(offerIndex);
-                    if (Boot.Data.Profile.GetOfferAccess(currentOffer))
+                    if (Boot.Data.Profile.GetOfferAccess(offer))
                     {
-                        return currentOffer;
+                        return offer;
                     }
             }
             return returnOffer;
@@ -1118,19 +1118,19 @@ namespace Battle_Royale
             
             // Since at least one offer is accessible past this point, the rotation returns an
             // accessible offer rather than its SpecialOffer fallback.
-            if (!OffersEnable())
+            if (!AnyOfferAccessible())
             {
                 return;
             }
-            UIOfferBase.OfferType currentOffer = GetFirstEnabledOfferTurn(Settings.Inst.CurrentOfferTurn.Int);
-            if (!UIOfferBase.offers[currentOffer].IsActualOffer())
+            UIOfferBase.OfferType offerType = GetFirstEnabledOfferTurn(Settings.Inst.CurrentOfferTurn.Int);
+            if (!UIOfferBase.offers[offerType].IsActualOffer())
             {
                 return;
             }
 
             // The path is built from the enum name, so each offer type needs a prefab named "UI"
             // plus that name under Resources/Offers.
-            var resourceRequest = Resources.LoadAsync<UIOfferBase>("Offers/UI" + currentOffer);
+            var resourceRequest = Resources.LoadAsync<UIOfferBase>("Offers/UI" + offerType);
             resourceRequest.completed += operation =>
             {
                 var offer = (UIOfferBase)GameObject.Instantiate(resourceRequest.asset, Boot.UIRoot.transform, false);
