@@ -109,7 +109,7 @@ public class UIKillLog : BaseUI
         items.RemoveAt(0);
         items.Add(item);
         item.SetKillLogItem(killer, victim, weaponView, limb);
-        item.StartDissapearCountDown(disappearKillLogItemTime);
+        item.StartDisappearCountdown(disappearKillLogItemTime);
         item.transform.SetAsLastSibling();
     }
 
@@ -120,17 +120,17 @@ public class UIKillLog : BaseUI
         if (kills == 1)
         {
             kill.SetActive();
-            kill.StartDissapearCountDown(disappearKillMarkerTime);
+            kill.StartDisappearCountdown(disappearKillMarkerTime);
         }
         else if (kills == 2)
         {
             doubleKill.SetActive();
-            doubleKill.StartDissapearCountDown(disappearKillMarkerTime);
+            doubleKill.StartDisappearCountdown(disappearKillMarkerTime);
         }
         else if (kills >= 3)
         {
             trippleKill.SetActive();
-            trippleKill.StartDissapearCountDown(disappearKillMarkerTime);
+            trippleKill.StartDisappearCountdown(disappearKillMarkerTime);
         }
 
 
@@ -139,19 +139,19 @@ public class UIKillLog : BaseUI
         if (weaponView.name == "Grenade")
         {
             grenade.SetActive();
-            grenade.StartDissapearCountDown(disappearKillMarkerTime);
+            grenade.StartDisappearCountdown(disappearKillMarkerTime);
             kill.SetDisable();
         }
         else if (weaponView.name == "Molotov")
         {
             molotov.SetActive();
-            molotov.StartDissapearCountDown(disappearKillMarkerTime);
+            molotov.StartDisappearCountdown(disappearKillMarkerTime);
             kill.SetDisable();
         }
         else if (limb == BodyLimb.Head)
         {
             headshot.SetActive();
-            headshot.StartDissapearCountDown(disappearKillMarkerTime);
+            headshot.StartDisappearCountdown(disappearKillMarkerTime);
             kill.SetDisable();
         }
     }

@@ -25,7 +25,7 @@ public class UIKillLogItem : BaseUI
     [SerializeField]
     private Animation dissapearAnimation;
 
-    private Coroutine dissapearCoutdownCoroutine;
+    private Coroutine disappearCountdownCoroutine;
 
     public void SetKillLogItem(Player killer, Player victim, WeaponView weaponView, BodyLimb limb)
     {
@@ -77,21 +77,21 @@ public class UIKillLogItem : BaseUI
         SetDisable();
     }
 
-    public void StartDissapearCountDown(float time)
+    public void StartDisappearCountdown(float time)
     {
         // Restarting the countdown makes a reused row wait the full time again.
-        if (dissapearCoutdownCoroutine == null)
+        if (disappearCountdownCoroutine == null)
         {
-            dissapearCoutdownCoroutine = StartCoroutine(DissapearCountdownCoroutine(time));
+            disappearCountdownCoroutine = StartCoroutine(DisappearCountdownCoroutine(time));
         }
         else
         {
-            StopCoroutine(dissapearCoutdownCoroutine);
-            dissapearCoutdownCoroutine = StartCoroutine(DissapearCountdownCoroutine(time));
+            StopCoroutine(disappearCountdownCoroutine);
+            disappearCountdownCoroutine = StartCoroutine(DisappearCountdownCoroutine(time));
         }
     }
 
-    IEnumerator DissapearCountdownCoroutine(float time)
+    IEnumerator DisappearCountdownCoroutine(float time)
     {
         yield return new WaitForSeconds(time);
         dissapearAnimation.Play();
@@ -99,11 +99,11 @@ public class UIKillLogItem : BaseUI
 
     public void SetDisable()
     {
-        if (dissapearCoutdownCoroutine != null)
+        if (disappearCountdownCoroutine != null)
         {
-            StopCoroutine(dissapearCoutdownCoroutine);
+            StopCoroutine(disappearCountdownCoroutine);
         }
-        dissapearCoutdownCoroutine = null;
+        disappearCountdownCoroutine = null;
         gameObject.SetActive(false);
     }
 }

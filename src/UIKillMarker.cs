@@ -15,7 +15,7 @@ public class UIKillMarker : BaseUI
     [SerializeField]
     private Animation animation;
 
-    private Coroutine disappearCoutdownCoroutine;
+    private Coroutine disappearCountdownCoroutine;
 
     /// <summary>
     /// Undoes a half-played fade and cancels any pending countdown, so the caller must start a new
@@ -28,11 +28,11 @@ public class UIKillMarker : BaseUI
         icon.color = Color.white;
         animation.Stop();
 
-        if (disappearCoutdownCoroutine != null)
+        if (disappearCountdownCoroutine != null)
         {
-            StopCoroutine(disappearCoutdownCoroutine);
+            StopCoroutine(disappearCountdownCoroutine);
         }
-        disappearCoutdownCoroutine = null;
+        disappearCountdownCoroutine = null;
     }
 
     public void SetLocalization(string newText)
@@ -42,31 +42,31 @@ public class UIKillMarker : BaseUI
 
     public void SetDisable()
     {
-        if (disappearCoutdownCoroutine != null)
+        if (disappearCountdownCoroutine != null)
         {
-            StopCoroutine(disappearCoutdownCoroutine);
+            StopCoroutine(disappearCountdownCoroutine);
         }
-        disappearCoutdownCoroutine = null;
+        disappearCountdownCoroutine = null;
         gameObject.SetActive(false);
     }
 
     /// <summary>
     /// Each call restarts the wait from zero.
     /// </summary>
-    public void StartDissapearCountDown(float time)
+    public void StartDisappearCountdown(float time)
     {
-        if (disappearCoutdownCoroutine == null)
+        if (disappearCountdownCoroutine == null)
         {
-            disappearCoutdownCoroutine = StartCoroutine(DissapearCountdownCoroutine(time));
+            disappearCountdownCoroutine = StartCoroutine(DisappearCountdownCoroutine(time));
         }
         else
         {
-            StopCoroutine(disappearCoutdownCoroutine);
-            disappearCoutdownCoroutine = StartCoroutine(DissapearCountdownCoroutine(time));
+            StopCoroutine(disappearCountdownCoroutine);
+            disappearCountdownCoroutine = StartCoroutine(DisappearCountdownCoroutine(time));
         }
     }
 
-    IEnumerator DissapearCountdownCoroutine(float time)
+    IEnumerator DisappearCountdownCoroutine(float time)
     {
         yield return new WaitForSeconds(time);
         animation.Play();
