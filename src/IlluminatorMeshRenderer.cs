@@ -6,15 +6,15 @@ public class IlluminatorMeshRenderer : MonoBehaviour
 	public Renderer renderer;
 	public bool isVisible;
 
-	public event Action<bool> OnVisiilityChange;
+	public event Action<bool> OnVisibilityChange;
 
 	void OnBecameVisible ()
 	{
 		isVisible = true;
 
-		if ( OnVisiilityChange != null )
+		if ( OnVisibilityChange != null )
 		{
-			OnVisiilityChange.Invoke ( isVisible );
+			OnVisibilityChange.Invoke ( isVisible );
 		}
 	}
 
@@ -22,9 +22,9 @@ public class IlluminatorMeshRenderer : MonoBehaviour
 	{
 		isVisible = false;
 
-		if ( OnVisiilityChange != null )
+		if ( OnVisibilityChange != null )
 		{
-			OnVisiilityChange.Invoke ( isVisible );
+			OnVisibilityChange.Invoke ( isVisible );
 		}
 	}
 }

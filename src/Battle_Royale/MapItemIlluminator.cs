@@ -42,8 +42,8 @@ namespace Battle_Royale
 
 				renderers.Add ( meshRenderer );
 
-				meshRenderer.OnVisiilityChange -= CheckVisibility;
-				meshRenderer.OnVisiilityChange += CheckVisibility;
+				meshRenderer.OnVisibilityChange -= CheckVisibility;
+				meshRenderer.OnVisibilityChange += CheckVisibility;
 
 				mesh.gameObject.layer = LayerMask.NameToLayer ( "weapon" );
 			}
