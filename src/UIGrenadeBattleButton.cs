@@ -29,9 +29,9 @@ public class UIGrenadeBattleButton : BaseUI {
     /// <summary>
     /// Counts of zero or below are drawn in red.
     /// </summary>
-    private void SetCount(int val) {
-        count.text = val.ToString();
-        if(val > 0) {
+    private void SetCount(int value) {
+        count.text = value.ToString();
+        if(value > 0) {
             count.color = Color.white;
         } else {
             count.color = Color.red;
@@ -46,8 +46,8 @@ public class UIGrenadeBattleButton : BaseUI {
         Boot.Data.OnGrenadesChanged -= OnGrenadeChange;
         Boot.Data.OnGrenadesChanged += OnGrenadeChange;
         
-        Boot.Data.OnSmokeGrenadeChanged -= OSmokeGrenadeChange;
-        Boot.Data.OnSmokeGrenadeChanged += OSmokeGrenadeChange;
+        Boot.Data.OnSmokeGrenadeChanged -= OnSmokeGrenadeChange;
+        Boot.Data.OnSmokeGrenadeChanged += OnSmokeGrenadeChange;
 
         
         Boot.Data.OnFlashGrenadeChanged -= OnFlashGrenadeChange;
@@ -67,7 +67,7 @@ public class UIGrenadeBattleButton : BaseUI {
         }
     }
 
-    private void OSmokeGrenadeChange() {
+    private void OnSmokeGrenadeChange() {
         if(grenadeType == GrenadeType.SmokeGrenade) {
             SetCount(Boot.Data.Profile.GetGrenadeCount(grenadeType));
         }
