@@ -10,7 +10,7 @@ using System.Collections.Generic;
 /// </summary>
 public class ChristmasTree : BaseObj
 {
-	bool isShaked;
+	bool isShaking;
 	[SerializeField]
 	private Animator animator;
 	[SerializeField]
@@ -86,9 +86,9 @@ public class ChristmasTree : BaseObj
 	void ShakeTree()
 	{
 		// Ignores taps while a shake is already running.
-		if (isShaked)
+		if (isShaking)
 			return;
-		isShaked = true;
+		isShaking = true;
 		effects.SetActive(true);
 		foreach (var particle in effectsParticleSystems)
 		{
@@ -102,7 +102,7 @@ public class ChristmasTree : BaseObj
 	/// </summary>
 	public void ShakeTreeEnd()
 	{
-		isShaked = false;
+		isShaking = false;
 		Boot.UIRoot.ChristmasTree.ShowChristmasTreeDaily();
 	}
 }

@@ -88,7 +88,7 @@ public class UIChristmasTree : Battle_Royale.BaseUI
           Battle_Royale.Boot.Data.Profile.AddWeaponSkin(this.rewardWeaponSkin.weaponID, this.rewardWeaponSkin.SkinID);
           break;
         default:
-          Debug.LogError((object) "Unknown reward type!");
+          Debug.LogError("Unknown reward type!");
           break;
       }
       // The reward is granted when the panel opens, not when Get is pressed, and the next unlock
@@ -113,10 +113,10 @@ public class UIChristmasTree : Battle_Royale.BaseUI
     /// </summary>
     private void CheckDate()
     {
-      DateTime dateTime1 = new DateTime(2018, 12, 31);
-      DateTime dateTime2 = new DateTime(2019, 1, 1);
+      DateTime skinDay = new DateTime(2018, 12, 31);
+      DateTime weaponSkinDay = new DateTime(2019, 1, 1);
       DateTime now = DateTime.Now;
-      if (now.Month == dateTime1.Month && now.Day == dateTime1.Day)
+      if (now.Month == skinDay.Month && now.Day == skinDay.Day)
       {
         Battle_Royale.SkinData vacantSkin = Battle_Royale.Boot.Data.Profile.GetVacantSkin(new List<Battle_Royale.SkinData.SkinGroupType>()
         {
@@ -130,7 +130,7 @@ public class UIChristmasTree : Battle_Royale.BaseUI
         else
           this.ShowSkinReward(vacantSkin);
       }
-      else if (now.Month == dateTime2.Month && now.Day == dateTime2.Day)
+      else if (now.Month == weaponSkinDay.Month && now.Day == weaponSkinDay.Day)
       {
         Battle_Royale.WeaponSkinData vacantWeaponSkin = Battle_Royale.Boot.Data.Profile.GetVacantWeaponSkin();
         // A weapon ID and skin ID that are both zero mean nothing is vacant.
@@ -160,8 +160,7 @@ public class UIChristmasTree : Battle_Royale.BaseUI
 
     private void ShowWeaponSkinReward(Battle_Royale.WeaponSkinData weaponSkin)
     {
-      UIChristmasTree.RewardType rewardType = UIChristmasTree.RewardType.WeaponSkin;
-      this.rewardType = rewardType;
+      this.rewardType = UIChristmasTree.RewardType.WeaponSkin;
       this.rewardWeaponSkin = weaponSkin;
       this.SetEnabled(true);
       this.panel.SetActive(true);
