@@ -7,10 +7,10 @@ namespace Common
 	/// </summary>
 	public class EventArgsGeneric<T, U> : EventArgs 
 	{
-		public EventArgsGeneric(T someFirstObject, U someSecondObject) 
+		public EventArgsGeneric(T object1, U object2) 
 		{
-			Object1 = someFirstObject;
-			Object2 = someSecondObject;
+			Object1 = object1;
+			Object2 = object2;
 		}
 		
 		public T Object1 { get; private set; }
@@ -22,9 +22,9 @@ namespace Common
 	/// </summary>
 	public class EventArgsGeneric<T> : EventArgs 
 	{
-		public EventArgsGeneric(T _SomeObject) 
+		public EventArgsGeneric(T object1) 
 		{
-			Object1 = _SomeObject;
+			Object1 = object1;
 		}
 		
 		public T Object1 { get; private set; }

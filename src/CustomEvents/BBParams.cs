@@ -68,16 +68,16 @@ namespace CustomEvents
 
         public T Get<T>(int index = 0)
         {
-            object obj = objects[index];
+            object value = objects[index];
             // Exact type match only: a derived type or a boxed value read as another type is
             // rejected. A null entry throws NullReferenceException here.
-            if (obj.GetType() != typeof(T))
+            if (value.GetType() != typeof(T))
             {
                 Debug.LogError("Does not contain object with index: " + index + " and type:" + typeof(T));
                 // On mismatch it logs and returns default, e.g. 0 for int, rather than throwing.
                 return default(T);
             }
-            return (T)obj;
+            return (T)value;
         }
     }
 }
