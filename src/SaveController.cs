@@ -65,7 +65,7 @@ internal class BinarySaverLoader : ISaverLoader
 {
     public object Read(string from, Type type, out string message)
     {
-        object obj = null;
+        object result = null;
         message = string.Empty;
         FileStream stream = null;
         try
@@ -74,7 +74,7 @@ internal class BinarySaverLoader : ISaverLoader
             var bf = new BinaryFormatter();
             // The binder limits which types can be read; Write needs no binder.
             bf.Binder = new SaveDataBinder(type);
-            obj = bf.Deserialize(stream);
+            result = bf.Deserialize(stream);
         }
         catch (Exception e)
         {
@@ -85,7 +85,7 @@ internal class BinarySaverLoader : ISaverLoader
         {
             if (stream != null) stream.Close();
         }
-        return obj;
+        return result;
     }
 
     public bool Write(string to, Type type, object data, out string message)
@@ -116,7 +116,7 @@ internal class XmlSaverLoader : ISaverLoader
 {
     public object Read(string from, Type type, out string message)
     {
-        object obj = null;
+        object result = null;
         message = string.Empty;
         TextReader stream = null;
         try
@@ -125,7 +125,7 @@ internal class XmlSaverLoader : ISaverLoader
             var xmlser = new XmlSerializer(type);
             // DTDs are ignored and no resolver is used, so external entities are never fetched.
             var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
-            obj = xmlser.Deserialize(XmlReader.Create(stream, settings));
+            result = xmlser.Deserialize(XmlReader.Create(stream, settings));
         }
         catch (Exception e)
         {
@@ -135,7 +135,7 @@ internal class XmlSaverLoader : ISaverLoader
         {
             if (stream != null) stream.Close();
         }
-        return obj;
+        return result;
     }
 
     public bool Write(string to, Type type, object data, out string message)
@@ -167,19 +167,19 @@ internal class JsonSaverLoader : ISaverLoader
 {
     public object Read(string from, Type type, out string message)
     {
-        object obj = null;
+        object result = null;
         message = string.Empty;
         try
         {
             string json = File.ReadAllText(from);
             // JsonUtility only fills fields that Unity can serialize.
-            obj = JsonUtility.FromJson(json, type);
+            result = JsonUtility.FromJson(json, type);
         }
         catch (Exception e)
         {
             message = e.ToString();
         }
-        return obj;
+        return result;
     }
 
     public bool Write(string to, Type type, object data, out string message)
