@@ -10,12 +10,12 @@ using UnityEngine.Assertions;
 public class HttpConnection
 {
 	private string _domain;
-	private CoroutineHandler _ch;
+	private CoroutineHandler _coroutineHandler;
 
 	public HttpConnection(string domain = "http://203.0.113.10/api/")
 	{
 		// Each connection creates its own handler object, which Close destroys.
-		_ch = new GameObject ("CoroutineHandler").AddComponent<CoroutineHandler> ();
+		_coroutineHandler = new GameObject ("CoroutineHandler").AddComponent<CoroutineHandler> ();
 		this._domain = domain;
 	}
 
@@ -113,16 +113,16 @@ public class HttpConnection
 	{
 		// The url is joined to the base address without adding a separator, so it must not start
 		// with a slash.
-		_ch.StartProxyCoroutine (LoadCycle (this._domain + url, successCallback, failedCallback, progressCallback));
+		_coroutineHandler.StartProxyCoroutine (LoadCycle (this._domain + url, successCallback, failedCallback, progressCallback));
 	}
 
 	public void SendPost(string url, WWWForm formData, System.Action<UnityEngine.Networking.DownloadHandler> successCallback, System.Action<string> failedCallback)
 	{
-		_ch.StartProxyCoroutine (this.SendPostCycle (this._domain + url, formData, successCallback, failedCallback));
+		_coroutineHandler.StartProxyCoroutine (this.SendPostCycle (this._domain + url, formData, successCallback, failedCallback));
 	}
 
 	public void SendGet(string url, string header, string headerValue, System.Action<UnityEngine.Networking.DownloadHandler> successCallback, System.Action<string> failedCallback)
 	{
-		_ch.StartProxyCoroutine (this.SendGetCycle (this._domain + url, header, headerValue, successCallback, failedCallback));
+		_coroutineHandler.StartProxyCoroutine (this.SendGetCycle (this._domain + url, header, headerValue, successCallback, failedCallback));
 	}
 }

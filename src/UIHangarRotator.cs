@@ -50,21 +50,21 @@ public class UIHangarRotator : BaseUI, IDragHandler, IPointerDownHandler, IPoint
         base.OnSpawn();
 
         testSense.onValueChanged.AddListener(delegate { 
-            float s_result;
-            float.TryParse(testSense.text, out s_result);
-            rotationSense = s_result;
+            float value;
+            float.TryParse(testSense.text, out value);
+            rotationSense = value;
         });
 
         testPlusAngularSpeed.onValueChanged.AddListener(delegate {
-            float s_result;
-            float.TryParse(testPlusAngularSpeed.text, out s_result);
-            plusAngularSpeed = s_result;
+            float value;
+            float.TryParse(testPlusAngularSpeed.text, out value);
+            plusAngularSpeed = value;
         });
 
         testMinusAngularSpeed.onValueChanged.AddListener(delegate {
-            float s_result;
-            float.TryParse(testMinusAngularSpeed.text, out s_result);
-            minusAngularSpeed = s_result;
+            float value;
+            float.TryParse(testMinusAngularSpeed.text, out value);
+            minusAngularSpeed = value;
         });
     }
 
