@@ -92,7 +92,7 @@ public class FlashGrenade : Grenade
             {
                 // Strength level 3 to 0, e.g. with a range of 12: full within 6, level 2 up to 8,
                 // level 1 up to 10, level 0 up to 12.
-                int value = 3;
+                int strength = 3;
                 float distance = Vector3.Distance(transform.position, target.transform.position);
                 float fullDamageDistance = weaponData.effectiveRange / 2f;
                 if (distance >= fullDamageDistance)
@@ -100,15 +100,15 @@ public class FlashGrenade : Grenade
                     float damageOffset = fullDamageDistance / 3f;
                     if (distance <= fullDamageDistance + damageOffset) //half large
                     {
-                        value = 2;
+                        strength = 2;
                     }
                     else if (distance <= fullDamageDistance + damageOffset * 2f) //half middle
                     {
-                        value = 1;
+                        strength = 1;
                     }
                     else //half small
                     {
-                        value = 0;
+                        strength = 0;
                     }
                 }
 
@@ -116,7 +116,7 @@ public class FlashGrenade : Grenade
                 var angle = Vector3.Angle(transform.position - target.transform.position, Boot.CamMain.Cam.transform.forward);
                 if (angle >= 70f)
                 {
-                    if (value < 1)
+                    if (strength < 1)
                     {
                         target.Blind(0f, 3f);
                     }
