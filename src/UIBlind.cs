@@ -43,8 +43,7 @@ public class UIBlind : BaseUI
     private System.Collections.IEnumerator Blind(float phase1, float phase2)
     {
         blindImage.color = new Color(1, 1, 1, 1);
-        WaitForSeconds wait = new WaitForSeconds(phase1);
-        yield return wait;
+        yield return new WaitForSeconds(phase1);
         float startTime = Time.time;
         float endTime = Time.time + phase2;
         while (Time.time <= endTime)

@@ -169,8 +169,7 @@ public class UIKillLog : BaseUI
 
     IEnumerator KillingCountdownCoroutine(float time)
     {
-        var timer = new WaitForSeconds(time);
-        yield return timer;
+        yield return new WaitForSeconds(time);
 
         kills = 0;
         killingCountdownCoroutine = null;
