@@ -12,9 +12,9 @@ public class CoroutineHandler : MonoBehaviour {
 		GameObject.DontDestroyOnLoad(gameObject);
 	}
 
-	public void StartProxyCoroutine(IEnumerator ie)
+	public void StartProxyCoroutine(IEnumerator routine)
 	{
-		this.StartCoroutine(ie);
+		this.StartCoroutine(routine);
 	}
 
 	public void Close()

@@ -53,9 +53,9 @@ public class UIKillLog : BaseUI
         // Re-collected from the hierarchy, inactive children included, which overwrites any list
         // set in the inspector.
         items = itemsRoot.GetComponentsInChildren<UIKillLogItem>(true).ToList();
-        foreach (var t in items)
+        foreach (var item in items)
         {
-            t.SetDisable();
+            item.SetDisable();
         }
 
         // Removing before adding keeps exactly one subscription however often OnShow runs.
