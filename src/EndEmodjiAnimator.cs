@@ -17,7 +17,7 @@ public class EndEmodjiAnimator : StateMachineBehaviour {
 			return;
 		var character = animator.transform.GetComponentInParent<Battle_Royale.Character>();
 		if(character != null)
-			animator.transform.GetComponentInParent<Battle_Royale.Character>().OnEndEmodji();
+			character.OnEndEmodji();
 	}
 
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)

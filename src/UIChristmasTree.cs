@@ -93,8 +93,8 @@ public class UIChristmasTree : Battle_Royale.BaseUI
       }
       // The reward is granted when the panel opens, not when Get is pressed, and the next unlock
       // is set to one day from now. For example, claiming at epoch second 1000 stores "87400".
-      TimeSpan timeSpan = DateTime.Now + TimeSpan.FromDays(1.0) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-      Battle_Royale.Boot.Data.Profile.dailyChristmas.time = timeSpan.TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      TimeSpan nextUnlock = DateTime.Now + TimeSpan.FromDays(1.0) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+      Battle_Royale.Boot.Data.Profile.dailyChristmas.time = nextUnlock.TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture);
       // The day counter and time are saved together so ShowChristmasTreeDaily sees the new limit
       // on the next launch.
       ++Battle_Royale.Boot.Data.Profile.dailyChristmas.day;
