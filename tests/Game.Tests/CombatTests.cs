@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	// Combat in a solo match (issue 7): loot, weapon slots, shooting and hits, healing, the views and the scope, the
+	// Combat in a solo match: loot, weapon slots, shooting and hits, healing, the views and the scope, the
 	// grenades. The own character lands; the bots stop where they land and wait in a row behind it, and a test places one
 	// where it needs it. The loot lies at the map's centre.
 	public class CombatTests

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The menu screens and the economy (issue 4). A new profile has 1000 coins and 1 radio.
+	// The menu screens and the economy. A new profile has 1000 coins and 1 radio.
 	public class MenuTests
 	{
 		static Profile Profile => Boot.Data.Profile;

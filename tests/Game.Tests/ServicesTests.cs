@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Settings and languages, achievements, leaderboard, ads and the store (jobs 3, 10-13).
+	// Settings and languages, achievements, leaderboard, ads and the store.
 	public class ServicesTests
 	{
 		static Dictionary<string, string> Table(string language) => JsonConvert.DeserializeObject<Dictionary<string, string>>(

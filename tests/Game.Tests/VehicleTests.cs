@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	// Vehicles and radio drops in a solo match (issue 8). The own character jumps when the helicopter is over the
+	// Vehicles and radio drops in a solo match. The own character jumps when the helicopter is over the
 	// map's centre; the jeep and the tank stand a few metres from it.
 	public class VehicleTests
 	{
