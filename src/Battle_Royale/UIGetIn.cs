@@ -23,7 +23,7 @@ namespace Battle_Royale
     {
       // Needs a live local character, a vehicle with no driver, and the brake manager's
       // permission.
-      if (!(Boot.NetGame.SelfPlayer != null) || !(Boot.NetGame.SelfPlayer.Character != null) || (this._vehicle == null || this._vehicle.HasChar) || !Boot.BrakeManager.CanStartHack())
+      if (Boot.NetGame.SelfPlayer == null || Boot.NetGame.SelfPlayer.Character == null || (this._vehicle == null || this._vehicle.HasChar) || !Boot.BrakeManager.CanStartHack())
         return;
       Boot.BrakeManager.Start(this._vehicle);
     }
